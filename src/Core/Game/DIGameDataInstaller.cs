@@ -1,0 +1,18 @@
+using zaltanix.corebase;
+using Zenject;
+
+namespace Zaltanix.Game
+{
+    public class DIGameDataInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<IGameStaticModel>().To<GameStaticModel>().FromResolve();
+            Container.Bind<GameStaticModel>().AsSingle().NonLazy();
+            Container.Bind<GameDynamicModel>().WithId("localplayer").AsSingle().NonLazy();
+            Container.Bind<GameDynamicModel>(); //Generic
+            Container.Bind<IGameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().AsSingle().NonLazy();
+            Container.Bind<IGameDynamicModel>().To<GameDynamicModel>().FromResolve(); //Generic
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace zaltanix.idlecats
+{
+    public class DroneEventsReceiver : MonoBehaviour
+    {
+        public DroneEventsReceiver()
+        {
+
+        }
+
+        public void DisableObject()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}
