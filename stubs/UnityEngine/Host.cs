@@ -1,0 +1,231 @@
+// Stand-in for Unity's player loop: the host drives frames on a simulated clock; each frame runs
+// Start, Update, coroutines, invokes and LateUpdate for the live scripts. Not Unity's code.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        private class Scheduled { public float at; public Action action; public object owner; }
+
+        private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        private static readonly List<Scheduled> _scheduled = new List<Scheduled>();
+
+        public static float frameTime = 1f / 30f;
+        public static int frameCount { get; private set; }
+
+        /// <summary>Clears the scene: destroys every live object, stops coroutines, resets the clock.</summary>
+        public static void Reset()
+        {
+            foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
+            Object.live.Clear();
+            _coroutines.Clear();
+            _scheduled.Clear();
+            Time.Reset();
+            frameCount = 0;
+            PlayerPrefs.DeleteAll();
+        }
+
+        public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
+
+        /// <summary>Runs frames until the condition holds or the simulated seconds pass; true when it held.</summary>
+        public static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            float end = Time.time + seconds;
+            while (!condition())
+            {
+                if (Time.time >= end) return false;
+                Frame();
+            }
+            return true;
+        }
+
+        public static void Frame()
+        {
+            Time.Advance(frameTime);
+            frameCount++;
+            var behaviours = Object.live.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled && !b.IsAsset).ToArray();
+            foreach (var b in behaviours)
+                if (!b._started && b.isActiveAndEnabled) { b._started = true; Messages.Send(b, "Start"); }
+            foreach (var b in behaviours)
+                if (b._started && b.isActiveAndEnabled) Messages.Send(b, "Update");
+            RunScheduled();
+            StepCoroutines();
+            foreach (var b in behaviours)
+                if (b._started && b.isActiveAndEnabled) Messages.Send(b, "LateUpdate");
+        }
+
+        //---------------------------------------
+        // Invoke and delayed calls
+
+        internal static void Schedule(float delay, Action action, object owner = null)
+        {
+            _scheduled.Add(new Scheduled { at = Time.time + delay, action = action, owner = owner });
+        }
+        internal static void CancelScheduled(object owner) { _scheduled.RemoveAll(s => s.owner == owner); }
+        internal static bool HasScheduled(object owner) { return _scheduled.Any(s => s.owner == owner); }
+
+        private static void RunScheduled()
+        {
+            foreach (var s in _scheduled.Where(s => s.at <= Time.time).ToArray())
+            {
+                _scheduled.Remove(s);
+                s.action();
+            }
+        }
+
+        //---------------------------------------
+        // Coroutines
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var c = new Coroutine(owner, routine);
+            _coroutines.Add(c);
+            Step(c);
+            return c;
+        }
+
+        internal static void StopCoroutine(Coroutine c) { c.done = true; _coroutines.Remove(c); }
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (var c in _coroutines.Where(c => c.owner == owner && c.stack.Contains(routine)).ToArray()) StopCoroutine(c);
+        }
+        internal static void StopCoroutinesOf(MonoBehaviour owner)
+        {
+            foreach (var c in _coroutines.Where(c => c.owner == owner).ToArray()) StopCoroutine(c);
+        }
+
+        private static void StepCoroutines()
+        {
+            foreach (var c in _coroutines.ToArray())
+            {
+                if (c.done) continue;
+                if (!c.owner || !c.owner.gameObject.activeInHierarchy) { StopCoroutine(c); continue; }
+                if (c.IsWaiting()) continue;
+                Step(c);
+            }
+        }
+
+        private static void Step(Coroutine c)
+        {
+            while (c.stack.Count > 0 && !c.done)
+            {
+                var top = c.stack.Peek();
+                bool moved = top.MoveNext();
+                if (c.done) return;
+                if (!moved) { c.stack.Pop(); continue; }
+                var current = top.Current;
+                if (current is IEnumerator nested && !(current is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
+                c.SetWait(current);
+                return;
+            }
+            c.done = true;
+            _coroutines.Remove(c);
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal bool done;
+        private object _wait;
+        private float _resumeAt;
+        private int _frame;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
+
+        internal void SetWait(object wait)
+        {
+            _wait = wait;
+            _frame = Host.frameCount;
+            if (wait is WaitForSeconds w) _resumeAt = Time.time + w.seconds;
+            else if (wait is WaitForSecondsRealtime wr) _resumeAt = Time.realtimeSinceStartup + wr.waitTime;
+        }
+
+        internal bool IsWaiting()
+        {
+            switch (_wait)
+            {
+                case null: return Host.frameCount == _frame;
+                case WaitForSeconds _: return Time.time < _resumeAt;
+                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup < _resumeAt;
+                case Coroutine other: return !other.done;
+                case CustomYieldInstruction custom: return custom.keepWaiting;
+                case AsyncOperation op: return !op.isDone;
+                default: return Host.frameCount == _frame;
+            }
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime;
+        private readonly float _until;
+        public WaitForSecondsRealtime(float time) { waitTime = time; _until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < _until; } }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting { get { return !_predicate(); } }
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting { get { return _predicate(); } }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public virtual bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+    }
+
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get { return deltaTime; } }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float unscaledTime { get { return realtimeSinceStartup; } }
+        public static float timeSinceLevelLoad { get { return time; } }
+        public static float timeScale = 1f;
+        public static int frameCount { get { return Host.frameCount; } }
+
+        internal static void Advance(float dt)
+        {
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+            realtimeSinceStartup += dt;
+        }
+
+        internal static void Reset() { time = 0; deltaTime = 0; realtimeSinceStartup = 0; timeScale = 1f; }
+    }
+}

@@ -1,0 +1,144 @@
+// Stand-in for Unity's Resources and for the assets it loads: prefabs are placeholders (see Cloner),
+// sprites and materials blank and named, text assets read from the folders listed in Resources.roots.
+// Not Unity's code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
+
+        /// <summary>Folders searched for text and binary assets (the host sets them).</summary>
+        public static readonly List<string> roots = new List<string>();
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+
+        public static Object Load(string path, Type type)
+        {
+            string key = type.FullName + ":" + path;
+            if (_loaded.TryGetValue(key, out var cached) && cached) return cached;
+            Object asset = Create(path, type);
+            if (asset != null) _loaded[key] = asset;
+            return asset;
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            return new ResourceRequest { asset = Load<T>(path), isDone = true };
+        }
+
+        public static void UnloadAsset(Object asset)
+        {
+            foreach (var pair in new List<KeyValuePair<string, Object>>(_loaded))
+                if (ReferenceEquals(pair.Value, asset)) _loaded.Remove(pair.Key);
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+
+        internal static string FindFile(string path, params string[] extensions)
+        {
+            foreach (var root in roots)
+                foreach (var ext in extensions)
+                {
+                    var file = Path.Combine(root, path + ext);
+                    if (File.Exists(file)) return file;
+                }
+            return null;
+        }
+
+        private static Object Create(string path, Type type)
+        {
+            string name = Path.GetFileName(path);
+            if (type == typeof(TextAsset))
+            {
+                var file = FindFile(path, ".json", ".txt", ".bytes", "");
+                return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = name, bytes = File.ReadAllBytes(file) };
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var prefab = Cloner.CreatePrefab(name, Cloner.FindBehaviourType(name));
+                if (type == typeof(GameObject)) return prefab;
+                var component = prefab.GetComponent(type);
+                if (component == null)
+                {
+                    prefab = Cloner.CreatePrefab(name, type);
+                    component = prefab.GetComponent(type);
+                }
+                return component;
+            }
+            if (type.IsAbstract || type == typeof(Object)) return null;
+            var blank = (Object)Activator.CreateInstance(type, true);
+            blank.name = name;
+            return blank;
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; }
+        public byte[] bytes { get; internal set; }
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var o = (ScriptableObject)Activator.CreateInstance(type, true);
+            var m = Messages.FindMethod(type, "OnEnable");
+            if (m != null) m.Invoke(o, new object[0]);
+            return o;
+        }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; set; } = new Texture2D();
+        public Rect rect { get; set; }
+    }
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+    public class Material : Object
+    {
+        private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; }
+        public void SetFloat(string property, float value) { _properties[property] = value; }
+        public float GetFloat(string property) { return _properties.TryGetValue(property, out var v) ? (float)v : 0f; }
+        public void SetColor(string property, Color value) { _properties[property] = value; }
+        public void SetTexture(string property, Texture value) { _properties[property] = value; }
+        public void SetVector(string property, Vector4 value) { _properties[property] = value; }
+    }
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+    }
+    public class Font : Object { }
+}
