@@ -29,6 +29,30 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
         }
 
+        private static List<Behaviour> _deferred;
+
+        /// <summary>Loads a scene as Unity does: the objects that build makes are awoken only once all exist,
+        /// in script execution order (so a SceneContext injects them before their Awake).</summary>
+        public static void LoadScene(Action build)
+        {
+            _deferred = new List<Behaviour>();
+            try { build(); }
+            finally
+            {
+                var deferred = _deferred;
+                _deferred = null;
+                foreach (var b in deferred.OrderBy(b => Messages.ExecutionOrder(b.GetType())).ToList())
+                    if (!b._destroyed && b.gameObject.activeInHierarchy) Messages.Awaken(b);
+            }
+        }
+
+        internal static bool Defer(Behaviour b)
+        {
+            if (_deferred == null) return false;
+            if (!_deferred.Contains(b)) _deferred.Add(b);
+            return true;
+        }
+
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
         /// <summary>Runs frames until the condition holds or the simulated seconds pass; true when it held.</summary>
@@ -47,9 +71,10 @@ namespace UnityEngine
         {
             Time.Advance(frameTime);
             frameCount++;
-            var behaviours = Object.live.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled && !b.IsAsset).ToArray();
+            var behaviours = Object.live.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled && !b.IsAsset)
+                                   .OrderBy(b => Messages.ExecutionOrder(b.GetType())).ToArray();
             foreach (var b in behaviours)
-                if (!b._started && b.isActiveAndEnabled) { b._started = true; Messages.Send(b, "Start"); }
+                if (!b._started && b._awoken && b.isActiveAndEnabled) { b._started = true; Messages.Send(b, "Start"); }
             foreach (var b in behaviours)
                 if (b._started && b.isActiveAndEnabled) Messages.Send(b, "Update");
             RunScheduled();

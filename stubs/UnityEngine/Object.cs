@@ -391,9 +391,16 @@ namespace UnityEngine
             return result;
         }
 
+        internal static int ExecutionOrder(Type t)
+        {
+            var attr = (DefaultExecutionOrder)Attribute.GetCustomAttribute(t, typeof(DefaultExecutionOrder), true);
+            return attr == null ? 0 : attr.order;
+        }
+
         internal static void Awaken(Component c)
         {
             if (!(c is Behaviour b) || c.IsAsset) return;
+            if (Host.Defer(b)) return;
             if (!b._awoken)
             {
                 b._awoken = true;

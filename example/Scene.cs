@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Zenject;
+
+namespace Example
+{
+    /// <summary>Builds scenes as Unity loads them: a SceneContext with the game's installers, from placeholder prefabs.</summary>
+    public static class Scene
+    {
+        public static readonly System.Reflection.Assembly Game = System.Reflection.Assembly.Load("IdleCats");
+
+        /// <summary>The game's installers: every MonoInstaller of the game outside its tests.</summary>
+        public static IEnumerable<Type> GameInstallers
+        {
+            get { return Game.GetTypes().Where(t => typeof(MonoInstaller).IsAssignableFrom(t) && !t.IsAbstract && !IsTestType(t)).OrderBy(t => t.Name); }
+        }
+
+        public static bool IsTestType(Type t) { return (t.Namespace ?? "").Contains("Test"); }
+
+        /// <summary>A fresh scene: its SceneContext installs the game's installers and the extra ones; build adds the scene's objects.</summary>
+        public static SceneContext Build(IEnumerable<Type> extraInstallers, Action build)
+        {
+            Host.Reset();
+            SceneContext context = null;
+            Host.LoadScene(() =>
+            {
+                context = new GameObject("SceneContext").AddComponent<SceneContext>();
+                foreach (var type in GameInstallers.Concat(extraInstallers))
+                    context.AddInstaller((MonoInstaller)UnityEngine.Object.Instantiate(Resources.Load(type.Name, type)));
+                if (build != null) build();
+            });
+            return context;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace IdleCats.Tests
+{
+    /// <summary>Runs the first commit's integration tests (classes marked [IntegrationTest.DynamicTest]),
+    /// each in a fresh scene with the game's installers, until it reports pass or fail or its Timeout passes.</summary>
+    [Collection("Scene")]
+    public class IntegrationTests
+    {
+        // Tests that cannot run yet because a later issue's part is missing (this list ends empty).
+        private static readonly HashSet<string> Waiting = new HashSet<string>
+        {
+        };
+
+        public static IEnumerable<object[]> Tests()
+        {
+            return Example.Scene.Game.GetTypes()
+                .Where(t => t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false) && !Waiting.Contains(t.Name))
+                .OrderBy(t => t.Name).Select(t => new object[] { t.Name });
+        }
+
+        [Theory]
+        [MemberData(nameof(Tests))]
+        public void Runs(string name)
+        {
+            var type = Example.Scene.Game.GetTypes().First(t => t.Name == name && t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false));
+            var timeout = (IntegrationTest.TimeoutAttribute)Attribute.GetCustomAttribute(type, typeof(IntegrationTest.TimeoutAttribute));
+            var ownInstallers = Example.Scene.Game.GetTypes()
+                .Where(t => typeof(Zenject.MonoInstaller).IsAssignableFrom(t) && Example.Scene.IsTestType(t) && t.Namespace == type.Namespace);
+
+            IntegrationTest.Reset();
+            Example.Scene.Build(ownInstallers, () => new GameObject(name).AddComponent(type));
+            Host.RunUntil(() => IntegrationTest.result != IntegrationTest.eResult.None, timeout != null ? timeout.timeout : 5f);
+
+            Assert.True(IntegrationTest.result == IntegrationTest.eResult.Passed,
+                name + ": " + (IntegrationTest.result == IntegrationTest.eResult.None ? "timed out" : string.Join("; ", IntegrationTest.failures)));
+        }
+    }
+}
