@@ -17,6 +17,9 @@ namespace UnityEngine
         public static float frameTime = 1f / 30f;
         public static int frameCount { get; private set; }
 
+        /// <summary>Stand-ins with state of their own (plug-ins' records, loaded bundles...) clear it on Reset.</summary>
+        internal static event Action resetting;
+
         /// <summary>Clears the scene: destroys every live object, stops coroutines, resets the clock.</summary>
         public static void Reset()
         {
@@ -27,6 +30,7 @@ namespace UnityEngine
             Time.Reset();
             frameCount = 0;
             PlayerPrefs.DeleteAll();
+            if (resetting != null) resetting();
         }
 
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
