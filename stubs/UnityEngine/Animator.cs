@@ -1,0 +1,82 @@
+// Stand-in for Unity's Animator and AnimatorStateInfo: records the triggers set, the parameters and
+// the states played; the current state's time runs on the simulated clock at the animator's speed.
+// There are no clips: a state lasts stateLength seconds. Not Unity's code.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, int> _integers = new Dictionary<string, int>();
+        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
+        private float _speed = 1f;
+        private float _baseNormalizedTime;
+        private float _baseTime;
+
+        /// <summary>Every trigger set, in order.</summary>
+        public readonly List<string> triggers = new List<string>();
+        /// <summary>Every state played, in order.</summary>
+        public readonly List<string> statesPlayed = new List<string>();
+        /// <summary>The state playing now (the last one played).</summary>
+        public string currentState { get; private set; } = "";
+        /// <summary>Length in seconds of every state (the stand-in has no clips).</summary>
+        public float stateLength = 1f;
+
+        public float speed
+        {
+            get { return _speed; }
+            set { Rebase(); _speed = value; }
+        }
+
+        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetBool(string name, bool value) { _bools[name] = value; }
+        public bool GetBool(string name) { return _bools.TryGetValue(name, out var v) && v; }
+        public void SetInteger(string name, int value) { _integers[name] = value; }
+        public int GetInteger(string name) { return _integers.TryGetValue(name, out var v) ? v : 0; }
+        public void SetFloat(string name, float value) { _floats[name] = value; }
+        public float GetFloat(string name) { return _floats.TryGetValue(name, out var v) ? v : 0f; }
+
+        public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            currentState = stateName;
+            statesPlayed.Add(stateName);
+            _baseNormalizedTime = normalizedTime;
+            _baseTime = Time.time;
+        }
+
+        /// <summary>Advances the current state by deltaTime seconds at the animator's speed.</summary>
+        public void Update(float deltaTime) { _baseNormalizedTime += deltaTime * _speed / stateLength; }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(currentState, stateLength, NormalizedTime());
+        }
+
+        private float NormalizedTime() { return _baseNormalizedTime + (Time.time - _baseTime) * _speed / stateLength; }
+
+        private void Rebase()
+        {
+            _baseNormalizedTime = NormalizedTime();
+            _baseTime = Time.time;
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string _name;
+
+        internal AnimatorStateInfo(string name, float length, float normalizedTime)
+        {
+            _name = name;
+            this.length = length;
+            this.normalizedTime = normalizedTime;
+        }
+
+        public float length { get; }
+        public float normalizedTime { get; }
+        public bool IsName(string name) { return _name == name; }
+    }
+}
