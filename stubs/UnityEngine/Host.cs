@@ -59,6 +59,13 @@ namespace UnityEngine
 
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
+        /// <summary>The device pauses or resumes the application: OnApplicationPause goes to every active script.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in Object.live.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled && !b.IsAsset).ToArray())
+                Messages.Send(b, "OnApplicationPause", paused);
+        }
+
         /// <summary>Runs frames until the condition holds or the simulated seconds pass; true when it held.</summary>
         public static bool RunUntil(Func<bool> condition, float seconds)
         {
