@@ -11,14 +11,9 @@ namespace Example
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length == 0) continue;
-                switch (words[0])
-                {
-                    case "frames": Host.Frames(int.Parse(words[1])); Console.WriteLine("frames " + Host.frameCount); break;
-                    case "quit": return 0;
-                    default: Console.WriteLine("unknown command: " + words[0]); break;
-                }
+                if (line.Trim() == "quit") return 0;
+                try { Console.WriteLine(Commands.Run(line)); }
+                catch (Exception e) { Console.WriteLine("error: " + e.Message); }
             }
             return 0;
         }
