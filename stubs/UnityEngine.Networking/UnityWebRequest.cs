@@ -21,9 +21,6 @@ namespace UnityEngine.Networking
 
         private UnityWebRequestAsyncOperation _operation;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler)
         {
             this.url = url;
@@ -39,7 +36,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public long responseCode { get; private set; }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer()); }
 
@@ -61,7 +57,6 @@ namespace UnityEngine.Networking
             return _operation;
         }
 
-        public void Abort() { }
         public void Dispose() { if (downloadHandler != null) downloadHandler.Dispose(); }
 
         private string BundleName()

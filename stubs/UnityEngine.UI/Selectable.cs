@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public virtual bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -28,23 +27,15 @@ namespace UnityEngine.UI
         private float _maxValue = 1f;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public bool wholeNumbers { get; set; }
         public float minValue { get { return _minValue; } set { _minValue = value; Set(_value); } }
         public float maxValue { get { return _maxValue; } set { _maxValue = value; Set(_value); } }
 
-        /// <summary>Clamped to [minValue, maxValue] (rounded with wholeNumbers); a change calls onValueChanged.</summary>
+        /// <summary>Clamped to [minValue, maxValue]; a change calls onValueChanged.</summary>
         public float value { get { return _value; } set { Set(value); } }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(_minValue, _maxValue) ? 0f : Mathf.InverseLerp(_minValue, _maxValue, _value); }
-            set { Set(Mathf.Lerp(_minValue, _maxValue, value)); }
-        }
 
         private void Set(float input)
         {
             float v = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
-            if (wholeNumbers) v = Mathf.Round(v);
             if (_value == v) return;
             _value = v;
             onValueChanged.Invoke(v);

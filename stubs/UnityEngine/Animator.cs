@@ -52,7 +52,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(currentState, stateLength, NormalizedTime());
+            return new AnimatorStateInfo(stateLength, NormalizedTime());
         }
 
         private float NormalizedTime() { return _baseNormalizedTime + (Time.time - _baseTime) * _speed / stateLength; }
@@ -66,17 +66,13 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        private readonly string _name;
-
-        internal AnimatorStateInfo(string name, float length, float normalizedTime)
+        internal AnimatorStateInfo(float length, float normalizedTime)
         {
-            _name = name;
             this.length = length;
             this.normalizedTime = normalizedTime;
         }
 
         public float length { get; }
         public float normalizedTime { get; }
-        public bool IsName(string name) { return _name == name; }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
 {
     public sealed class AssetBundle : Object
     {
-        public const string Header = "StandInAssetBundle";
+        internal const string Header = "StandInAssetBundle";
 
         private sealed class Entry
         {

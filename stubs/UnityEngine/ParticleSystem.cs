@@ -7,7 +7,6 @@ namespace UnityEngine
         private bool _playing;
 
         public bool isPlaying { get { return _playing && gameObject != null && gameObject.activeInHierarchy; } }
-        public bool isStopped { get { return !_playing; } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) p._playing = true; }

@@ -4,8 +4,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public class SpriteRenderer : Renderer
