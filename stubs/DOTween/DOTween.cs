@@ -1,0 +1,204 @@
+// Stand-in for DOTween (DG.Tweening): no time passes in a tween. A tween reaches its end value and runs
+// its callbacks at once: a DO* tween when it is created, a sequence's steps as they are added, an
+// OnComplete callback when the tween is already complete (or when it completes). Pausing a tween and
+// playing it again runs it again, unless it was killed (or auto-killed on completion). Not Daniele
+// Giardini's code.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+
+    public enum Ease { Unset, Linear, InQuad, OutQuad }
+    public enum LoopType { Restart, Yoyo, Incremental }
+
+    public abstract class Tween
+    {
+        internal bool playing = true;
+        internal bool complete;
+        internal bool completeNotified;
+        internal bool killed;
+        internal bool autoKill = true;
+        internal Sequence owner;
+        internal TweenCallback onComplete;
+        internal int loops = 1;
+        internal LoopType loopType;
+        internal Ease ease;
+        internal float delay;
+
+        /// <summary>Runs what is left of the tween at once; then, once complete, its OnComplete (once).</summary>
+        internal abstract void RunToEnd();
+
+        /// <summary>Back to the beginning, nothing run.</summary>
+        internal virtual void ResetToStart()
+        {
+            complete = false;
+            completeNotified = false;
+        }
+
+        internal void Rewind()
+        {
+            ResetToStart();
+            RunToEnd();
+        }
+
+        /// <summary>A tween inside a sequence completes only while the sequence runs it.</summary>
+        internal void NotifyComplete()
+        {
+            if (!complete || completeNotified || owner != null && !owner.running) return;
+            completeNotified = true;
+            if (onComplete != null) onComplete();
+        }
+    }
+
+    /// <summary>A tween of one value, set to its end value when it runs.</summary>
+    public class Tweener : Tween
+    {
+        private readonly System.Action _applyEnd;
+
+        internal Tweener(System.Action applyEnd)
+        {
+            _applyEnd = applyEnd;
+            RunToEnd();
+        }
+
+        internal override void RunToEnd()
+        {
+            if (killed || !playing && owner == null) return;
+            if (!complete) _applyEnd();
+            complete = true;
+            NotifyComplete();
+        }
+    }
+
+    /// <summary>Steps run in the order they were added (an interval takes no time).</summary>
+    public sealed class Sequence : Tween
+    {
+        private static readonly object Interval = new object();
+        private readonly List<object> _steps = new List<object>();
+        private int _ran;
+        internal bool running;
+
+        internal Sequence() { }
+
+        internal void AddStep(object step)
+        {
+            if (killed) return;
+            if (step is Tween t) t.owner = this;
+            _steps.Add(step);
+            complete = false;
+            RunToEnd();
+        }
+
+        internal void AddInterval() { AddStep(Interval); }
+
+        internal override void RunToEnd()
+        {
+            if (killed || running || !playing && owner == null) return;
+            running = true;
+            try
+            {
+                while (_ran < _steps.Count)
+                {
+                    var step = _steps[_ran++];
+                    if (step is Tween t) t.RunToEnd();
+                    else if (step is TweenCallback callback) callback();
+                }
+            }
+            finally { running = false; }
+            complete = _steps.Count > 0;
+            NotifyComplete();
+        }
+
+        internal override void ResetToStart()
+        {
+            base.ResetToStart();
+            _ran = 0;
+            foreach (var step in _steps)
+                if (step is Tween t) t.ResetToStart();
+        }
+    }
+
+    public static class DOTween
+    {
+        public static Sequence Sequence() { return new Sequence(); }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
+        public static T SetAutoKill<T>(this T t) where T : Tween { return t.SetAutoKill(true); }
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
+
+        /// <summary>Runs the callback when the tween completes: at once if it is already complete.</summary>
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            t.completeNotified = false;
+            t.NotifyComplete();
+            return t;
+        }
+
+        public static Sequence Append(this Sequence s, Tween t) { s.AddStep(t); return s; }
+        public static Sequence Join(this Sequence s, Tween t) { s.AddStep(t); return s; }
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.AddStep(t); return s; }
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.AddStep(callback); return s; }
+        public static Sequence AppendInterval(this Sequence s, float interval) { s.AddInterval(); return s; }
+    }
+
+    public static class TweenExtensions
+    {
+        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
+
+        /// <summary>Plays a paused tween: what is left of it, or all of it again if it completed and
+        /// does not auto-kill.</summary>
+        public static T Play<T>(this T t) where T : Tween
+        {
+            if (t.killed || t.playing) return t;
+            t.playing = true;
+            if (!t.complete) t.RunToEnd();
+            else if (!t.autoKill) t.Rewind();
+            return t;
+        }
+
+        /// <summary>Runs the tween again from its beginning, unless it was killed.</summary>
+        public static void Restart(this Tween t)
+        {
+            if (t.killed) return;
+            t.playing = true;
+            t.Rewind();
+        }
+
+        public static void Complete(this Tween t)
+        {
+            if (t.killed) return;
+            bool wasPlaying = t.playing;
+            t.playing = true;
+            t.RunToEnd();
+            t.playing = wasPlaying;
+        }
+
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (complete) t.Complete();
+            t.killed = true;
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return new Tweener(() =>
+            {
+                if (target == null) return;
+                var p = target.localPosition;
+                target.localPosition = new Vector3(snapping ? Mathf.Round(endValue) : endValue, p.y, p.z);
+            });
+        }
+    }
+}
