@@ -1,0 +1,6 @@
+using Zaltanix.Messaging;
+
+namespace Zaltanix.Kernel
+{
+    public class EventDemo : IMessageBusEvent { }
+}

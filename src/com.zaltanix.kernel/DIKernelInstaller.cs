@@ -1,0 +1,15 @@
+using zaltanix.json;
+using Zaltanix.Messaging;
+using Zenject;
+
+namespace Zaltanix.Kernel
+{
+    public class DIKernelInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<IJsonSystem>().To<JsonSystem>().AsSingle();
+            Container.BindAllInterfaces<MessageBus>().To<MessageBus>().AsSingle();
+        }
+    }
+}
