@@ -7,3 +7,4 @@ namespace zaltanix.coreserver.util { }
 namespace Zaltanix.Game { }
 namespace zaltanix.buildings { }
 namespace zaltanix.staticdata.third { }
+namespace zaltanix.corebase.List { }

@@ -1,3 +1,4 @@
+using zaltanix.coreserver.controllers;
 using zaltanix.json;
 using Zaltanix.Messaging;
 using Zenject;
@@ -10,6 +11,7 @@ namespace Zaltanix.Kernel
         {
             Container.Bind<IJsonSystem>().To<JsonSystem>().AsSingle();
             Container.BindAllInterfaces<MessageBus>().To<MessageBus>().AsSingle();
+            Container.Bind<ServerTimeController>().AsSingle();
         }
     }
 }
