@@ -1,4 +1,5 @@
 using zaltanix.corebase;
+using zaltanix.kernel;
 using Zenject;
 
 namespace Zaltanix.Game
@@ -13,6 +14,11 @@ namespace Zaltanix.Game
             Container.Bind<GameDynamicModel>(); //Generic
             Container.Bind<IGameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().AsSingle().NonLazy();
             Container.Bind<IGameDynamicModel>().To<GameDynamicModel>().FromResolve(); //Generic
+            Container.Bind<zaltanix.idlecats.GameStaticModel>().To<GameStaticModel>().FromResolve();
+            Container.Bind<zaltanix.idlecats.GameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().FromResolve();
+            Container.Bind<zaltanix.idlecats.GameDynamicModel>().To<GameDynamicModel>().FromResolve();
+            Container.Bind<GameSettings>().AsSingle();
+            Container.Bind<Kernel>().AsSingle();
         }
     }
 }

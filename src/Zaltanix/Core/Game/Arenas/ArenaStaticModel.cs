@@ -1,0 +1,4 @@
+namespace Zaltanix.Core.Game.Arenas
+{
+    public class ArenaStaticModel { }
+}

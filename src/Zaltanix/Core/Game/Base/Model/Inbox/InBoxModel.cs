@@ -1,0 +1,4 @@
+namespace Zaltanix.Core.Game.Base.Model.Inbox
+{
+    public class InBoxModel { }
+}

@@ -1,0 +1,4 @@
+namespace Zaltanix.Core.Game.Base.Model.IncrementalSales
+{
+    public class IncrementalSaleDynamicModel { }
+}

@@ -1,0 +1,4 @@
+namespace Zaltanix.Core.Game.Base.Model.Statistics
+{
+    public class StatisticsDynamicModel { }
+}

@@ -1,0 +1,15 @@
+namespace zaltanix.corebase
+{
+    public class ItemDynamicModel
+    {
+        public string id;
+        public string templateId;
+        public int level;
+    }
+
+    public class InventoryDynamicModel
+    {
+        public string id;
+        public string templateId;
+    }
+}

@@ -1,0 +1,4 @@
+namespace zaltanix.core.model
+{
+    public class PlayerDynamicModel { }
+}

@@ -1,0 +1,6 @@
+namespace zaltanix.core.model.character
+{
+    public class CharacterStaticModel { }
+
+    public class CharacterDynamicModel { }
+}
