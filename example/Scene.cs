@@ -11,6 +11,12 @@ namespace Example
     {
         public static readonly System.Reflection.Assembly Game = System.Reflection.Assembly.Load("IdleCats");
 
+        /// <summary>The bundle host the game names serves the game's bundle files from this machine.</summary>
+        static Scene()
+        {
+            UnityEngine.Networking.UnityWebRequest.localHosts["bundles.example"] = System.IO.Path.Combine(Application.dataPath, "Bundles", "Remote");
+        }
+
         /// <summary>The game's installers: every MonoInstaller of the game outside its tests.</summary>
         public static IEnumerable<Type> GameInstallers
         {

@@ -14,8 +14,6 @@ namespace IdleCats.Tests
         // Tests that cannot run yet because a later issue's part is missing (this list ends empty).
         private static readonly HashSet<string> Waiting = new HashSet<string>
         {
-            // Their installer DiExpirablePartialListTestInstaller imports UniRx (plugins).
-            "TestExpirablePartialListCreation", "TestExpirablePartialListAddition", "TestExpirablePartialListRemoval",
         };
 
         public static IEnumerable<object[]> Tests()
