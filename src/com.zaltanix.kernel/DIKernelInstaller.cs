@@ -1,5 +1,6 @@
 using zaltanix.coreserver.controllers;
 using zaltanix.json;
+using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Messaging;
 using Zenject;
 
@@ -12,6 +13,7 @@ namespace Zaltanix.Kernel
             Container.Bind<IJsonSystem>().To<JsonSystem>().AsSingle();
             Container.BindAllInterfaces<MessageBus>().To<MessageBus>().AsSingle();
             Container.Bind<ServerTimeController>().AsSingle();
+            Container.Bind<IAssetProvider>().To<AssetProvider>().AsSingle();
         }
     }
 }

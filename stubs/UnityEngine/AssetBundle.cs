@@ -7,10 +7,10 @@
 //
 // The first line is the header; each other line lists one asset by its path in the project
 // (e.g. assets/icons/redGoldIcon.prefab). LoadAsset<T>(name) accepts the path, the file name or the
-// file name without extension, in any case, and gives a placeholder as Resources.Load does; a
-// GameObject asset also carries the components its line names, with the members set (a member whose
-// type is an asset, such as a Sprite, gets a blank one with that name). GetAllAssetNames gives the
-// paths in lower case, as Unity does. Not Unity's code.
+// file name without extension, in any case, and gives a placeholder as Resources.Load does; only a
+// .prefab (or extensionless) asset is a GameObject, and it also carries the components its line names,
+// with the members set (a member whose type is an asset, such as a Sprite, gets a blank one with that
+// name). GetAllAssetNames gives the paths in lower case, as Unity does. Not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -159,6 +159,8 @@ namespace UnityEngine
             string stem = Path.GetFileNameWithoutExtension(entry.path);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
+                string extension = Path.GetExtension(entry.path);
+                if (extension != "" && !extension.Equals(".prefab", StringComparison.OrdinalIgnoreCase)) return null;
                 var prefab = Cloner.CreatePrefab(stem, Cloner.FindBehaviourType(stem));
                 foreach (var spec in entry.specs) Apply(prefab, spec);
                 if (type == typeof(GameObject)) return prefab;
