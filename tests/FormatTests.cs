@@ -69,6 +69,14 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void TextsJoinTheirWords()
+        {
+            Assert.Equal("tutorial-step-2", "TutorialStep 2".ToDashSeparated());
+            Assert.Equal("tutorial-step-2", "tutorial_step:2".ToDashSeparated());
+            Assert.Equal("a/b", new[] { "a", "b" }.ToReadableString("/"));
+        }
+
+        [Fact]
         public void ColorLibraryGivesTheEntryColourElseWhite()
         {
             ColorLibrary library = ScriptableObject.CreateInstance<ColorLibrary>();

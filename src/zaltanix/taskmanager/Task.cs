@@ -14,7 +14,7 @@ namespace zaltanix.taskmanager
             Run(null);
         }
 
-        public void Run(Action onComplete)
+        private void Run(Action onComplete)
         {
             _onComplete = onComplete;
             DoStart();
