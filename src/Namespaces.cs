@@ -7,3 +7,4 @@ namespace zaltanix.staticdata.third { }
 namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
+namespace zaltanix.corebase.List { }
