@@ -4,7 +4,7 @@ namespace zaltanix.corebase.user { }
 namespace zaltanix.coreserver.calls.user { }
 namespace zaltanix.coreserver.util { }
 namespace zaltanix.staticdata.third { }
+namespace zaltanix.corebase.List { }
 namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
-namespace zaltanix.corebase.List { }
