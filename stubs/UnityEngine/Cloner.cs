@@ -53,6 +53,13 @@ namespace UnityEngine
                    && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
+        /// <summary>Unity's serializer gives a new component an instance of each serialized [Serializable] class field.</summary>
+        internal static void CreateSerializedClasses(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+                if (f.GetValue(c) == null && IsSerializableClass(f.FieldType)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+        }
+
         //---------------------------------------
         // Instantiate
 

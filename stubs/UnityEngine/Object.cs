@@ -183,6 +183,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             if (c is Transform t) { c = t; }
+            if (!Cloner.creatingAsset) Cloner.CreateSerializedClasses(c);
             AttachComponent(c, true);
             return c;
         }

@@ -1,5 +1,4 @@
 using zaltanix.corebase;
-using zaltanix.kernel;
 using Zenject;
 
 namespace Zaltanix.Game
@@ -18,7 +17,7 @@ namespace Zaltanix.Game
             Container.Bind<zaltanix.idlecats.GameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().FromResolve();
             Container.Bind<zaltanix.idlecats.GameDynamicModel>().To<GameDynamicModel>().FromResolve();
             Container.Bind<GameSettings>().AsSingle();
-            Container.Bind<Kernel>().AsSingle();
+            Container.Bind<zaltanix.kernel.Kernel>().AsSingle();
         }
     }
 }
