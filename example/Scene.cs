@@ -25,7 +25,14 @@ namespace Example
 
         public static bool IsTestType(Type t) { return (t.Namespace ?? "").Contains("Test"); }
 
-        /// <summary>A fresh scene: its SceneContext installs the game's installers and the extra ones; build adds the scene's objects.</summary>
+        /// <summary>The game's server stand-in, started once on a free loopback port with the game's static data file.</summary>
+        public static string ServerUrl
+        {
+            get { return GameServer.Server.Start(System.IO.Path.Combine(Application.dataPath, "StreamingAssets", "static_data.json")); }
+        }
+
+        /// <summary>A fresh scene: its SceneContext installs the game's installers and the extra ones, its GameSettings point
+        /// at the server stand-in; build adds the scene's objects.</summary>
         public static SceneContext Build(IEnumerable<Type> extraInstallers, Action build)
         {
             Host.Reset();
@@ -37,6 +44,7 @@ namespace Example
                     context.AddInstaller((MonoInstaller)UnityEngine.Object.Instantiate(Resources.Load(type.Name, type)));
                 if (build != null) build();
             });
+            context.Container.Resolve<zaltanix.corebase.GameSettings>().SERVER_URL = ServerUrl;
             return context;
         }
     }

@@ -16,6 +16,12 @@ namespace IdleCats.Tests
         {
         };
 
+        // What a test's own run does at the stand-ins before it starts (a purchase the test makes is paid at the store).
+        private static readonly Dictionary<string, Action> Setup = new Dictionary<string, Action>
+        {
+            { "TestInAppCall", () => GameServer.Store.MarkPaid("test_inapp") },
+        };
+
         public static IEnumerable<object[]> Tests()
         {
             return Example.Scene.Game.GetTypes()
@@ -34,6 +40,7 @@ namespace IdleCats.Tests
 
             IntegrationTest.Reset();
             Example.Scene.Build(ownInstallers, () => new GameObject(name).AddComponent(type));
+            if (Setup.ContainsKey(name)) Setup[name]();
             Host.RunUntil(() => IntegrationTest.result != IntegrationTest.eResult.None, timeout != null ? timeout.timeout : 5f);
 
             Assert.True(IntegrationTest.result == IntegrationTest.eResult.Passed,

@@ -1,0 +1,21 @@
+namespace zaltanix.coreserver.calls.buildingservice
+{
+    /// <summary>A call on a building of the player at a time; the answer names the building.</summary>
+    public abstract class BuildingCall<T> : WebCall<T> where T : BuildingCall<T>
+    {
+        public string Id;
+        public int Time;
+        public string buildingId;
+    }
+
+    public class CallCreate : BuildingCall<CallCreate>
+    {
+        public string StaticId;
+    }
+
+    public class CallFinishLevelUp : BuildingCall<CallFinishLevelUp> { }
+    public class CallLevelUpInstantly : BuildingCall<CallLevelUpInstantly> { }
+    public class CallBoost : BuildingCall<CallBoost> { }
+    public class CallProduce : BuildingCall<CallProduce> { }
+    public class CallCollect : BuildingCall<CallCollect> { }
+}

@@ -1,0 +1,11 @@
+using Zenject;
+
+namespace zaltanix.coreserver.calls
+{
+    public class CallFactory
+    {
+        [Inject] private DiContainer _container;
+
+        public T Create<T>() where T : WebCall { return _container.Instantiate<T>(); }
+    }
+}

@@ -1,0 +1,27 @@
+namespace zaltanix.coreserver.calls.inventoryService
+{
+    public class CallMove : WebCall<CallMove>
+    {
+        public string SourceInventoryId;
+        public string TargetInventoryId;
+        public string SoruceSlotID;
+        public string TargetSlotID;
+        public int Time;
+    }
+
+    public class CallSwap : WebCall<CallSwap>
+    {
+        public string SourceInventoryId;
+        public string SoruceSlotID;
+        public string TargetSlotID;
+        public int Time;
+    }
+
+    public class CallRemove : WebCall<CallRemove>
+    {
+        public string SourceInventoryId;
+        public string ItemId;
+        public int Quantity;
+        public int Time;
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using Newtonsoft.Json;
+using zaltanix.corebase;
+using zaltanix.coreserver.engine;
+using Zenject;
+
+namespace zaltanix.coreserver.calls
+{
+    /// <summary>A call to the game's server: its public fields go as the request, the answer's data fills them back.</summary>
+    public abstract class WebCall
+    {
+        [JsonIgnore] public int errorCode;
+        [JsonIgnore, Inject(Id = "localplayer")] public IGameDynamicModel dynamicData;
+        [Inject] protected IWebCallEngine _webCallEngine;
+
+        internal abstract void Finish();
+    }
+
+    public abstract class WebCall<T> : WebCall where T : WebCall<T>
+    {
+        private Action<T> _onSuccess;
+        private Action<T> _onError;
+
+        public void Call(Action<T> onSuccess, Action<T> onError)
+        {
+            _onSuccess = onSuccess;
+            _onError = onError;
+            errorCode = ErrorCodes.None;
+            _webCallEngine.Send(this);
+        }
+
+        internal override void Finish()
+        {
+            if (errorCode == ErrorCodes.None) OnSucceeded();
+            var callback = errorCode == ErrorCodes.None ? _onSuccess : _onError;
+            if (callback != null) callback((T)this);
+        }
+
+        /// <summary>Runs once the answer is applied, before the success callback.</summary>
+        protected virtual void OnSucceeded() { }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.controllers;
+using zaltanix.json;
+using Zaltanix.Messaging;
+using Zenject;
+
+namespace zaltanix.coreserver.engine
+{
+    /// <summary>Posts each call as JSON over HTTP to the server URL of GameSettings; answers are handled each frame.</summary>
+    public class WebCallEngine : IWebCallEngine, ITickable
+    {
+        public const int MaxTries = 3;
+        private const int RealTimeLimitMs = 10000;
+        private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromMilliseconds(RealTimeLimitMs) };
+
+        private class Request
+        {
+            public string path, body;
+            public Action<string> onReply;
+            public Action onFail;
+            public int tries;
+            public Task<string> task;
+        }
+
+        private readonly List<Request> _requests = new List<Request>();
+        private string _session;
+
+        [Inject] private GameSettings _settings;
+        [Inject] private IJsonSystem _jsonSystem;
+        [Inject] private IMessageBus _messageBus;
+        [Inject] private UserController _userController;
+        [Inject] private ServerTimeController _serverTimeController;
+        [Inject] private IGameStaticModel _gameData;
+        [Inject(Id = "localplayer")] private IGameDynamicModel _dynamicData;
+
+        //---------------------------------------
+        // Public Methods
+
+        public void Post(string path, string body, Action<string> onReply, Action onFail)
+        {
+            var request = new Request { path = path, body = body, onReply = onReply, onFail = onFail };
+            _requests.Add(request);
+            Start(request);
+        }
+
+        public void Send(WebCall call)
+        {
+            var body = JObject.Parse(_jsonSystem.SerializeObject(call));
+            body["session"] = _session;
+            Post(call.GetType().Name, body.ToString(), reply => Apply(call, JObject.Parse(reply)), () => Finish(call, ErrorCodes.ConnectionError));
+        }
+
+        /// <summary>Calls back the answered requests; while some are pending the frame waits for them, up to a real-time limit.</summary>
+        public void Tick()
+        {
+            if (_requests.Count == 0) return;
+            Task.WaitAny(_requests.Select(r => (Task)r.task).ToArray(), RealTimeLimitMs);
+            foreach (var request in _requests.Where(r => r.task.IsCompleted).ToList())
+            {
+                bool answered = request.task.Status == TaskStatus.RanToCompletion;
+                if (!answered && request.tries < MaxTries)
+                {
+                    Start(request);
+                    continue;
+                }
+                _requests.Remove(request);
+                if (answered) request.onReply(request.task.Result);
+                else request.onFail();
+            }
+        }
+
+        //---------------------------------------
+        // Private Methods
+
+        private void Start(Request request)
+        {
+            request.tries++;
+            string url = _settings.SERVER_URL.TrimEnd('/') + "/" + request.path;
+            request.task = Task.Run(async () =>
+            {
+                var reply = await _http.PostAsync(url, new StringContent(request.body, Encoding.UTF8, "application/json"));
+                return await reply.EnsureSuccessStatusCode().Content.ReadAsStringAsync();
+            });
+        }
+
+        private void Apply(WebCall call, JObject answer)
+        {
+            int error = (int)answer["errorCode"];
+            _serverTimeController.ServerReferenceTime = (int)answer["serverTime"];
+            if (error == ErrorCodes.None)
+            {
+                var data = (JObject)answer["data"];
+                if (data["session"] != null) _session = (string)data["session"];
+                _jsonSystem.PopulateObject(data.ToString(), call);
+                if (answer["user"] != null) _userController.Apply(answer["user"].ToString());
+                if (answer["gameData"] != null) _gameData.SetSections(answer["gameData"].ToString());
+                _jsonSystem.PopulateObject(answer["dynamicData"].ToString(), _dynamicData);
+            }
+            Finish(call, error);
+        }
+
+        private void Finish(WebCall call, int error)
+        {
+            call.errorCode = error;
+            if (error != ErrorCodes.None) _messageBus.Notify(new SyncErrorEvent { call = call.GetType().Name, errorCode = error });
+            call.Finish();
+        }
+    }
+}

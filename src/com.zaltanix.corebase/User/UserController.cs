@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+using UniRx;
+using zaltanix.json;
+using Zenject;
+
+namespace zaltanix.corebase.user
+{
+    /// <summary>Reads and changes the local player's resources, tells the subscribers of a resource its new amounts.</summary>
+    public class UserController
+    {
+        [Inject(Id = "localUserView")] public UserView View { get; private set; }
+        [Inject] private IJsonSystem _jsonSystem;
+
+        private readonly List<IDisposable> _subscriptions = new List<IDisposable>();
+
+        //---------------------------------------
+        // Public Methods
+
+        public string GetNick() { return View.Model.nick; }
+
+        public int GetResourceAmount(string resource) { return Resource(resource).Value; }
+
+        public void AddResourceAmount(string resource, int amount) { Resource(resource).Value += amount; }
+
+        /// <summary>Calls back with the amount of the resource now and each time it changes.</summary>
+        public IDisposable SubscribeLocal(string resource, Action<int> onChange)
+        {
+            var subscription = Resource(resource).Subscribe(onChange);
+            _subscriptions.Add(subscription);
+            return subscription;
+        }
+
+        public void UnSubscribeLocal(IDisposable subscription)
+        {
+            subscription.Dispose();
+            _subscriptions.Remove(subscription);
+        }
+
+        public void UnSubscribeLocalAll()
+        {
+            foreach (var subscription in _subscriptions) subscription.Dispose();
+            _subscriptions.Clear();
+        }
+
+        /// <summary>Applies the player's part of a server answer.</summary>
+        public void Apply(string json)
+        {
+            _jsonSystem.PopulateObject(json, View.Model);
+            foreach (var resource in (JObject.Parse(json)["resources"] as JObject ?? new JObject()).Properties())
+                Resource(resource.Name).Value = (int)resource.Value;
+        }
+
+        //---------------------------------------
+        // Private Methods
+
+        private ReactiveProperty<int> Resource(string resource)
+        {
+            ReactiveProperty<int> amount;
+            if (!View.Model.resources.TryGetValue(resource, out amount)) View.Model.resources[resource] = amount = new ReactiveProperty<int>();
+            return amount;
+        }
+    }
+}

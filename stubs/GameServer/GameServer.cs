@@ -1,0 +1,240 @@
+// Stand-in for the game's server, which is not rebuilt here: an HttpListener on a loopback port, players in
+// memory, each call the client posts applied to the player's state as its name says, amounts from the game's
+// static data file; the login answer carries that file by section, only the sections whose CRC differs.
+// Also answers the geo-IP look-up. Not the server's code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class Player
+    {
+        public string id_user, device, session, nick, token, language;
+        public DateTime lastLogin;
+        public bool firstSessionOfDay;
+        public readonly Dictionary<string, int> resources = new Dictionary<string, int>();
+        public readonly JObject dynamicData = new JObject();
+        public readonly HashSet<string> tids = new HashSet<string>();
+    }
+
+    public static class Server
+    {
+        // Error codes of the protocol (the client's ErrorCodes hold the same numbers).
+        public const int None = 0, WrongSession = 2, UnknownCall = 3, NotFound = 4, NotEnoughResources = 5, NotPaid = 6, LinkDoesNotExist = 7, BadRequest = 8;
+
+        public static string Url { get; private set; }
+        public static string Country = "ES";
+        public static JObject StaticData { get; private set; }
+        public static readonly List<Player> Players = new List<Player>();
+
+        private delegate int Handler(Player player, JObject request, JObject answer);
+        private static readonly Dictionary<string, Handler> _calls = new Dictionary<string, Handler>();
+        private static readonly HashSet<string> _open = new HashSet<string> { "CallEcho", "CallUserRegister", "CallUserLogin" };
+        private static Dictionary<string, string> _crcs;
+        private static HttpListener _listener;
+        private static readonly Random _random = new Random();
+        private static readonly Dictionary<string, string> _links = new Dictionary<string, string>();
+
+        /// <summary>Starts the server once, on a free loopback port, with the static data file at the path; returns its URL.</summary>
+        public static string Start(string staticDataPath)
+        {
+            lock (Players)
+            {
+                StaticData = JObject.Parse(File.ReadAllText(staticDataPath));
+                _crcs = StaticData.Properties().ToDictionary(p => p.Name, p => Crc(p.Value));
+                if (_listener != null) return Url;
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                Url = "http://127.0.0.1:" + port + "/";
+                _listener = new HttpListener();
+                _listener.Prefixes.Add(Url);
+                _listener.Start();
+                _listener.BeginGetContext(OnContext, null);
+                return Url;
+            }
+        }
+
+        private static string Crc(JToken section)
+        {
+            using (var md5 = MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(section.ToString(Formatting.None))), 0, 4).Replace("-", "").ToLower();
+        }
+
+        private static void OnContext(IAsyncResult result)
+        {
+            var context = _listener.EndGetContext(result);
+            _listener.BeginGetContext(OnContext, null);
+            string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+            string name = context.Request.Url.AbsolutePath.Trim('/');
+            string reply;
+            lock (Players) reply = Answer(name, body).ToString(Formatting.None);
+            var bytes = Encoding.UTF8.GetBytes(reply);
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        private static JObject Answer(string name, string body)
+        {
+            if (name == "geoip")
+                return new JObject { ["geoplugin_countryCode"] = Country, ["geoplugin_countryName"] = Country == "ND" ? "" : new System.Globalization.RegionInfo(Country).EnglishName };
+            var request = string.IsNullOrEmpty(body) ? new JObject() : JObject.Parse(body);
+            var answer = new JObject { ["data"] = new JObject(), ["dynamicData"] = new JObject() };
+            Handler handler;
+            Player player = Players.FirstOrDefault(p => p.session != null && p.session == (string)request["session"]);
+            int error = UnknownCall;
+            try
+            {
+                if (_calls.TryGetValue(name, out handler))
+                    error = player == null && !_open.Contains(name) ? WrongSession : handler(player, request, answer);
+            }
+            catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is ArgumentException || e is FormatException)
+            {
+                error = BadRequest;
+            }
+            player = player ?? Players.FirstOrDefault(p => p.session != null && p.session == (string)answer["data"]["session"]);
+            answer["errorCode"] = error;
+            answer["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            if (player != null)
+                answer["user"] = new JObject { ["id_user"] = player.id_user, ["nick"] = player.nick, ["isfirstSessionOfDay"] = player.firstSessionOfDay, ["resources"] = JObject.FromObject(player.resources) };
+            return answer;
+        }
+
+        //---------------------------------------
+        // Helpers for the calls
+
+        /// <summary>The entry of a section of the static data file, or null.</summary>
+        public static JObject Static(string section, string id)
+        {
+            return id == null ? null : StaticData[section]?[id] as JObject;
+        }
+
+        private static int Amount(Player player, string resource)
+        {
+            int amount;
+            return player.resources.TryGetValue(resource, out amount) ? amount : 0;
+        }
+
+        /// <summary>Adds (or takes, when negative) the amounts; takes nothing and fails when one is short.</summary>
+        private static int Change(Player player, params (string resource, int amount)[] changes)
+        {
+            if (changes.Any(c => c.resource != null && Amount(player, c.resource) + c.amount < 0)) return NotEnoughResources;
+            foreach (var c in changes.Where(c => c.resource != null)) player.resources[c.resource] = Amount(player, c.resource) + c.amount;
+            return None;
+        }
+
+        /// <summary>Sets an entry of the player's dynamic data and puts it in the answer.</summary>
+        private static void SetDynamic(Player player, JObject answer, string section, string id, JObject value)
+        {
+            foreach (var target in new[] { player.dynamicData, (JObject)answer["dynamicData"] })
+            {
+                if (target[section] == null) target[section] = new JObject();
+                target[section][id] = value.DeepClone();
+            }
+        }
+
+        private static void LogIn(Player player, JObject request, JObject answer)
+        {
+            player.session = Guid.NewGuid().ToString("N");
+            answer["data"]["session"] = player.session;
+            answer["data"]["id_user"] = player.id_user;
+            player.firstSessionOfDay = player.lastLogin.Date != DateTime.UtcNow.Date;
+            player.lastLogin = DateTime.UtcNow;
+            answer["dynamicData"] = player.dynamicData.DeepClone();
+            var known = request["crcs"] as JObject ?? new JObject();
+            answer["gameData"] = new JObject(StaticData.Properties().Where(p => (string)known[p.Name] != _crcs[p.Name])
+                .Select(p => new JProperty(p.Name, new JObject { ["crc"] = _crcs[p.Name], ["data"] = p.Value.DeepClone() })));
+        }
+
+        private static int Grant(Player player, string inApp, string tid, JObject answer)
+        {
+            var model = Static("inApps", inApp);
+            if (model == null) return NotFound;
+            if (tid == null) return NotPaid;
+            player.tids.Add(tid);
+            answer["data"]["tid"] = tid;
+            return Change(player, ((string)model["resource1"], (int)model["amount1"]), ((string)model["resource2"], (int?)model["amount2"] ?? 0));
+        }
+
+        //---------------------------------------
+        // The calls
+
+        static Server()
+        {
+            _calls["CallEcho"] = (p, q, a) => { a["data"]["voice"] = q["voice"]; return None; };
+            _calls["CallUserRegister"] = (p, q, a) =>
+            {
+                p = new Player { device = (string)q["device"], id_user = (Players.Count + 1000).ToString() };
+                p.nick = "guest" + p.id_user;
+                foreach (var r in ((JObject)StaticData["resources"]).Properties()) p.resources[r.Name] = (int?)r.Value["initial"] ?? 0;
+                Players.Add(p);
+                LogIn(p, q, a);
+                return None;
+            };
+            _calls["CallUserLogin"] = (p, q, a) =>
+            {
+                p = Players.FirstOrDefault(x => x.id_user == (string)q["id_user"]);
+                if (p == null) return NotFound;
+                LogIn(p, q, a);
+                return None;
+            };
+            _calls["CallUpdateNick"] = (p, q, a) => { p.nick = (string)q["nick"]; return None; };
+            _calls["CallUserUpdateToken"] = (p, q, a) => { p.token = (string)q["token"]; p.language = (string)q["language"]; return None; };
+            _calls["CallProgressSet"] = (p, q, a) =>
+            {
+                SetDynamic(p, a, "progress", (string)q["chapter"], new JObject { ["id"] = q["chapter"], ["templateId"] = q["chapter"], ["currentLevel"] = q["currentLevel"] });
+                return None;
+            };
+            _calls["CallInGame"] = (p, q, a) =>
+            {
+                var model = Static("inGames", (string)q["inGame"]);
+                return model == null ? NotFound : Change(p, ((string)model["price_resource"], -(int)model["price"]), ((string)model["resource"], (int)model["amount"]));
+            };
+            _calls["CallInApp"] = (p, q, a) => Grant(p, (string)q["inApp"], Store.TakePaid((string)q["inApp"]), a);
+            _calls["CallClaimInapp"] = _calls["CallInApp"];
+            _calls["CallTestTid"] = (p, q, a) => { a["data"]["v"] = p.tids.Contains((string)q["tid"]); return None; };
+            _calls["CallUserFillWarehouse"] = (p, q, a) =>
+            {
+                var model = Static("resources", (string)q["resource"]);
+                if (model == null) return NotFound;
+                int missing = Math.Max(0, (int)((int)model["capacity"] * (float)q["percentage"]) - Amount(p, (string)q["resource"]));
+                return Change(p, ("gems", -(int)Math.Ceiling(missing / (double)(int)model["units_per_gem"])), ((string)q["resource"], missing));
+            };
+            _calls["CallUserConvertResource"] = (p, q, a) =>
+            {
+                var model = Static("resources", (string)q["resource"]);
+                return model == null ? NotFound : Change(p, ("gems", -(int)Math.Ceiling((int)q["amount"] / (double)(int)model["units_per_gem"])), ((string)q["resource"], (int)q["amount"]));
+            };
+            _calls["CallCheckLink"] = (p, q, a) => _links.ContainsKey((string)q["id"]) ? None : LinkDoesNotExist;
+            _calls["CallUpdateLink"] = (p, q, a) => { _links[(string)q["id"]] = (string)q["idUser"]; return None; };
+            _calls["CallQuestsClaim"] = (p, q, a) =>
+            {
+                var model = Static("quests", (string)q["quest"]);
+                if (model == null) return NotFound;
+                return Change(p, model["reward_resource"].Zip(model["reward_amount"], (r, n) => ((string)r, (int)n)).ToArray());
+            };
+            _calls["CallSpinLaunch"] = (p, q, a) =>
+            {
+                var model = Static("gachaSpins", (string)q["spin"]);
+                if (model == null) return NotFound;
+                var prizes = (JArray)model["prizes"];
+                int roll = _random.Next(prizes.Sum(x => (int?)x["weight"] ?? 1)), i = 0;
+                while ((roll -= (int?)prizes[i]["weight"] ?? 1) >= 0) i++;
+                var prize = (JObject)prizes[i];
+                if (((string)prize["Type"] ?? "RESOURCE") == "RESOURCE") Change(p, ((string)prize["json"], (int)prize["amount"]));
+                a["data"]["prizes"] = new JArray(prize.DeepClone());
+                return None;
+            };
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using zaltanix;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.inapp;
+using zaltanix.coreserver.calls.user;
+using zaltanix.coreserver.engine;
+using Zaltanix.Messaging;
+using Zenject;
+
+namespace IdleCats.Tests
+{
+    [Collection("Scene")]
+    public class WebCallEngineTests
+    {
+        private static DiContainer Scene() { return Example.Scene.Build(new Type[0], null).Container; }
+
+        [Fact]
+        public void AnInAppNotPaidAtTheStoreIsRefusedWithItsCode()
+        {
+            var container = Scene();
+            SyncErrorEvent syncError = null;
+            container.Resolve<IMessageBus>().Subscribe<SyncErrorEvent>(e => syncError = (SyncErrorEvent)e);
+            var inApp = container.Resolve<CallInApp>();
+            inApp.inApp = "test_inapp";
+            bool refused = false;
+            container.Resolve<CallUserRegister>().Call(r => inApp.Call(c => { }, c => refused = true), r => { });
+            Host.RunUntil(() => refused, 5f);
+
+            Assert.Equal(ErrorCodes.InAppNotPaid, inApp.errorCode);
+            Assert.Equal(ErrorCodes.InAppNotPaid, syncError.errorCode);
+            Assert.Equal((int)GameServer.Server.Static("resources", "gems")["initial"], container.Resolve<UserController>().GetResourceAmount("gems"));
+        }
+
+        [Fact]
+        public void AnUnreachableServerEndsInOnErrorAfterTheTries()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int connections = 0;
+            new Thread(() => { while (true) { var client = listener.AcceptTcpClient(); Interlocked.Increment(ref connections); client.Close(); } }) { IsBackground = true }.Start();
+            var container = Scene();
+            container.Resolve<GameSettings>().SERVER_URL = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            var echo = container.Resolve<CallEcho>();
+            bool failed = false;
+            echo.Call(c => { }, c => failed = true);
+            Host.RunUntil(() => failed, 5f);
+
+            Assert.Equal(ErrorCodes.ConnectionError, echo.errorCode);
+            Assert.Equal(WebCallEngine.MaxTries, connections);
+        }
+    }
+}
