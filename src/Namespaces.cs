@@ -8,3 +8,4 @@ namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
+namespace zaltanix.idlecats.domain { }

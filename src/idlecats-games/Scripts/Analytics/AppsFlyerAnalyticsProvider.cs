@@ -8,6 +8,7 @@ using zaltanix.resources;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace zaltanix.idlecats.Analytics
 {
