@@ -9,7 +9,7 @@ namespace zaltanix.idlecats.Analytics
 {
     public sealed class GameAnalyticsProvider : IAnalyticsProvider
     {
-        private static readonly Regex _regex = new Regex("[a-zA-Z]");
+        private static readonly Regex _regex = new Regex("^[a-zA-Z]+$");
         private static readonly Regex _cleanRegex = new Regex("[^a-zA-Z]");
 
         [Inject]
