@@ -1,0 +1,13 @@
+using Zenject;
+
+namespace zaltanix.ui
+{
+    public class DIMenuInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<MenuController>().AsSingle();
+            Container.Bind<MenuProvider>().AsSingle();
+        }
+    }
+}
