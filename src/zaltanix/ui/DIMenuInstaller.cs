@@ -8,6 +8,7 @@ namespace zaltanix.ui
         {
             Container.Bind<MenuController>().AsSingle();
             Container.Bind<MenuProvider>().AsSingle();
+            Container.BindAllInterfacesAndSelf<NativeBackButtonController>().AsSingle().NonLazy();
         }
     }
 }

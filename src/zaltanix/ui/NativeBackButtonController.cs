@@ -1,0 +1,31 @@
+using UnityEngine;
+using Zaltanix.Messaging;
+using Zenject;
+using zaltanix.ui.events;
+
+namespace zaltanix.ui
+{
+    /// <summary>Sends the device's back button to the menu on top, and asks for the quit dialog.</summary>
+    public class NativeBackButtonController : ITickable
+    {
+        private static IMessageBus _messageBus;
+        private readonly MenuController _menuController;
+
+        public NativeBackButtonController(MenuController menuController, IMessageBus messageBus)
+        {
+            _menuController = menuController;
+            _messageBus = messageBus;
+        }
+
+        public void Tick()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape) && _menuController.topMenu != null)
+                _menuController.topMenu.OnNativeBackButtonClick();
+        }
+
+        public static void ShowQuitAlert()
+        {
+            _messageBus.Notify<EventShowQuitDialog>(new EventShowQuitDialog());
+        }
+    }
+}
