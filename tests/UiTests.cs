@@ -52,6 +52,35 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void TutorialArrowPointsAtItsTarget()
+        {
+            var arrow = _menuProvider.GetMenuNow<UITutorialArrowWidget>("UITutorialArrowWidget");
+            var target = new GameObject("Target");
+            target.transform.position = new Vector3(30, 40, 0);
+
+            arrow.ShowArrow(target.transform, 180);
+            Assert.True(arrow.isVisible && arrow.gameObject.activeSelf);
+            Assert.Equal(new Vector3(30, 40, 0), arrow.arrowOutTransform.localPosition);
+            Assert.Equal(Quaternion.Euler(0, 0, 180), arrow.arrowOutTransform.localRotation);
+
+            arrow.ShowArrow(new Vector3(5, 6, 0), 90);
+            Assert.Equal(new Vector3(5, 6, 0), arrow.arrowOutTransform.localPosition);
+            Assert.Equal(Quaternion.Euler(0, 0, 90), arrow.arrowOutTransform.localRotation);
+        }
+
+        [Fact]
+        public void NotificationEventShowsTheNotification()
+        {
+            var controller = new GameObject("Notifications").AddComponent<zaltanix.game.ui.UINotificationController>();
+            controller.OnGameEvent("Other");
+            controller.OnGameEvent("Notification");
+
+            var notification = Assert.Single(DoozyUI.UIManager.notifications);
+            Assert.Equal("Notification", notification.notificationName);
+            Assert.Equal(5f, notification.lifetime);
+        }
+
+        [Fact]
         public void BlurEffectBlursAtReducedSizeAndReleasesItsTextures()
         {
             var blur = new GameObject("Camera").AddComponent<Zaltanix.Core.ImageEffects.BlurEffect>();
