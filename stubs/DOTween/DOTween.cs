@@ -200,5 +200,15 @@ namespace DG.Tweening
                 target.localPosition = new Vector3(snapping ? Mathf.Round(endValue) : endValue, p.y, p.z);
             });
         }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return new Tweener(() => { if (target != null) target.localScale = new Vector3(endValue, endValue, endValue); });
+        }
+
+        public static Tweener DOColor(this UnityEngine.UI.Graphic target, Color endValue, float duration)
+        {
+            return new Tweener(() => { if (target != null) target.color = endValue; });
+        }
     }
 }

@@ -1,0 +1,50 @@
+using DG.Tweening;
+using UnityEngine.Events;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>A button of a row (plants, tabs) known by its index: its click calls back with itself.</summary>
+    public class RadioButton : BasicButton
+    {
+        private UnityAction<RadioButton> _callback;
+        private Sequence _selectedTween;
+        private Sequence _deselectedTween;
+
+        public int index { get; private set; }
+
+        public void SetIndex(int newIndex)
+        {
+            index = newIndex;
+        }
+
+        public void SetRadioButtonCallback(UnityAction<RadioButton> callback)
+        {
+            _callback = callback;
+        }
+
+        public void SetSelectedTween(Sequence tween)
+        {
+            _selectedTween = tween;
+        }
+
+        public void SetDeselectedTween(Sequence tween)
+        {
+            _deselectedTween = tween;
+        }
+
+        public void Select()
+        {
+            if (_selectedTween != null) _selectedTween.Restart();
+        }
+
+        public void Deselect()
+        {
+            if (_deselectedTween != null) _deselectedTween.Restart();
+        }
+
+        public void OnButtonClick()
+        {
+            if (_callback != null) _callback(this);
+        }
+    }
+}
