@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,8 @@ namespace IdleCats.Tests
     {
         private readonly DiContainer _container;
         private readonly MenuProvider _menuProvider;
+        private int _quitDialogs;
+        private string _clicked;
 
         public UiTests()
         {
@@ -23,6 +26,7 @@ namespace IdleCats.Tests
             Host.Frame();
             _container = UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
             _menuProvider = _container.Resolve<MenuProvider>();
+            _container.Resolve<IMessageBus>().Subscribe<EventShowQuitDialog>(e => _quitDialogs++);
         }
 
         private static void PressBack()
@@ -34,8 +38,6 @@ namespace IdleCats.Tests
         [Fact]
         public void NativeBackGoesBackToMenuOrAsksToQuit()
         {
-            int quitDialogs = 0;
-            _container.Resolve<IMessageBus>().Subscribe<EventShowQuitDialog>(e => quitDialogs++);
             var shop = _menuProvider.GetMenuNow<IdleCatsBasicMenu>("ShopMenu");
             shop.backToMenu = "MapMenu";
             _container.Resolve<MenuController>().ShowMainMenu(shop, true);
@@ -44,11 +46,88 @@ namespace IdleCats.Tests
             var map = _menuProvider.GetMenuNow<IdleCatsBasicMenu>("MapMenu");
             Assert.True(map.isVisible && map.gameObject.activeSelf);
             Assert.False(shop.gameObject.activeSelf);
-            Assert.Equal(0, quitDialogs);
+            Assert.Equal(0, _quitDialogs);
 
             PressBack();
             Assert.True(map.isVisible);
-            Assert.Equal(1, quitDialogs);
+            Assert.Equal(1, _quitDialogs);
+        }
+
+        private ConfirmationPopup OpenConfirmation()
+        {
+            var popup = _menuProvider.GetMenuNow<ConfirmationPopup>("ConfirmationPopup");
+            popup.SetAcceptButtonCallback(() => _clicked = "accept");
+            popup.SetCancelButtonCallback(() => _clicked = "cancel");
+            popup.Show();
+            return popup;
+        }
+
+        [Fact]
+        public void ConfirmationPopupRunsTheClickedCallbackAndHides()
+        {
+            var popup = OpenConfirmation();
+            popup.SetDescriptionText("Quit?");
+            popup.SetAcceptButtonText("Yes");
+            popup.SetCancelButtonText("No");
+            Assert.Equal("Quit?", popup.descriptionLabel.text);
+            Assert.Equal("Yes", popup.acceptButton.label.text);
+            Assert.Equal("No", popup.cancelButton.label.text);
+
+            popup.OnAcceptButtonClick();
+            Assert.Equal("accept", _clicked);
+            Host.Frames(10);
+            Assert.False(popup.gameObject.activeSelf);
+
+            OpenConfirmation().OnPopupBackgroundClick();
+            Assert.Equal("cancel", _clicked);
+        }
+
+        [Fact]
+        public void NativeBackOnConfirmationPopupCancelsUnlessAcceptIsSet()
+        {
+            OpenConfirmation();
+            PressBack();
+            Assert.Equal("cancel", _clicked);
+
+            OpenConfirmation().SetAcceptAsNativeBackButton();
+            PressBack();
+            Assert.Equal("accept", _clicked);
+        }
+
+        [Fact]
+        public void LabelPopupAcceptsOnItsButtonOrNativeBackNotOnItsBackground()
+        {
+            var popup = _menuProvider.GetMenuNow<LabelPopup>("LabelPopup");
+            popup.SetTitleText("Title");
+            popup.SetDescriptionText("Text");
+            popup.SetAcceptButtonCallback(() => _clicked = "accept");
+            popup.Show();
+            Assert.Equal("Title", popup.title.text);
+            Assert.Equal("Text", popup.descriptionLabel.text);
+
+            popup.OnPopupBackgroundClick();
+            Assert.True(popup.isVisible);
+            PressBack();
+            Assert.Equal("accept", _clicked);
+            Assert.False(popup.gameObject.activeSelf);
+            Assert.Equal(new[] { "ui_menu_open", "ui_menu_close" }, AudioSource.played.Select(c => c.name));
+        }
+
+        [Fact]
+        public void LoginFailPopupAcceptsAndAsksToQuitOnNativeBack()
+        {
+            var popup = _menuProvider.GetMenuNow<LoginFailPopup>("LoginFailPopup");
+            popup.SetDescriptionText("No connection");
+            popup.SetAcceptButtonCallback(() => _clicked = "accept");
+            popup.Show();
+            Assert.Equal("No connection", popup.descriptionLabel.text);
+
+            popup.OnNativeBackButtonClick();
+            Assert.Equal(1, _quitDialogs);
+            Assert.True(popup.isVisible);
+            popup.OnAcceptButtonClick();
+            Assert.Equal("accept", _clicked);
+            Assert.False(popup.isVisible);
         }
 
         [Fact]

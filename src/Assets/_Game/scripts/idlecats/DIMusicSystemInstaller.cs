@@ -1,0 +1,12 @@
+using Zenject;
+
+namespace zaltanix.idlecats
+{
+    public class DIMusicSystemInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<MusicSystem>().AsSingle();
+        }
+    }
+}
