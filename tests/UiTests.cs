@@ -131,6 +131,19 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void RadioButtonClickCallsBackWithItsIndex()
+        {
+            var button = UnityEngine.Object.Instantiate(Resources.Load<RadioButton>("RadioButton"));
+            RadioButton clicked = null;
+            button.SetIndex(2);
+            button.SetRadioButtonCallback(b => clicked = b);
+
+            button.onClick.Invoke();
+            Assert.Same(button, clicked);
+            Assert.Equal(2, clicked.index);
+        }
+
+        [Fact]
         public void TutorialArrowPointsAtItsTarget()
         {
             var arrow = _menuProvider.GetMenuNow<UITutorialArrowWidget>("UITutorialArrowWidget");

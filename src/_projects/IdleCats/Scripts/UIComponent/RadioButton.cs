@@ -12,6 +12,11 @@ namespace zaltanix.idlecats
 
         public int index { get; private set; }
 
+        private void Awake()
+        {
+            onClick.AddListener(OnButtonClick);
+        }
+
         public void SetIndex(int newIndex)
         {
             index = newIndex;
@@ -42,7 +47,7 @@ namespace zaltanix.idlecats
             if (_deselectedTween != null) _deselectedTween.Restart();
         }
 
-        public void OnButtonClick()
+        private void OnButtonClick()
         {
             if (_callback != null) _callback(this);
         }
