@@ -8,3 +8,4 @@ namespace zaltanix.corebase.List { }
 namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
+namespace Zaltanix.Core.Game.Systems { }
