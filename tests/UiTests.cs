@@ -131,6 +131,19 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void ForceUpdatePopupOpensTheStoreAndAsksToQuitOnNativeBack()
+        {
+            var popup = _menuProvider.GetMenuNow<ForceUpdatePopup>("ForceUpdatePopup");
+            popup.Show();
+
+            popup.OnAcceptButtonClick();
+            Assert.Equal(_container.Resolve<zaltanix.corebase.GameSettings>().URL_GOOGLE_PLAY, Application.openedUrls.Last());
+            Assert.True(popup.isVisible);
+            popup.OnNativeBackButtonClick();
+            Assert.Equal(1, _quitDialogs);
+        }
+
+        [Fact]
         public void RadioButtonClickCallsBackWithItsIndex()
         {
             var button = UnityEngine.Object.Instantiate(Resources.Load<RadioButton>("RadioButton"));
