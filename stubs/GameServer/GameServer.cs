@@ -86,19 +86,19 @@ namespace GameServer
 
         private static JObject Answer(string name, string body)
         {
-            if (name == "geoip")
-                return new JObject { ["geoplugin_countryCode"] = Country, ["geoplugin_countryName"] = Country == "ND" ? "" : new System.Globalization.RegionInfo(Country).EnglishName };
-            var request = string.IsNullOrEmpty(body) ? new JObject() : JObject.Parse(body);
+            if (name == "geoip") return new JObject { ["geoplugin_countryCode"] = Country };
             var answer = new JObject { ["data"] = new JObject(), ["dynamicData"] = new JObject() };
-            Handler handler;
-            Player player = Players.FirstOrDefault(p => p.session != null && p.session == (string)request["session"]);
+            Player player = null;
             int error = UnknownCall;
             try
             {
+                var request = JObject.Parse(body);
+                player = Players.FirstOrDefault(p => p.session != null && p.session == (string)request["session"]);
+                Handler handler;
                 if (_calls.TryGetValue(name, out handler))
                     error = player == null && !_open.Contains(name) ? WrongSession : handler(player, request, answer);
             }
-            catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is ArgumentException || e is FormatException)
+            catch (Exception)
             {
                 error = BadRequest;
             }
