@@ -1,7 +1,4 @@
 // Namespaces that the scripts import and no line of them needs.
-namespace zaltanix.coreserver.engine { }
-namespace zaltanix.corebase.user { }
-namespace zaltanix.coreserver.calls.user { }
 namespace zaltanix.coreserver.util { }
 namespace zaltanix.staticdata.third { }
 namespace zaltanix.corebase.List { }
@@ -9,3 +6,6 @@ namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
 namespace Zaltanix.Core.Game.Systems { }
+namespace zaltanix.corebase.inapp { }
+namespace Local { }
+namespace zaltanix.game.scenes { }
