@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>Moves the map's camera by dragging while enabled; menus over the map disable it.</summary>
+    public class CameraMovementController : MonoBehaviour
+    {
+        public CameraZoom cameraZoom;
+
+        public bool isMoveEnabled { get; private set; }
+
+        public void OnEnable()
+        {
+            isMoveEnabled = true;
+        }
+
+        public void OnDisable()
+        {
+            isMoveEnabled = false;
+        }
+    }
+
+    public class CameraZoom : MonoBehaviour
+    {
+        public bool isZoomEnabled { get; private set; }
+
+        public void EnableZoom()
+        {
+            isZoomEnabled = true;
+        }
+
+        public void DisableZoom()
+        {
+            isZoomEnabled = false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace zaltanix.idlecats
+{
+    public class VehicleController : MonoBehaviour
+    {
+        public Animator animator;
+    }
+}
