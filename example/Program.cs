@@ -7,7 +7,7 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            Scene.Build(new Type[0], null);
+            Scene.Main();
             string line;
             while ((line = Console.ReadLine()) != null)
             {

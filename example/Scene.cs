@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using zaltanix.idlecats;
 using Zenject;
 
 namespace Example
@@ -30,14 +32,24 @@ namespace Example
         {
             Host.Reset();
             SceneContext context = null;
-            Host.LoadScene(() =>
-            {
-                context = new GameObject("SceneContext").AddComponent<SceneContext>();
-                foreach (var type in GameInstallers.Concat(extraInstallers))
-                    context.AddInstaller((MonoInstaller)UnityEngine.Object.Instantiate(Resources.Load(type.Name, type)));
-                if (build != null) build();
-            });
+            Host.LoadScene(() => context = Load(extraInstallers, build));
             return context;
+        }
+
+        private static SceneContext Load(IEnumerable<Type> extraInstallers, Action build)
+        {
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            foreach (var type in GameInstallers.Concat(extraInstallers))
+                context.AddInstaller((MonoInstaller)UnityEngine.Object.Instantiate(Resources.Load(type.Name, type)));
+            if (build != null) build();
+            return context;
+        }
+
+        /// <summary>The game's main scene, as RestartManager loads it again.</summary>
+        public static SceneContext Main()
+        {
+            SceneManager.scenes[RestartManager.MAIN_SCENE] = () => Load(new Type[0], MainScene.Build);
+            return Build(new Type[0], MainScene.Build);
         }
     }
 }

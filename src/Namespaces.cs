@@ -8,3 +8,5 @@ namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.List { }
+namespace Zaltanix.codilog { }
+namespace zaltanix.UISystem { }

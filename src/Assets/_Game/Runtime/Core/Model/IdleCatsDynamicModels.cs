@@ -1,6 +1,9 @@
 namespace zaltanix.idlecats
 {
-    public class ResearchDynamicModel { }
+    public class ResearchDynamicModel
+    {
+        public int level;
+    }
 
     public class ResearchModel
     {
@@ -10,6 +13,19 @@ namespace zaltanix.idlecats
         public ResearchStaticModel staticModel;
 
         public ResearchStaticModel.eResearchType type { get { return staticModel.type; } }
+
+        public ResearchModel(ResearchStaticModel staticModel, int level)
+        {
+            this.staticModel = staticModel;
+            this.level = level;
+            templateId = staticModel.id;
+            tier = staticModel.tier;
+        }
+
+        public float GetValue()
+        {
+            return level * staticModel.value;
+        }
     }
 
     public class SilosModel

@@ -2,6 +2,9 @@ namespace zaltanix.idlecats
 {
     public class FarmStaticModel
     {
+        public string id;
+        public double plants_per_min;
+        public double[] crop_max_plants;
         public int type_index;
         public string icon;
         public string mesh_infix;
@@ -16,11 +19,20 @@ namespace zaltanix.idlecats
     {
         public enum eResearchType
         {
-            FRUIT_VALUE_MULT_IT
+            FRUIT_VALUE_MULT_IT,
+            CROP_CAPACITY,
+            VEHICLE_CAPACITY,
+            PLANTS_PER_MIN,
+            FRUITS_MULT,
+            VEHICLE_COST,
+            FARMERS
         }
 
+        public string id;
         public string icon;
         public eResearchType type;
+        public int tier;
+        public float value;
     }
 
     public class ResearchTierStaticModel
@@ -32,6 +44,10 @@ namespace zaltanix.idlecats
     public class GameConfigStaticModel
     {
         public int[] max_silos;
+        public double start_money;
+        public int start_silos;
+        public float silo_duration;
+        public double min_money_earnings;
     }
 
     public class BoosterStaticModel

@@ -1,0 +1,25 @@
+using UnityEngine;
+using Zaltanix.Core.Game.Audio;
+using zaltanix.input;
+using Zenject;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>Binds the game's systems and the main scene's objects.</summary>
+    public class DIGameInstaller : MonoInstaller<DIGameInstaller>
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<GameController>().FromMethod(c => FindObjectOfType<GameController>());
+            Container.Bind<FilteredInputModule>().FromMethod(c => FindObjectOfType<FilteredInputModule>());
+            Container.Bind<FarmSystem>().AsSingle();
+            Container.Bind<MapSystem>().AsSingle();
+            Container.Bind<CharacterSystem>().AsSingle();
+            Container.Bind<SaveSystem>().AsSingle();
+            Container.Bind<RestartManager>().AsSingle();
+            Container.Bind<AudioSystem>().AsSingle();
+            Container.Bind<MusicSystem>().AsSingle();
+            Container.Bind<BadgesDispatcher>().AsSingle();
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>A built farm: its static and saved data and the rates worked out from them (plants and fruits per minute).</summary>
+    public class FarmModel : IModelType
+    {
+        public enum eWarningMode
+        {
+            DISABLED,
+            ENABLED
+        }
+
+        public FarmStaticModel staticModel;
+        public FarmDynamicModel dynamicModel;
+
+        public List<ResearchModel> researches = new List<ResearchModel>();
+        public int researchLevelsCount;
+
+        public double maxPlants;
+        public double plantsIncreasePerMin;
+        public double fruitValue;
+        public double fruitsMultiplier = 1;
+        public double vehicleCapacity;
+        public double vehicleCostMultiplier;
+        public int numFarmers = 1;
+        public float tapValueMultiplier = 1;
+        public float resistance = 1;
+
+        public List<int> cropPlantModes = new List<int>();
+        public eWarningMode cropWarningMode;
+        public eWarningMode vehicleWarningMode;
+
+        public List<CharacterController> farmers = new List<CharacterController>();
+        public List<CharacterController> managers = new List<CharacterController>();
+        public CharacterController mayor;
+        public CharacterController mechanic;
+        public CharacterController scientist;
+
+        public int id { get { return staticModel.type_index; } }
+        public double plants { get { return dynamicModel.plants; } }
+        public int fruitLevelDiscovered { get { return dynamicModel.fruitLevelDiscovered; } set { dynamicModel.fruitLevelDiscovered = value; } }
+
+        public FarmModel(FarmStaticModel staticModel, FarmDynamicModel dynamicModel)
+        {
+            this.staticModel = staticModel;
+            this.dynamicModel = dynamicModel;
+        }
+
+        public double GetPlantsIncreasePerMin()
+        {
+            return plantsIncreasePerMin * tapValueMultiplier;
+        }
+
+        public double GetPlantsIncreasePerSec()
+        {
+            return GetPlantsIncreasePerMin() / 60;
+        }
+
+        public float GetResistancePercentage()
+        {
+            return resistance;
+        }
+
+        public int GetNumFarmers()
+        {
+            return numFarmers;
+        }
+
+        public double GetTotalFruitsMultiplier()
+        {
+            return fruitsMultiplier;
+        }
+
+        /// <summary>Fruits sold since the farm was built.</summary>
+        public double GetFruitsProduced()
+        {
+            return dynamicModel.fruitsSold;
+        }
+
+        public int GetVehicleLevel(int index)
+        {
+            return index < dynamicModel.vehicleLevels.Count ? dynamicModel.vehicleLevels[index] : -1;
+        }
+
+        public int GetNumVehicles()
+        {
+            return GetNumVehiclesAtLevel(0);
+        }
+
+        public int GetNumVehiclesAtLevel(int level)
+        {
+            return dynamicModel.vehicleLevels.FindAll(l => l >= level).Count;
+        }
+
+        public int GetMaxVehicles()
+        {
+            return staticModel.vehicle_prices[0].Length;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for Unity's SceneManager: the host registers each scene's build by name; LoadScene destroys the
+// current scene's objects and loads the named one (PlayerPrefs and the clock carry on). Not Unity's code.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+
+        public static void LoadScene(string sceneName)
+        {
+            foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
+            Host.LoadScene(scenes[sceneName]);
+        }
+    }
+}
