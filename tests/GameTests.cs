@@ -12,9 +12,10 @@ namespace IdleCats.Tests
     [Collection("Scene")]
     public class GameTests
     {
-        private static DiContainer Start()
+        private static DiContainer Start(System.Action<DiContainer> beforeLogin = null)
         {
             var container = Example.Scene.Main().Container;
+            if (beforeLogin != null) beforeLogin(container);
             var file = JObject.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "StreamingAssets", "static_data.json")));
             container.Resolve<GameStaticModel>().SetSections(new JObject(file.Properties().Select(p => new JProperty(p.Name, new JObject(new JProperty("crc", "c"), new JProperty("data", p.Value))))).ToString());
             Host.Frames(1);
@@ -39,6 +40,32 @@ namespace IdleCats.Tests
             Assert.Equal(FarmModel.eWarningMode.ENABLED, farm.cropWarningMode);
             Assert.Equal(farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
             Assert.True(model.currentMoney > money + model.moneyEarnings * 10);
+        }
+
+        [Fact]
+        public void MapShowsTheFarmAndItsCharactersAct()
+        {
+            var c = Start(container => container.Resolve<GameDynamicModel>("localplayer").premiumResearches["FRIEND_TOWNHALL"] = new ResearchDynamicModel { level = 1 });
+            var map = c.Resolve<GameController>().mapController;
+            var farm = c.Resolve<FarmSystem>().GetModel(0);
+            System.Func<Transform, string> shown = t => t.gameObject.activeInHierarchy ? string.Join(",", t.Cast<Transform>().Where(x => x.gameObject.activeSelf).Select(x => x.name)) : "hidden";
+            Assert.Equal("ob_cultivo_carrot_1", shown(map.farms[0].crops[0].cropTransform));
+            Assert.Equal("ob_cultivo_carrot_0", shown(map.farms[0].crops[1].cropTransform));
+            Assert.Equal("ob_almacen,vehiculo_1", shown(map.farms[0].vehicleTransforms[0]));
+            Assert.Equal("hidden", shown(map.farms[0].vehicleTransforms[1]));
+            Assert.Equal("ob_laboratorio_carrot_1", shown(map.farms[0].laboratoryTransform));
+            Assert.Equal("ob_laboratorio_tomato_0", shown(map.farms[1].laboratoryTransform));
+            Assert.Equal("hidden", shown(map.farms[1].crops[0].cropTransform));
+            Assert.Equal("ob_silo", shown(map.silos.siloTransforms[0]));
+            Assert.Equal("hidden", shown(map.silos.siloTransforms[1]));
+
+            var characters = c.Resolve<CharacterSystem>().characters;
+            Assert.Equal(new[] { "MANAGER", "FARMER", "FARMER", "MAYOR" }, characters.Select(x => x.type.ToString()));
+            Assert.Same(farm.mayor, characters[3]);
+            Assert.All(characters, x => Assert.Same(farm, x.farmModel));
+            var played = characters.Select(x => x.animator.statesPlayed.Count).ToArray();
+            Host.Frames(30 * 20);
+            Assert.All(characters, x => Assert.True(x.animator.statesPlayed.Count > played[characters.IndexOf(x)]));
         }
 
         [Fact]
