@@ -1,7 +1,4 @@
 // Namespaces that the scripts import and no line of them needs.
-namespace zaltanix.coreserver.engine { }
-namespace zaltanix.corebase.user { }
-namespace zaltanix.coreserver.calls.user { }
 namespace zaltanix.coreserver.util { }
 namespace zaltanix.staticdata.third { }
 namespace Zaltanix.Core.Game.Rewards { }
@@ -10,3 +7,6 @@ namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.List { }
 namespace Zaltanix.codilog { }
 namespace zaltanix.UISystem { }
+namespace zaltanix.corebase.inapp { }
+namespace Local { }
+namespace zaltanix.game.scenes { }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's SceneManager: the host registers each scene's build by name; LoadScene destroys the
+// Stand-in for Unity's SceneManager: the host registers how each scene loads, by name; LoadScene destroys the
 // current scene's objects and loads the named one (PlayerPrefs and the clock carry on). Not Unity's code.
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName)
         {
             foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
-            Host.LoadScene(scenes[sceneName]);
+            scenes[sceneName]();
         }
     }
 }
