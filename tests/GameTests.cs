@@ -16,16 +16,24 @@ namespace IdleCats.Tests
         {
             var container = Example.Scene.Main().Container;
             if (beforeLogin != null) beforeLogin(container);
-            var file = JObject.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "StreamingAssets", "static_data.json")));
-            container.Resolve<GameStaticModel>().SetSections(new JObject(file.Properties().Select(p => new JProperty(p.Name, new JObject(new JProperty("crc", "c"), new JProperty("data", p.Value))))).ToString());
-            Host.Frames(1);
-            container.Resolve<GameController>().StartGame();
+            Assert.True(Host.RunUntil(() => container.Resolve<GameController>().isEnabled, 10));
             return container;
         }
 
         private static void SetResearch(FarmModel farm, string id, int level)
         {
             farm.researches.First(r => r.templateId == id).level = level;
+        }
+
+        [Fact]
+        public void StartLogsInAsANewPlayerAndBuildsTheStartingFarm()
+        {
+            int players = GameServer.Server.Players.Count;
+            var c = Start();
+            Assert.Equal(players + 1, GameServer.Server.Players.Count);
+            Assert.Equal(GameServer.Server.Players.Last().id_user, PlayerPrefs.GetString("id_user"));
+            Assert.InRange(c.Resolve<GameController>().model.currentMoney, 10, 10.1);
+            Assert.Equal("FARM_CARROT", c.Resolve<FarmSystem>().modelManager.models.Single().dynamicModel.templateId);
         }
 
         [Fact]
@@ -66,6 +74,51 @@ namespace IdleCats.Tests
             var played = characters.Select(x => x.animator.statesPlayed.Count).ToArray();
             Host.Frames(30 * 20);
             Assert.All(characters, x => Assert.True(x.animator.statesPlayed.Count > played[characters.IndexOf(x)]));
+        }
+
+        private static DiContainer SaveAndRestart(DiContainer c)
+        {
+            c.Resolve<SaveSystem>().Save();
+            c.Resolve<RestartManager>().Restart();
+            var again = Object.FindObjectOfType<SceneContext>().Container;
+            Assert.True(Host.RunUntil(() => again.Resolve<GameController>().isEnabled, 10));
+            return again;
+        }
+
+        [Fact]
+        public void SavedProgressComesBackAtTheNextStart()
+        {
+            var c = Start();
+            var farms = c.Resolve<FarmSystem>();
+            farms.GetModel(0).dynamicModel.level = 1;
+            farms.ResetFarm(farms.GetModel(0));
+            farms.GetModel(0).dynamicModel.cropLevels.Add(2);
+            c.Resolve<GameController>().model.currentMoney = 5000;
+            int players = GameServer.Server.Players.Count;
+
+            var again = SaveAndRestart(c);
+            Assert.Equal(players, GameServer.Server.Players.Count);
+            Assert.InRange(again.Resolve<GameController>().model.currentMoney, 5000, 5001);
+            var farm = again.Resolve<FarmSystem>().GetModel(0);
+            Assert.Equal(1, farm.dynamicModel.level);
+            Assert.Equal(new[] { 0, 2 }, farm.dynamicModel.cropLevels);
+            Assert.Equal(4, farm.fruitValue);
+        }
+
+        [Fact]
+        public void SilosKeepTheEarningsOfTheirDurationWhileClosed()
+        {
+            var c = Start();
+            var model = c.Resolve<GameController>().model;
+            Host.Frames(30 * 30);
+            model.silos.silos = 2;
+            model.siloDurationIncrease = 0.5f;
+            Assert.Equal(2 * 3600 * 1.5f, c.Resolve<GameController>().GetTotalSilosDuration());
+            double money = model.currentMoney, earnings = model.moneyEarnings;
+            model.timestamp -= 10 * 3600;
+
+            var again = SaveAndRestart(c);
+            Assert.Equal(money + earnings * 10800, again.Resolve<GameController>().model.currentMoney, 1);
         }
 
         [Fact]

@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Zenject;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
 
 namespace zaltanix.idlecats
@@ -10,6 +13,7 @@ namespace zaltanix.idlecats
     public class GameController : MonoBehaviour
     {
         private const int TUTORIAL_DONE = 100000;
+        private const string USER_KEY = "id_user";
 
         public MapController mapController;
 
@@ -20,6 +24,8 @@ namespace zaltanix.idlecats
         [Inject] private GameStaticModel _gameStaticModel;
         [Inject(Id = "localplayer")] private GameDynamicModel _gameDynamicModel;
         [Inject] private ServerTimeController _serverTimeController;
+        [Inject] private CallFactory _callFactory;
+        [Inject(Id = "localplayer")] private UserModel _userModel;
 
         public GameModel model { get; private set; }
         public FarmSystem farmSystem { get { return _farmSystem; } }
@@ -27,6 +33,31 @@ namespace zaltanix.idlecats
 
         //---------------------------------------
         // Start
+
+        /// <summary>Logs in as the player this device played with, else registers a new one.</summary>
+        private void Start()
+        {
+            _userModel.id_user = PlayerPrefs.GetString(USER_KEY, string.Empty);
+            if (string.IsNullOrEmpty(_userModel.id_user))
+            {
+                Register();
+                return;
+            }
+            _callFactory.Create<CallUserLogin>().Call(call => OnLogin(), call => Register());
+        }
+
+        private void Register()
+        {
+            CallUserRegister call = _callFactory.Create<CallUserRegister>();
+            call.device = SystemInfo.deviceUniqueIdentifier;
+            call.Call(reply => OnLogin(), reply => Debug.LogError("GameController: login failed, error " + reply.errorCode));
+        }
+
+        private void OnLogin()
+        {
+            PlayerPrefs.SetString(USER_KEY, _userModel.id_user);
+            StartGame();
+        }
 
         /// <summary>Fills the game's model from the saved game (a new one if none), builds the farms, the map and the characters.</summary>
         public void StartGame()
@@ -62,6 +93,14 @@ namespace zaltanix.idlecats
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
+        }
+
+        private void OnApplicationPause(bool paused)
+        {
+            if (paused && isEnabled)
+            {
+                _saveSystem.Save();
+            }
         }
 
         /// <summary>The silos keep what the farms earn while the game is closed, up to their total duration.</summary>
