@@ -4,6 +4,8 @@ using UnityEngine;
 using Xunit;
 using Zaltanix.Core.Game.Authentication;
 using Zaltanix.Core.Game.Utils;
+using zaltanix.chests;
+using zaltanix.core.model.character;
 using Zenject;
 
 namespace IdleCats.Tests
@@ -26,6 +28,11 @@ namespace IdleCats.Tests
             Assert.IsType<AndroidAuthenticationSystem>(container.Resolve<IAuthenticationSystem>());
             Assert.NotNull(container.Resolve<ColorLibrary>());
             Assert.Same(container.Resolve<ColorLibrary>(), container.Resolve<IColorLibrary>());
+            Assert.Same(container.Resolve<ChestSystem>(), container.Resolve<ChestSystem>());
+            Assert.NotSame(container.Resolve<ChestFactory>().Create(), container.Resolve<ChestFactory>().Create());
+            var characters = container.Resolve<ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel>>();
+            var template = new CharacterStaticModel();
+            Assert.Same(template, characters.Create(template, new CharacterDynamicModel()).Template);
         }
 
         [Fact]

@@ -1,0 +1,34 @@
+using Zenject;
+
+namespace zaltanix.core.model.character
+{
+    public interface ICharacterFactory<TCharacter, TStaticModel, TDynamicModel>
+    {
+        TCharacter Create(TStaticModel staticModel, TDynamicModel dynamicModel);
+    }
+
+    /// <summary>A character of the player: its template and its state on the server.</summary>
+    public class Character
+    {
+        public CharacterStaticModel Template { get; private set; }
+        public CharacterDynamicModel Data { get; private set; }
+
+        public void Init(CharacterStaticModel template, CharacterDynamicModel data)
+        {
+            Template = template;
+            Data = data;
+        }
+    }
+
+    public class CharacterFactory : ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel>
+    {
+        [Inject] private DiContainer _container;
+
+        public Character Create(CharacterStaticModel staticModel, CharacterDynamicModel dynamicModel)
+        {
+            Character character = _container.Resolve<Character>();
+            character.Init(staticModel, dynamicModel);
+            return character;
+        }
+    }
+}
