@@ -11,7 +11,7 @@ namespace zaltanix.corebase
     // A player's state as the calls' dynamicData fills it: each dictionary keeps its models and populates them in place.
     public class GameDynamicModel<TPlayer, TCharacter, TItem, TBuilding, TInventory, TProgress, TQuest, TQuestGroup, TStatistics, TInBox,
                                   TSale, TIncrementalSale, TFriend, TSuggestedFriends> : IGameDynamicModel
-        where TItem : ItemDynamicModel where TBuilding : BuildingDynamicModel where TInventory : InventoryDynamicModel
+        where TCharacter : core.model.character.CharacterDynamicModel where TItem : ItemDynamicModel where TBuilding : BuildingDynamicModel where TInventory : InventoryDynamicModel
         where TProgress : ProgressDynamicModel where TSale : class
     {
         [Inject] protected IJsonSystem _jsonSystem;
@@ -70,6 +70,7 @@ namespace zaltanix.corebase
         //---------------------------------------
         // Non Serializable Fields
 
+        [JsonIgnore] public IEnumerable<string> Characters { get { return _characters.Keys; } }
         [JsonIgnore] public IEnumerable<string> Items { get { return _items.Keys; } }
         [JsonIgnore] public IEnumerable<string> Inventories { get { return _inventories.Keys; } }
         [JsonIgnore] public IEnumerable<string> Sales { get { return _sales.Keys; } }
@@ -77,6 +78,7 @@ namespace zaltanix.corebase
         //---------------------------------------
         // Public Methods
 
+        public TCharacter GetCharacter(string id) { return _characters.GetValueOrDefault(id); }
         public TItem GetItem(string id) { return _items.GetValueOrDefault(id); }
         public TInventory GetInventory(string id) { return _inventories.GetValueOrDefault(id); }
         public TBuilding GetBuilding(string id) { return _buildings.GetValueOrDefault(id); }
@@ -110,6 +112,7 @@ namespace zaltanix.corebase
             return null;
         }
 
+        core.model.character.CharacterDynamicModel IGameDynamicModel.GetCharacter(string id) { return GetCharacter(id); }
         ItemDynamicModel IGameDynamicModel.GetItem(string id) { return GetItem(id); }
         InventoryDynamicModel IGameDynamicModel.GetInventory(string id) { return GetInventory(id); }
         InventoryDynamicModel IGameDynamicModel.GetInventoryByTemplateId(string templateId) { return GetInventoryByTemplateId(templateId); }

@@ -15,7 +15,8 @@ namespace zaltanix.corebase
     public class GameStaticModel<TInApp, TInGame, TResource, TCharacter, TLeveling, TItem, TBuilding, TInventory, TConfiguration, TGachaSpin, TBundle,
                                  TArena, TQuest, TQuestGroup> : IGameStaticModel
         where TInApp : InAppStaticModel where TInGame : InGameStaticModel where TResource : ResourceStaticModel
-        where TItem : ItemStaticModel where TInventory : InventoryStaticModel
+        where TItem : ItemStaticModel where TInventory : InventoryStaticModel where TCharacter : core.model.character.CharacterStaticModel
+        where TBuilding : buildings.BuildingStaticModel
     {
         public Dictionary<string, TInApp> inApps = new Dictionary<string, TInApp>();
         public Dictionary<string, TInGame> inGames = new Dictionary<string, TInGame>();
@@ -50,7 +51,9 @@ namespace zaltanix.corebase
         public TInApp GetInApp(string id) { return Get(inApps, id); }
         public TInGame GetInGame(string id) { return Get(inGames, id); }
         public TResource GetResource(string id) { return Get(resources, id); }
+        public TCharacter GetCharacter(string id) { return Get(characters, id); }
         public TItem GetItem(string id) { return Get(items, id); }
+        public TBuilding GetBuilding(string id) { return Get(buildings, id); }
         public TInventory GetInventory(string id) { return Get(inventories, id); }
         public TConfiguration GetConfiguration() { return Get(configurations, "default"); }
         public TQuest GetQuest(string id) { return Get(quests, id); }
@@ -107,6 +110,7 @@ namespace zaltanix.corebase
         InAppStaticModel IGameStaticModel.GetInApp(string id) { return GetInApp(id); }
         InGameStaticModel IGameStaticModel.GetInGame(string id) { return GetInGame(id); }
         ResourceStaticModel IGameStaticModel.GetResource(string id) { return GetResource(id); }
+        core.model.character.CharacterStaticModel IGameStaticModel.GetCharacter(string id) { return GetCharacter(id); }
         ItemStaticModel IGameStaticModel.GetItem(string id) { return GetItem(id); }
         InventoryStaticModel IGameStaticModel.GetInventory(string id) { return GetInventory(id); }
     }

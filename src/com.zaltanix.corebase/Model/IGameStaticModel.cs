@@ -15,6 +15,7 @@ namespace zaltanix.corebase
         InAppStaticModel GetInApp(string id);
         InGameStaticModel GetInGame(string id);
         ResourceStaticModel GetResource(string id);
+        zaltanix.core.model.character.CharacterStaticModel GetCharacter(string id);
         ItemStaticModel GetItem(string id);
         InventoryStaticModel GetInventory(string id);
         void SetCrc(string section, string crc);

@@ -3,5 +3,6 @@ namespace zaltanix.resources
     public class ResourceStaticModel
     {
         public bool premium;
+        public int per_gem;
     }
 }

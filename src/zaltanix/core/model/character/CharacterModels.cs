@@ -2,5 +2,8 @@ namespace zaltanix.core.model.character
 {
     public class CharacterStaticModel { }
 
-    public class CharacterDynamicModel { }
+    public class CharacterDynamicModel
+    {
+        public string templateId;
+    }
 }

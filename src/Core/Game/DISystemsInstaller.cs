@@ -1,0 +1,17 @@
+using zaltanix.buildings;
+using zaltanix.core.model.character;
+using Zaltanix.Core.Game.Base.Warehouses;
+using Zenject;
+
+namespace Zaltanix.Game.Installers
+{
+    /// <summary>Binds the warehouses of the framework's systems and the systems no first-commit installer binds.</summary>
+    public class DISystemsInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<IWarehouse<Building>>().To<Warehouse<Building>>().AsSingle();
+            Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
+        }
+    }
+}
