@@ -1,4 +1,5 @@
 using zaltanix.buildings;
+using zaltanix.corebase;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zenject;
@@ -10,6 +11,10 @@ namespace Zaltanix.Game.Installers
     {
         public override void InstallBindings()
         {
+            Container.Bind<Item>();
+            Container.Bind<Inventory>();
+            Container.Bind<IWarehouse<Item>>().To<Warehouse<Item>>().AsSingle();
+            Container.Bind<IWarehouse<Inventory>>().To<Warehouse<Inventory>>().AsSingle();
             Container.Bind<IWarehouse<Building>>().To<Warehouse<Building>>().AsSingle();
             Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
         }

@@ -37,7 +37,10 @@ namespace zaltanix.corebase
         public string id;
     }
 
-    public class InventoryStaticModel { }
+    public class InventoryStaticModel
+    {
+        public int slots;
+    }
 
     public class ConfigurationStaticModel
     {
