@@ -4,6 +4,10 @@ using UnityEngine;
 using Xunit;
 using Zaltanix.Core.Game.Authentication;
 using Zaltanix.Core.Game.Utils;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Core.Game.Base.Utils;
+using Zaltanix.Frameworks.Quests.Warehouses;
+using Zaltanix.Game;
 using zaltanix.chests;
 using zaltanix.core.model.character;
 using Zenject;
@@ -45,6 +49,30 @@ namespace IdleCats.Tests
             Assert.True(auth.IsAuthenticated());
             Assert.Equal(auth.GetUserId(), id);
             Assert.NotNull(id);
+        }
+    
+        [Fact]
+        public void QuestGroupsHoldTheQuestsTheServerListsWithTheirState()
+        {
+            DiContainer container = Scene();
+            var staticModel = container.Resolve<GameStaticModel>();
+            var dynamicModel = container.Resolve<GameDynamicModel>("localplayer");
+            staticModel.quests["DAILY_1"] = new QuestStaticModel { id = "DAILY_1" };
+            staticModel.quests["DAILY_2"] = new QuestStaticModel { id = "DAILY_2" };
+            staticModel.questGroups["DAILY_QUEST"] = new QuestGroupStaticModel { quests = new[] { "DAILY_1", "DAILY_2" } };
+            dynamicModel.questGroups["DAILY_QUEST"] = new QuestGroupDynamicModel { quests = new[] { "q1", "DAILY_2" } };
+            dynamicModel.quests["q1"] = new QuestDynamicModel { templateId = "DAILY_1", completed = true };
+            var warehouse = container.Resolve<QuestsGroupsWarehouse>();
+
+            TaskInitWarehouses.InitQuestGroupsWarehouse(dynamicModel, staticModel, warehouse);
+
+            QuestGroup group = warehouse.Find("DAILY_QUEST");
+            Assert.True(group.Quests["q1"].IsCompleted);
+            Assert.Equal("DAILY_1", group.Quests["q1"].Template.id);
+            Assert.False(group.Quests["DAILY_2"].IsCompleted);
+            dynamicModel.questGroups["DAILY_QUEST"].quests = new[] { "DAILY_3" };
+            staticModel.quests["DAILY_3"] = new QuestStaticModel { id = "DAILY_3" };
+            Assert.Equal("DAILY_3", group.Quests["DAILY_3"].Template.id);
         }
     }
 }

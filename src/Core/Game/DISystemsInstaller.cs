@@ -2,6 +2,7 @@ using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Frameworks.Quests.Warehouses;
 using Zenject;
 
 namespace Zaltanix.Game.Installers
@@ -17,6 +18,7 @@ namespace Zaltanix.Game.Installers
             Container.Bind<IWarehouse<Inventory>>().To<Warehouse<Inventory>>().AsSingle();
             Container.Bind<IWarehouse<Building>>().To<Warehouse<Building>>().AsSingle();
             Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
+            Container.Bind<QuestsGroupsWarehouse>().AsSingle();
         }
     }
 }

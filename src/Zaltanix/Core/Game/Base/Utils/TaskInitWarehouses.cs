@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using zaltanix.corebase;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Frameworks.Quests.Warehouses;
+using Zaltanix.Game;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
 
@@ -16,6 +20,24 @@ namespace Zaltanix.Core.Game.Base.Utils
                 characterWarehouse.Register(id, characterFactory.Create(gameStaticModel.GetCharacter(data.templateId), data));
             }
             characterWarehouse.ResolvePending();
+        }
+
+        /// <summary>A quest the server keeps no state of is its template's, not completed.</summary>
+        public static void InitQuestGroupsWarehouse(GameDynamicModel gameDynamicModel, GameStaticModel gameStaticModel, QuestsGroupsWarehouse questsGroupsWarehouse)
+        {
+            foreach (var entry in gameDynamicModel.questGroups)
+            {
+                var group = new QuestGroup();
+                group.Init(entry.Key, gameStaticModel.GetQuestGroup(entry.Key), entry.Value, id =>
+                {
+                    QuestDynamicModel data = gameDynamicModel.quests.GetValueOrDefault(id) ?? new QuestDynamicModel { templateId = id };
+                    var quest = new Quest();
+                    quest.Init(id, gameStaticModel.GetQuest(data.templateId), data);
+                    return quest;
+                });
+                questsGroupsWarehouse.Register(entry.Key, group);
+            }
+            questsGroupsWarehouse.ResolvePending();
         }
     }
 }

@@ -19,7 +19,11 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
         public string[] quests;
     }
 
-    public class QuestDynamicModel { }
+    public class QuestDynamicModel
+    {
+        public string templateId;
+        public bool completed;
+    }
 
     public class QuestGroupDynamicModel
     {

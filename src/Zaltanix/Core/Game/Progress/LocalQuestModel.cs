@@ -1,0 +1,21 @@
+namespace Zaltanix.Core.Game.Progress.LocalQuests
+{
+    /// <summary>The progress the client keeps of a quest whose goal it counts itself.</summary>
+    public class LocalQuestModel
+    {
+        public enum eType
+        {
+            BIRD_CATCH_1,
+            TOMATO_EVOLUTION,
+            BANANA_EVOLUTION,
+            COCONUT_EVOLUTION,
+            WATERMELON_EVOLUTION,
+            TRANSPORT_CAPACITY
+        }
+
+        public string id;
+        public eType type;
+        public double progressValue;
+        public int tier;
+    }
+}
