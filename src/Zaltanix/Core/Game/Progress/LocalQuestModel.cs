@@ -1,6 +1,6 @@
 namespace Zaltanix.Core.Game.Progress.LocalQuests
 {
-    /// <summary>The player's progress in a quest or challenge that the game counts on the device.</summary>
+    /// <summary>The progress the client keeps of a quest whose goal it counts itself.</summary>
     public class LocalQuestModel
     {
         public enum eType
@@ -13,9 +13,9 @@ namespace Zaltanix.Core.Game.Progress.LocalQuests
             TRANSPORT_CAPACITY
         }
 
-        public string questId;
+        public string id;
         public eType type;
-        public int tier;
         public double progressValue;
+        public int tier;
     }
 }

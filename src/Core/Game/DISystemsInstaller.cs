@@ -1,0 +1,24 @@
+using zaltanix.buildings;
+using zaltanix.corebase;
+using zaltanix.core.model.character;
+using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Frameworks.Quests.Warehouses;
+using Zenject;
+
+namespace Zaltanix.Game.Installers
+{
+    /// <summary>Binds the warehouses of the framework's systems and the systems no first-commit installer binds.</summary>
+    public class DISystemsInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<Item>();
+            Container.Bind<Inventory>();
+            Container.Bind<IWarehouse<Item>>().To<Warehouse<Item>>().AsSingle();
+            Container.Bind<IWarehouse<Inventory>>().To<Warehouse<Inventory>>().AsSingle();
+            Container.Bind<IWarehouse<Building>>().To<Warehouse<Building>>().AsSingle();
+            Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
+            Container.Bind<QuestsGroupsWarehouse>().AsSingle();
+        }
+    }
+}
