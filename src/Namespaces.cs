@@ -7,6 +7,7 @@ namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.List { }
 namespace Zaltanix.codilog { }
 namespace zaltanix.UISystem { }
+namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }

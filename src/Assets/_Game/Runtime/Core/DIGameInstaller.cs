@@ -18,7 +18,6 @@ namespace zaltanix.idlecats
             Container.Bind<SaveSystem>().AsSingle();
             Container.Bind<RestartManager>().AsSingle();
             Container.Bind<AudioSystem>().AsSingle();
-            Container.Bind<MusicSystem>().AsSingle();
             Container.Bind<BadgesDispatcher>().AsSingle();
         }
     }
