@@ -1,10 +1,12 @@
 // Namespaces that the scripts import and no line of them needs.
 namespace zaltanix.coreserver.util { }
 namespace zaltanix.staticdata.third { }
-namespace zaltanix.corebase.List { }
 namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
+namespace zaltanix.corebase.List { }
+namespace Zaltanix.codilog { }
+namespace zaltanix.UISystem { }
 namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }

@@ -1,16 +1,38 @@
 using UnityEngine;
+using Zaltanix.Core.Game.Audio;
+using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The game's sounds, played by clip name.</summary>
+    /// <summary>The game's sounds, played by clip name unless their category is muted.</summary>
     public class MusicSystem
     {
+        [Inject] private AudioSystem _audioSystem;
+
         private readonly AudioSource _uiSource = new GameObject("MusicSystem").AddComponent<AudioSource>();
 
         /// <summary>Plays the UI sound given, or the default one when none is given.</summary>
         public void PlayUISound(string defaultSound, string sound = null)
         {
-            _uiSource.PlayOneShot(Resources.Load<AudioClip>(string.IsNullOrEmpty(sound) ? defaultSound : sound));
+            if (!_audioSystem.IsMute(AudioSystem.ECategory.EFFECT))
+            {
+                _uiSource.PlayOneShot(Resources.Load<AudioClip>(string.IsNullOrEmpty(sound) ? defaultSound : sound));
+            }
+        }
+
+        public bool IsMute(AudioSystem.ECategory category)
+        {
+            return _audioSystem.IsMute(category);
+        }
+
+        public void Mute(AudioSystem.ECategory category)
+        {
+            _audioSystem.SetMute(category, true);
+        }
+
+        public void Unmute(AudioSystem.ECategory category)
+        {
+            _audioSystem.SetMute(category, false);
         }
     }
 }

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using zaltanix.corebase;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Frameworks.Quests.Warehouses;
+using Zaltanix.Game;
+using zaltanix.core.model.character;
+using Zaltanix.Core.Game.Base.Warehouses;
+
+namespace Zaltanix.Core.Game.Base.Utils
+{
+    /// <summary>Fills the warehouses from the player's models once they are loaded.</summary>
+    public static class TaskInitWarehouses
+    {
+        public static void InitCharacterWarehouse(IGameDynamicModel gameDynamicModel, IGameStaticModel gameStaticModel, IWarehouse<Character> characterWarehouse,
+                                                  ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel> characterFactory)
+        {
+            foreach (string id in gameDynamicModel.Characters)
+            {
+                CharacterDynamicModel data = gameDynamicModel.GetCharacter(id);
+                characterWarehouse.Register(id, characterFactory.Create(gameStaticModel.GetCharacter(data.templateId), data));
+            }
+            characterWarehouse.ResolvePending();
+        }
+
+        /// <summary>A quest the server keeps no state of is its template's, not completed.</summary>
+        public static void InitQuestGroupsWarehouse(GameDynamicModel gameDynamicModel, GameStaticModel gameStaticModel, QuestsGroupsWarehouse questsGroupsWarehouse)
+        {
+            foreach (var entry in gameDynamicModel.questGroups)
+            {
+                var group = new QuestGroup();
+                group.Init(entry.Key, gameStaticModel.GetQuestGroup(entry.Key), entry.Value, id =>
+                {
+                    QuestDynamicModel data = gameDynamicModel.quests.GetValueOrDefault(id) ?? new QuestDynamicModel { templateId = id };
+                    var quest = new Quest();
+                    quest.Init(id, gameStaticModel.GetQuest(data.templateId), data);
+                    return quest;
+                });
+                questsGroupsWarehouse.Register(entry.Key, group);
+            }
+            questsGroupsWarehouse.ResolvePending();
+        }
+    }
+}
