@@ -25,7 +25,7 @@ namespace GameServer
         public readonly HashSet<string> tids = new HashSet<string>();
     }
 
-    public static class Server
+    public static partial class Server
     {
         // Error codes of the protocol (the client's ErrorCodes hold the same numbers).
         public const int None = 0, WrongSession = 2, UnknownCall = 3, NotFound = 4, NotEnoughResources = 5, NotPaid = 6, LinkDoesNotExist = 7, BadRequest = 8;
@@ -48,6 +48,7 @@ namespace GameServer
         {
             lock (Players)
             {
+                _clockStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 StaticData = JObject.Parse(File.ReadAllText(staticDataPath));
                 _crcs = StaticData.Properties().ToDictionary(p => p.Name, p => Crc(p.Value));
                 if (_listener != null) return Url;
@@ -104,7 +105,7 @@ namespace GameServer
             }
             player = player ?? Players.FirstOrDefault(p => p.session != null && p.session == (string)answer["data"]["session"]);
             answer["errorCode"] = error;
-            answer["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            answer["serverTime"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup;
             if (player != null)
                 answer["user"] = new JObject { ["id_user"] = player.id_user, ["nick"] = player.nick, ["isfirstSessionOfDay"] = player.firstSessionOfDay, ["resources"] = JObject.FromObject(player.resources) };
             return answer;
@@ -133,11 +134,12 @@ namespace GameServer
             return None;
         }
 
-        /// <summary>Sets an entry of the player's dynamic data and puts it in the answer.</summary>
+        /// <summary>Sets an entry of the player's dynamic data and puts it in the answer, if any.</summary>
         private static void SetDynamic(Player player, JObject answer, string section, string id, JObject value)
         {
-            foreach (var target in new[] { player.dynamicData, (JObject)answer["dynamicData"] })
+            foreach (var target in new[] { player.dynamicData, answer?["dynamicData"] as JObject })
             {
+                if (target == null) continue;
                 if (target[section] == null) target[section] = new JObject();
                 target[section][id] = value.DeepClone();
             }
@@ -178,6 +180,7 @@ namespace GameServer
                 p.nick = "guest" + p.id_user;
                 foreach (var r in ((JObject)StaticData["resources"]).Properties()) p.resources[r.Name] = (int?)r.Value["initial"] ?? 0;
                 Players.Add(p);
+                GiveStartingItems(p);
                 LogIn(p, q, a);
                 return None;
             };
@@ -235,6 +238,7 @@ namespace GameServer
                 a["data"]["prizes"] = new JArray(prize.DeepClone());
                 return None;
             };
+            AddSystemCalls();
         }
     }
 }

@@ -12,6 +12,7 @@ namespace Zaltanix.Game.Installers
     {
         public override void InstallBindings()
         {
+            Container.Bind<ItemSystem>().AsSingle();
             Container.Bind<Item>();
             Container.Bind<Inventory>();
             Container.Bind<IWarehouse<Item>>().To<Warehouse<Item>>().AsSingle();

@@ -3,6 +3,6 @@ namespace zaltanix.resources
     public class ResourceStaticModel
     {
         public bool premium;
-        public int per_gem;
+        public int units_per_gem;
     }
 }

@@ -47,9 +47,8 @@ namespace zaltanix.coreserver.engine
 
         public void Post(string path, string body, Action<string> onReply, Action onFail)
         {
-            var request = new Request { path = path, body = body, onReply = onReply, onFail = onFail };
-            _requests.Add(request);
-            Start(request);
+            _requests.Add(new Request { path = path, body = body, onReply = onReply, onFail = onFail });
+            if (_requests.Count == 1) Start(_requests[0]);
         }
 
         public void Send(WebCall call)
@@ -59,20 +58,21 @@ namespace zaltanix.coreserver.engine
             Post(call.GetType().Name, body.ToString(), reply => Apply(call, JObject.Parse(reply)), () => Finish(call, ErrorCodes.ConnectionError));
         }
 
-        /// <summary>Calls back the answered requests; while some are pending the frame waits for them, up to a real-time limit.</summary>
+        /// <summary>Sends the requests one at a time, in order, so that the server applies them as the client did, and calls
+        /// back the answered ones; while one is pending the frame waits for it, up to a real-time limit.</summary>
         public void Tick()
         {
-            if (_requests.Count == 0) return;
-            Task.WaitAny(_requests.Select(r => (Task)r.task).ToArray(), RealTimeLimitMs);
-            foreach (var request in _requests.Where(r => r.task.IsCompleted).ToList())
+            while (_requests.Count > 0 && Task.WaitAny(new Task[] { _requests[0].task }, RealTimeLimitMs) == 0)
             {
+                Request request = _requests[0];
                 bool answered = request.task.Status == TaskStatus.RanToCompletion;
                 if (!answered && request.tries < MaxTries)
                 {
                     Start(request);
-                    continue;
+                    return;
                 }
-                _requests.Remove(request);
+                _requests.RemoveAt(0);
+                if (_requests.Count > 0) Start(_requests[0]);
                 if (answered) request.onReply(request.task.Result);
                 else request.onFail();
             }

@@ -13,6 +13,7 @@ namespace zaltanix.coreserver.calls.buildingservice
         public string StaticId;
     }
 
+    public class CallLevelUp : BuildingCall<CallLevelUp> { }
     public class CallFinishLevelUp : BuildingCall<CallFinishLevelUp> { }
     public class CallLevelUpInstantly : BuildingCall<CallLevelUpInstantly> { }
     public class CallBoost : BuildingCall<CallBoost> { }

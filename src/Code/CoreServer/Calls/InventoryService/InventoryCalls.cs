@@ -25,3 +25,16 @@ namespace zaltanix.coreserver.calls.inventoryService
         public int Time;
     }
 }
+
+namespace zaltanix.coreserver.calls.item
+{
+    /// <summary>Crafts the quantity of an item into the inventory; the answer names the new item.</summary>
+    public class CallCraftItem : WebCall<CallCraftItem>
+    {
+        public string TemplateId;
+        public string InventoryId;
+        public int Quantity;
+        public int Time;
+        public string itemId;
+    }
+}
