@@ -11,3 +11,4 @@ namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
+namespace zaltanix.idlecats.domain { }
