@@ -25,6 +25,18 @@ namespace IdleCats.Tests
             return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
         }
 
+        /// <summary>Runs a first-commit test script that has no DynamicTest mark as the integration-test runner does.</summary>
+        [Theory]
+        [InlineData("TestInventory")]
+        [InlineData("TestCallCreate")]
+        public void UnmarkedTestScriptPasses(string name)
+        {
+            IntegrationTest.Reset();
+            Example.Scene.Build(Enumerable.Empty<Type>(), () => new GameObject(name).AddComponent(Example.Scene.Game.GetType(name)));
+            Host.RunUntil(() => IntegrationTest.result != IntegrationTest.eResult.None, 30f);
+            Assert.True(IntegrationTest.result == IntegrationTest.eResult.Passed, string.Join("; ", IntegrationTest.failures));
+        }
+
         [Fact]
         public void InstallersBindWhatResolves()
         {
