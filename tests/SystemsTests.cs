@@ -37,6 +37,21 @@ namespace IdleCats.Tests
             Assert.True(IntegrationTest.result == IntegrationTest.eResult.Passed, string.Join("; ", IntegrationTest.failures));
         }
 
+        /// <summary>The character scripts only log in (their checks are empty): they do so without failing.</summary>
+        [Fact]
+        public void CharacterTestScriptsLogIn()
+        {
+            IntegrationTest.Reset();
+            Example.Scene.Build(Enumerable.Empty<Type>(), () =>
+            {
+                new GameObject("CallCharacterTest").AddComponent(Example.Scene.Game.GetType("CallCharacterTest"));
+                new GameObject("CharacterEvolveTest").AddComponent(Example.Scene.Game.GetType("CharacterEvolveTest"));
+            });
+            Host.Frames(10);
+            Assert.Equal(IntegrationTest.eResult.None, IntegrationTest.result);
+            Assert.StartsWith("guest", UnityEngine.Object.FindObjectOfType<SceneContext>().Container.Resolve<zaltanix.corebase.user.UserController>().GetNick());
+        }
+
         [Fact]
         public void InstallersBindWhatResolves()
         {
