@@ -1,5 +1,6 @@
 using zaltanix.buildings;
 using zaltanix.corebase;
+using zaltanix.gacha;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Quests.Warehouses;
@@ -13,6 +14,7 @@ namespace Zaltanix.Game.Installers
         public override void InstallBindings()
         {
             Container.Bind<ItemSystem>().AsSingle();
+            Container.Bind<GachaSpinSystem>().AsSingle();
             Container.Bind<Item>();
             Container.Bind<Inventory>();
             Container.Bind<IWarehouse<Item>>().To<Warehouse<Item>>().AsSingle();

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.gachas;
+using Zaltanix.Game;
+using Zenject;
+
+namespace zaltanix.gacha
+{
+    /// <summary>Spins the gachas of the static data on the server, which draws the prizes.</summary>
+    public class GachaSpinSystem
+    {
+        [Inject] private GameStaticModel _gameStaticModel;
+        [Inject] private CallFactory _callFactory;
+
+        public void LaunchSpin(string spinId, Action<List<GachaPrizesModel>> onPrizes, Action<int> onError)
+        {
+            if (!_gameStaticModel.gachaSpins.ContainsKey(spinId))
+            {
+                onError(ErrorCodes.NotFound);
+                return;
+            }
+            CallSpinLaunch call = _callFactory.Create<CallSpinLaunch>();
+            call.spin = spinId;
+            call.Call(spin => onPrizes(spin.prizes), spin => onError(spin.errorCode));
+        }
+    }
+}
