@@ -1,0 +1,44 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace zaltanix.idlecats
+{
+	/// <summary>A fruit a challenge asks for: the plants needed and the progress; disabled while its farm is at another evolution.</summary>
+	public class ChallengeFruitWidget : MonoBehaviour
+	{
+		public Image icon;
+		public TextMeshProUGUI nameLabel;
+		public TextMeshProUGUI plantsLabel;
+		public Slider progressBar;
+		public GameObject disabledCover;
+
+		public bool isShownAsEnabled { get; private set; }
+
+		public void SetAsEnabled()
+		{
+			SetEnabled(true);
+		}
+
+		public void SetAsDisabled()
+		{
+			SetEnabled(false);
+		}
+
+		private void SetEnabled(bool isEnabled)
+		{
+			isShownAsEnabled = isEnabled;
+			disabledCover.SetActive(!isEnabled);
+		}
+
+		public void Show()
+		{
+			gameObject.SetActive(true);
+		}
+
+		public void Hide()
+		{
+			gameObject.SetActive(false);
+		}
+	}
+}
