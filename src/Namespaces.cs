@@ -5,6 +5,7 @@ namespace zaltanix.corebase.List { }
 namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
+namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
