@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using zaltanix.corebase.user;
 using zaltanix.resources;
+using Zenject;
 
 namespace zaltanix.corebase
 {
@@ -33,11 +35,12 @@ namespace zaltanix.corebase
         public Dictionary<string, TQuestGroup> questGroups = new Dictionary<string, TQuestGroup>();
 
         private Dictionary<string, string> _crcs = new Dictionary<string, string>();
+        [Inject(Id = "localplayer")] private UserModel _localUser;
 
         //---------------------------------------
         // Non Serializable Fields
 
-        [JsonIgnore] public string LocalUserId { get; set; }
+        [JsonIgnore] public string LocalUserId { get { return _localUser.Id; } }
         [JsonIgnore] public Dictionary<string, string> Crcs { get { return _crcs; } }
         [JsonIgnore] public IEnumerable<string> InApps { get { return inApps.Keys; } }
         [JsonIgnore] public IEnumerable<string> InGames { get { return inGames.Keys; } }
@@ -47,14 +50,14 @@ namespace zaltanix.corebase
         //---------------------------------------
         // Public Methods
 
-        public TInApp GetInApp(string id) { return Get(inApps, id); }
-        public TInGame GetInGame(string id) { return Get(inGames, id); }
-        public TResource GetResource(string id) { return Get(resources, id); }
-        public TItem GetItem(string id) { return Get(items, id); }
-        public TInventory GetInventory(string id) { return Get(inventories, id); }
-        public TConfiguration GetConfiguration() { return Get(configurations, "default"); }
-        public TQuest GetQuest(string id) { return Get(quests, id); }
-        public TQuestGroup GetQuestGroup(string id) { return Get(questGroups, id); }
+        public TInApp GetInApp(string id) { return inApps.GetValueOrDefault(id); }
+        public TInGame GetInGame(string id) { return inGames.GetValueOrDefault(id); }
+        public TResource GetResource(string id) { return resources.GetValueOrDefault(id); }
+        public TItem GetItem(string id) { return items.GetValueOrDefault(id); }
+        public TInventory GetInventory(string id) { return inventories.GetValueOrDefault(id); }
+        public TConfiguration GetConfiguration() { return configurations.GetValueOrDefault("default"); }
+        public TQuest GetQuest(string id) { return quests.GetValueOrDefault(id); }
+        public TQuestGroup GetQuestGroup(string id) { return questGroups.GetValueOrDefault(id); }
 
         public TInApp GetInAppBySku(string sku)
         {
@@ -95,14 +98,7 @@ namespace zaltanix.corebase
         }
 
         //---------------------------------------
-        // Private Methods
-
-        private static T Get<T>(Dictionary<string, T> section, string id)
-        {
-            T model;
-            section.TryGetValue(id, out model);
-            return model;
-        }
+        // Interface Methods
 
         InAppStaticModel IGameStaticModel.GetInApp(string id) { return GetInApp(id); }
         InGameStaticModel IGameStaticModel.GetInGame(string id) { return GetInGame(id); }

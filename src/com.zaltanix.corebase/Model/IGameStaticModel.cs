@@ -5,7 +5,7 @@ namespace zaltanix.corebase
 {
     public interface IGameStaticModel
     {
-        string LocalUserId { get; set; }
+        string LocalUserId { get; }
         Dictionary<string, string> Crcs { get; }
         IEnumerable<string> InApps { get; }
         IEnumerable<string> InGames { get; }
