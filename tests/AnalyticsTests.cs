@@ -95,7 +95,6 @@ namespace IdleCats.Tests
             container.Resolve<CallUserRegister>().Call(c => registered = true, c => { });
             Host.RunUntil(() => registered, 5f);
             var userController = container.Resolve<UserController>();
-            container.Resolve<IGameStaticModel>().LocalUserId = userController.View.Model.id_user;
             userController.AddResourceAmount("gold", 5);
             container.Instantiate<TaskTrackAppLaunch>().Run();
 
