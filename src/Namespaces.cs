@@ -5,6 +5,8 @@ namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.List { }
+namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
+namespace zaltanix.idlecats.domain { }
