@@ -1,4 +1,4 @@
-// Stand-in for the game's server (continued): the calls on the player's buildings and items, applied with the
+// Stand-in for the game's server (continued): the calls on the player's buildings, items and inbox, applied with the
 // same rules as the client's BuildingSystem and ItemSystem, amounts from the static data file. Not the server's code.
 using System;
 using System.Linq;
@@ -16,7 +16,8 @@ namespace GameServer
             return id == null ? null : player.dynamicData[section]?[id] as JObject;
         }
 
-        /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names.</summary>
+        /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names;
+        /// the welcome messages in the inbox.</summary>
         private static void GiveStartingItems(Player player)
         {
             foreach (var inventory in ((JObject)StaticData["inventories"]).Properties())
@@ -25,6 +26,13 @@ namespace GameServer
                 foreach (var template in (inventory.Value["items"] as JArray ?? new JArray()).Select(t => (string)t))
                     slots.Add(new JObject { ["position"] = slots.Count, ["itemId"] = NewItem(player, null, template, 1) });
                 SetDynamic(player, null, "inventories", inventory.Name, new JObject { ["id"] = inventory.Name, ["templateId"] = inventory.Name, ["slots"] = slots });
+            }
+            foreach (var message in ((JObject)StaticData["welcomeMessages"]).Properties())
+            {
+                var entry = (JObject)message.Value.DeepClone();
+                entry["id"] = message.Name;
+                entry["expiration"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup + (int)entry["duration"];
+                SetDynamic(player, null, "inbox", message.Name, entry);
             }
         }
 
@@ -136,6 +144,14 @@ namespace GameServer
                 return None;
             });
 
+            _calls["CallInBoxClaim"] = (p, q, a) =>
+            {
+                var message = Dynamic(p, "inbox", (string)q["message"]);
+                if (message == null) return NotFound;
+                int error = Change(p, message["body"]["loot"].Select(l => ((string)l["json"], (int)l["value"])).ToArray());
+                if (error == None) message.Parent.Remove();
+                return error;
+            };
             _calls["CallMove"] = (p, q, a) =>
             {
                 JObject source = Dynamic(p, "inventories", (string)q["SourceInventoryId"]), target = Dynamic(p, "inventories", (string)q["TargetInventoryId"]);
