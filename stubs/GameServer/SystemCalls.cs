@@ -1,4 +1,4 @@
-// Stand-in for the game's server (continued): the calls on the player's buildings and items, applied with the
+// Stand-in for the game's server (continued): the calls on the player's buildings, items and inbox, applied with the
 // same rules as the client's BuildingSystem and ItemSystem, amounts from the static data file. Not the server's code.
 using System;
 using System.Linq;
@@ -16,7 +16,8 @@ namespace GameServer
             return id == null ? null : player.dynamicData[section]?[id] as JObject;
         }
 
-        /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names.</summary>
+        /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names;
+        /// a welcome message in the inbox with the loot of the configuration.</summary>
         private static void GiveStartingItems(Player player)
         {
             foreach (var inventory in ((JObject)StaticData["inventories"]).Properties())
@@ -26,6 +27,9 @@ namespace GameServer
                     slots.Add(new JObject { ["position"] = slots.Count, ["itemId"] = NewItem(player, null, template, 1) });
                 SetDynamic(player, null, "inventories", inventory.Name, new JObject { ["id"] = inventory.Name, ["templateId"] = inventory.Name, ["slots"] = slots });
             }
+            var loot = StaticData["configurations"]["default"]["welcome_loot"].DeepClone();
+            SetDynamic(player, null, "inbox", "WELCOME", new JObject { ["id"] = "WELCOME", ["from"] = "Idle Cats", ["title"] = new JObject { ["key"] = "INBOX_WELCOME" },
+                ["body"] = new JObject { ["loot"] = loot }, ["expiration"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup + 7 * 24 * 3600 });
         }
 
         private static string NewItem(Player player, JObject answer, string templateId, int quantity)
@@ -136,6 +140,14 @@ namespace GameServer
                 return None;
             });
 
+            _calls["CallInBoxClaim"] = (p, q, a) =>
+            {
+                var message = Dynamic(p, "inbox", (string)q["message"]);
+                if (message == null) return NotFound;
+                int error = Change(p, message["body"]["loot"].Select(l => ((string)l["json"], (int)l["value"])).ToArray());
+                if (error == None) message.Parent.Remove();
+                return error;
+            };
             _calls["CallMove"] = (p, q, a) =>
             {
                 JObject source = Dynamic(p, "inventories", (string)q["SourceInventoryId"]), target = Dynamic(p, "inventories", (string)q["TargetInventoryId"]);
