@@ -226,6 +226,22 @@ namespace GameServer
                 if (model == null) return NotFound;
                 return Change(p, model["reward_resource"].Zip(model["reward_amount"], (r, n) => ((string)r, (int)n)).ToArray());
             };
+            _calls["CallPurchaseSale"] = (p, q, a) =>
+            {
+                string id = (string)q["sale"];
+                JObject sale = Static("sales", id), info = Static("salesInfo", id);
+                if (sale == null || info == null) return NotFound;
+                int error = Grant(p, (string)sale["in_app"], Store.TakePaid((string)sale["in_app"]), a);
+                if (error != None) return error;
+                var amounts = (info["card_amounts"] ?? new JArray()).Select(n => (int)n).ToArray();
+                var cards = (info["card_ids"] ?? new JArray()).Select(c => (string)c).ToArray();
+                for (int i = 0; i < cards.Length; i++)
+                    SetDynamic(p, a, "premiumResearches", cards[i], new JObject { ["level"] = ((int?)Dynamic(p, "premiumResearches", cards[i])?["level"] ?? 0) + amounts[i] });
+                int b = cards.Length;
+                foreach (var booster in info["boost_ids"] ?? new JArray()) NewItem(p, a, (string)booster, amounts[b++]);
+                (p.dynamicData["sales"] as JObject)?.Remove(id);
+                return None;
+            };
             _calls["CallSpinLaunch"] = (p, q, a) =>
             {
                 var model = Static("gachaSpins", (string)q["spin"]);
