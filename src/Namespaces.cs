@@ -30,3 +30,6 @@ namespace Zaltanix.Core.Game.Base.Ecs.Components { }
 namespace Zaltanix.Core.Game.Base.Model.Templates { }
 namespace Zaltanix.Core.Game.Base.Systems.Factories { }
 namespace zaltanix.idlecatsserver.global { }
+namespace zaltanix.coreserver.gachas { }
+namespace Zaltanix.Core.Game.Utils.StringHelpers { }
+namespace Zaltanix.Core.Game.Base.Model.GameDynamicData { }

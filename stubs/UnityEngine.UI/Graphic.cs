@@ -15,6 +15,7 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return _color; } set { _color = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public virtual Material material { get; set; } = new Material();
     }
 
     public abstract class MaskableGraphic : Graphic { }

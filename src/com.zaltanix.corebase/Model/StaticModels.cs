@@ -7,7 +7,7 @@ namespace zaltanix.corebase
         public string id;
         public string sku;
         public string icon;
-        public bool featured;
+        public string featured;
         public double pseudoprice;
         public string resource1;
         public int amount1;

@@ -71,7 +71,10 @@ namespace zaltanix.idlecats
         public string[] boost_ids;
     }
 
-    public class SaleStaticModel { }
+    public class SaleStaticModel
+    {
+        public string in_app;
+    }
 
     public class SaleTierStaticModel
     {

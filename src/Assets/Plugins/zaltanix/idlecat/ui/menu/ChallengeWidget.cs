@@ -30,6 +30,7 @@ using zaltanix.idlecatsserver.global;
 using EnhancedUI.EnhancedScroller;
 using Zaltanix.Core.Game.AssetsProviders;
 using TMPro;
+using Zaltanix.Core.Game.Progress.LocalQuests;
 
 namespace zaltanix.idlecats
 {

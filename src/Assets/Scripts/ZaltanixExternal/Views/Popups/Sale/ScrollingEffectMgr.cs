@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>Scrolls the texture of a pattern image once started, as long as it is active.</summary>
+    public class ScrollingEffectMgr : MonoBehaviour
+    {
+        public Image pattern;
+        public Vector2 uvAnimationRate = new Vector2(0.0f, 1.0f);
+
+        private bool _isAnimating;
+
+        public void StartAnimation()
+        {
+            pattern.material.mainTextureOffset = Vector2.zero;
+            _isAnimating = true;
+        }
+
+        private void Update()
+        {
+            if (_isAnimating)
+            {
+                pattern.material.mainTextureOffset += uvAnimationRate * Time.deltaTime;
+            }
+        }
+    }
+}
