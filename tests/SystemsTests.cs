@@ -60,6 +60,11 @@ namespace IdleCats.Tests
             Assert.NotNull(container.Resolve<ColorLibrary>());
             Assert.Same(container.Resolve<ColorLibrary>(), container.Resolve<IColorLibrary>());
             Assert.Same(container.Resolve<ChestSystem>(), container.Resolve<ChestSystem>());
+            Assert.NotNull(container.Resolve<zaltanix.coreserver.calls.friends.FriendsSystem>());
+            Assert.NotNull(container.Resolve<zaltanix.coreserver.calls.friends.CallInvite.Factory>().Create());
+            Assert.NotNull(container.Resolve<Zaltanix.Core.Game.Base.Systems.CoreInBoxSystem>());
+            Assert.NotNull(container.Resolve<zaltanix.buildings.BuildingSystem>());
+            Assert.Contains(container.Resolve<Zaltanix.Core.Game.Base.Events.BuildingsEventsDispatcher>(), container.ResolveAll<ITickable>());
             Assert.NotSame(container.Resolve<ChestFactory>().Create(), container.Resolve<ChestFactory>().Create());
             var characters = container.Resolve<ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel>>();
             var template = new CharacterStaticModel();
