@@ -8,7 +8,16 @@ using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Utils;
 using Zaltanix.Frameworks.Quests.Warehouses;
 using Zaltanix.Game;
+using zaltanix;
+using zaltanix.buildings;
 using zaltanix.chests;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.calls.user;
+using zaltanix.gacha;
+using Zaltanix.Core.Game.Base.Model.Inbox;
+using Zaltanix.Core.Game.Base.Systems;
+using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.core.model.character;
 using Zenject;
 
@@ -23,6 +32,128 @@ namespace IdleCats.Tests
             Example.Scene.Build(Enumerable.Empty<Type>(), null);
             Host.Frames(1);
             return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        /// <summary>A scene whose player has registered on the server stand-in (the static data came with the answer).</summary>
+        private static DiContainer LoggedIn()
+        {
+            DiContainer container = Scene();
+            bool done = false;
+            CallUserRegister call = container.Resolve<CallUserRegister>();
+            call.device = "SYSTEMS TEST";
+            call.Call(c => done = true, c => { });
+            Host.RunUntil(() => done, 5f);
+            Assert.True(done);
+            return container;
+        }
+
+        private static ItemSystem Items(DiContainer container, out Inventory crafting)
+        {
+            var dynamicModel = container.Resolve<IGameDynamicModel>("localplayer");
+            var staticModel = container.Resolve<IGameStaticModel>();
+            var items = container.Resolve<IWarehouse<Item>>();
+            var inventories = container.Resolve<IWarehouse<Inventory>>();
+            foreach (string id in dynamicModel.Items)
+            {
+                var item = container.Resolve<Item>();
+                item.Init(staticModel.GetItem(dynamicModel.GetItem(id).templateId), dynamicModel.GetItem(id));
+                items.RegisterAndResolve(id, item);
+            }
+            foreach (string id in dynamicModel.Inventories)
+            {
+                var inventory = container.Resolve<Inventory>();
+                inventory.Init(staticModel.GetInventory(id), dynamicModel.GetInventory(id), items, dynamicModel);
+                inventories.RegisterAndResolve(id, inventory);
+            }
+            crafting = inventories.Find("CRAFTING");
+            return container.Resolve<ItemSystem>();
+        }
+
+        [Fact]
+        public void ItemActionsApplyAtOnceAndTheServerAgrees()
+        {
+            DiContainer container = LoggedIn();
+            Inventory crafting;
+            ItemSystem items = Items(container, out crafting);
+            var inventories = container.Resolve<IWarehouse<Inventory>>();
+            Inventory playerBase = inventories.Find("PLAYERBASE"), equipment = inventories.Find("EQUIPMENT");
+            Item first = playerBase.GetItemBySlotPosition(0), second = playerBase.GetItemBySlotPosition(1), third = playerBase.GetItemBySlotPosition(2);
+
+            Assert.Equal(ErrorCodes.ItemsNone, items.Move("PLAYERBASE", 0, "EQUIPMENT", 3));
+            Assert.Equal(ErrorCodes.ItemsNone, items.Swap("PLAYERBASE", 1, 5));
+            Assert.Equal(ErrorCodes.ItemsNone, items.Remove("PLAYERBASE", 2, 1));
+            Assert.Same(first, equipment.GetItemBySlotPosition(3));
+            Assert.Same(second, playerBase.GetItemBySlotPosition(5));
+            Assert.Null(playerBase.GetItemBySlotPosition(2));
+            Host.Frames(10);
+            Assert.Equal(first.Id, equipment.Data.GetSlotByPosition(3).itemId);
+            Assert.Equal(second.Id, playerBase.Data.GetSlotByPosition(5).itemId);
+            Assert.Equal(Slot.NullSlot, playerBase.Data.GetSlotByItemId(third.Id));
+            Assert.Null(playerBase.GetItemBySlotPosition(0));
+        }
+
+        [Fact]
+        public void ItemSystemAnswersEachErrorFromItsCase()
+        {
+            DiContainer container = LoggedIn();
+            Inventory crafting;
+            ItemSystem items = Items(container, out crafting);
+            Assert.Equal(ErrorCodes.ItemsInventoryNotFound, items.Move("NOPE", 0, "EQUIPMENT", 0));
+            Assert.Equal(ErrorCodes.ItemsInvalidSlot, items.Move("PLAYERBASE", 0, "EQUIPMENT", 4));
+            Assert.Equal(ErrorCodes.ItemsSlotEmpty, items.Swap("PLAYERBASE", 7, 0));
+            Assert.Equal(ErrorCodes.ItemsSlotOccupied, items.Move("PLAYERBASE", 0, "PLAYERBASE", 1));
+            Assert.Equal(ErrorCodes.ItemsNotEnoughQuantity, items.Remove("PLAYERBASE", 0, 2));
+            Assert.Equal(ErrorCodes.ItemsItemNotFound, items.ImproveItem(crafting.GetItemBySlotPosition(0).Id, container.Resolve<IWarehouse<Inventory>>().Find("EQUIPMENT"), null));
+            Assert.Equal(ErrorCodes.ItemsTemplateNotFound, items.CraftItem("NOPE", crafting, null, 1));
+            string crafted = null;
+            Assert.Equal(ErrorCodes.ItemsNone, items.CraftItem("ITEM_CRAFTING_2", crafting, call => crafted = call.itemId, 1));
+            Host.Frames(10);
+            Assert.Equal(crafted, crafting.GetItemBySlotPosition(1).Id);
+            Assert.Equal(ErrorCodes.ItemsInventoryFull, items.CraftItem("ITEM_CRAFTING_2", crafting, null, 1));
+        }
+
+        [Fact]
+        public void BuildingSystemAnswersEachErrorFromItsCase()
+        {
+            DiContainer container = LoggedIn();
+            BuildingSystem buildings = container.Resolve<BuildingSystem>();
+            buildings.Init();
+            Assert.Equal(ErrorCodes.BuildingsTemplateNotFound, buildings.Create("b", "NOPE", false));
+            Assert.Equal(ErrorCodes.BuildingsNone, buildings.Create("mine", "TEST_MINE", false));
+            Assert.Equal(ErrorCodes.BuildingsAlreadyExists, buildings.Create("mine", "TEST_MINE", false));
+            Assert.Equal(ErrorCodes.BuildingsNotFound, buildings.Build("nope", 0, false));
+            Assert.Equal(ErrorCodes.BuildingsIsBuilding, buildings.Build("mine", 0, false));
+            Assert.Equal(ErrorCodes.BuildingsNotFinished, buildings.FinishBuild("mine", false));
+            Assert.Equal(ErrorCodes.BuildingsNone, buildings.CreateInstantly("tower", "TOWER", false));
+            Assert.Equal(ErrorCodes.BuildingsNotBuilding, buildings.FinishBuild("tower", false));
+            Assert.Equal(ErrorCodes.BuildingsWrongLevel, buildings.Build("tower", 1, false));
+            Assert.Equal(ErrorCodes.BuildingsNone, buildings.BoostProduction("tower"));
+            Assert.Equal(ErrorCodes.BuildingsAlreadyBoosted, buildings.BoostProduction("tower"));
+            var user = container.Resolve<UserController>();
+            user.AddResourceAmount("gems", -user.GetResourceAmount("gems"));
+            Assert.Equal(ErrorCodes.BuildingsNotEnoughResources, buildings.FinishBuildInstantly("mine", false));
+        }
+
+        [Fact]
+        public void GachaOfNoSpinFailsWithoutCalling()
+        {
+            int error = ErrorCodes.None;
+            LoggedIn().Resolve<GachaSpinSystem>().LaunchSpin("NOPE", prizes => { }, code => error = code);
+            Assert.Equal(ErrorCodes.NotFound, error);
+        }
+
+        [Fact]
+        public void InboxHidesExpiredMessagesAndSortsByExpiration()
+        {
+            DiContainer container = Scene();
+            var inbox = container.Resolve<GameDynamicModel>("localplayer").inbox;
+            int now = container.Resolve<zaltanix.coreserver.controllers.ServerTimeController>().GetServerTimestamp();
+            inbox["late"] = new InBoxModel { id = "late", expiration = now + 100 };
+            inbox["soon"] = new InBoxModel { id = "soon", expiration = now + 10 };
+            inbox["gone"] = new InBoxModel { id = "gone", expiration = now - 1 };
+            var system = container.Resolve<CoreInBoxSystem>();
+            Assert.Equal(2, system.GetMessageCount());
+            Assert.Equal(new[] { "soon", "late" }, system.GetSortedMessagesIds());
         }
 
         /// <summary>Runs a first-commit test script that has no DynamicTest mark as the integration-test runner does.</summary>
