@@ -156,6 +156,23 @@ namespace IdleCats.Tests
             Assert.Equal(new[] { "soon", "late" }, system.GetSortedMessagesIds());
         }
 
+        [Fact]
+        public void ClaimedQuestIsCompletedAndRewarded()
+        {
+            DiContainer container = LoggedIn();
+            var quest = new Quest();
+            quest.Init("DAILY_1", container.Resolve<GameStaticModel>().GetQuest("DAILY_1"), new QuestDynamicModel { templateId = "DAILY_1" });
+            var group = new QuestGroup();
+            group.Init("DAILY_QUEST", null, new QuestGroupDynamicModel { quests = new[] { "DAILY_1" } }, id => quest);
+            var user = container.Resolve<UserController>();
+            int gems = user.GetResourceAmount("gems");
+            bool claimed = false;
+            container.Resolve<QuestsSystem>().Claim(group, quest, call => claimed = true, call => { });
+            Host.RunUntil(() => claimed, 5f);
+            Assert.True(quest.IsCompleted);
+            Assert.Equal(gems + quest.Template.reward_amount[0], user.GetResourceAmount("gems"));
+        }
+
         /// <summary>Runs a first-commit test script that has no DynamicTest mark as the integration-test runner does.</summary>
         [Theory]
         [InlineData("TestInventory")]

@@ -1,6 +1,7 @@
 using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.gacha;
+using Zaltanix.Core.Game.Base.Systems;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Quests.Warehouses;
@@ -22,6 +23,7 @@ namespace Zaltanix.Game.Installers
             Container.Bind<IWarehouse<Building>>().To<Warehouse<Building>>().AsSingle();
             Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
             Container.Bind<QuestsGroupsWarehouse>().AsSingle();
+            Container.Bind<QuestsSystem>().AsSingle();
         }
     }
 }

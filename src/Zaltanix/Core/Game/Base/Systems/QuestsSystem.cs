@@ -1,0 +1,26 @@
+using System;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.quests;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zenject;
+
+namespace Zaltanix.Core.Game.Base.Systems
+{
+    /// <summary>Claims the rewards of the player's quests on the server.</summary>
+    public class QuestsSystem
+    {
+        [Inject] private CallFactory _callFactory;
+
+        public void Claim(QuestGroup group, Quest quest, Action<CallQuestsClaim> onClaimed, Action<CallQuestsClaim> onError)
+        {
+            CallQuestsClaim call = _callFactory.Create<CallQuestsClaim>();
+            call.group = group.Id;
+            call.quest = quest.Id;
+            call.Call(claimed =>
+            {
+                quest.IsCompleted = true;
+                onClaimed(claimed);
+            }, onError);
+        }
+    }
+}
