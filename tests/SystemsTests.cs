@@ -15,6 +15,10 @@ using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.calls.user;
 using zaltanix.gacha;
+using zaltanix.inapp;
+using zaltanix.coreserver.calls.inapp;
+using Zaltanix.Core.Game.Base.Model.Sales;
+using Zaltanix.Core.Game.Server.Calls.InApp.Sales;
 using Zaltanix.Core.Game.Base.Model.Inbox;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
@@ -171,6 +175,47 @@ namespace IdleCats.Tests
             Host.RunUntil(() => claimed, 5f);
             Assert.True(quest.IsCompleted);
             Assert.Equal(gems + quest.Template.reward_amount[0], user.GetResourceAmount("gems"));
+        }
+
+        [Fact]
+        public void InAppIsGrantedOnlyOncePaidAtTheStore()
+        {
+            DiContainer container = LoggedIn();
+            var user = container.Resolve<UserController>();
+            var inApps = container.Resolve<InAppSystem>();
+            var inApp = container.Resolve<GameStaticModel>().GetInApp("test_inapp");
+            container.Resolve<NativeInAppSystem>().LoadNativeInApps();
+            Assert.Equal(0.99f, container.Resolve<NativeInAppSystem>().nativeInApps[inApp.sku].priceValue);
+            int gems = user.GetResourceAmount("gems");
+            CallInApp finished = null;
+
+            inApps.Purchase(inApp, "Shop", call => finished = call);
+            Assert.Equal(InAppSystem.ResultFailed, finished.result);
+            Assert.Equal(ErrorCodes.InAppNotPaid, finished.errorCode);
+
+            finished = null;
+            GameServer.Store.MarkPaid("test_inapp");
+            inApps.Purchase(inApp, "Shop", call => finished = call);
+            Host.RunUntil(() => finished != null, 5f);
+            Assert.Equal(InAppSystem.ResultGranted, finished.result);
+            Assert.Equal(gems + inApp.amount1, user.GetResourceAmount("gems"));
+        }
+
+        [Fact]
+        public void SaleIsBoughtThroughItsInApp()
+        {
+            DiContainer container = LoggedIn();
+            var user = container.Resolve<UserController>();
+            var sales = container.Resolve<SalesSystem>();
+            container.Resolve<GameDynamicModel>("localplayer").sales["CATS_SALE_1"] = new SaleDynamicModel { id = "CATS_SALE_1", in_app = "sale_pack_1" };
+            CallPurchaseSale failed = null, bought = null;
+            sales.Purchase("NOPE", call => { }, call => failed = call);
+            Assert.Equal(ErrorCodes.NotFound, failed.errorCode);
+            int gems = user.GetResourceAmount("gems");
+            GameServer.Store.MarkPaid("sale_pack_1");
+            sales.Purchase("CATS_SALE_1", call => bought = call, call => { });
+            Host.RunUntil(() => bought != null, 5f);
+            Assert.Equal(gems + 300, user.GetResourceAmount("gems"));
         }
 
         /// <summary>Runs a first-commit test script that has no DynamicTest mark as the integration-test runner does.</summary>

@@ -1,7 +1,8 @@
-// Stand-in for the in-app store (Google Play billing): every purchase is unpaid unless a test's own call
-// marks it paid; the game's server stand-in asks it before granting an in-app. Not the store's code.
+// Stand-in for the in-app store (Google Play billing): lists the products' prices; every purchase is unpaid unless
+// a test's own call marks it paid; the game's server stand-in asks it before granting an in-app. Not the store's code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -21,6 +22,23 @@ namespace GameServer
                 _paid[inApp].Enqueue(tid);
                 return tid;
             }
+        }
+
+        /// <summary>The transaction id of a paid purchase of the in-app that the server has not granted yet, or null.</summary>
+        public static string PaidPurchase(string inApp)
+        {
+            lock (_paid)
+            {
+                Queue<string> queue;
+                return _paid.TryGetValue(inApp, out queue) && queue.Count > 0 ? queue.Peek() : null;
+            }
+        }
+
+        /// <summary>The store's listing of a product: its price in dollars, from the pseudo-price of the static data's in-app.</summary>
+        public static float? Price(string sku)
+        {
+            var inApp = ((Newtonsoft.Json.Linq.JObject)Server.StaticData["inApps"]).Properties().FirstOrDefault(p => (string)p.Value["sku"] == sku);
+            return inApp == null ? (float?)null : (float)inApp.Value["pseudoprice"];
         }
 
         /// <summary>Takes a paid purchase of the in-app: its transaction id, or null when none was paid.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (continued): the calls on the player's buildings, items and inbox, applied with the
+// Stand-in for the game's server (continued): the calls on the player's buildings, items, inbox and sales, applied with the
 // same rules as the client's BuildingSystem and ItemSystem, amounts from the static data file. Not the server's code.
 using System;
 using System.Linq;
@@ -147,6 +147,11 @@ namespace GameServer
                 int error = Change(p, message["body"]["loot"].Select(l => ((string)l["json"], (int)l["value"])).ToArray());
                 if (error == None) message.Parent.Remove();
                 return error;
+            };
+            _calls["CallPurchaseSale"] = (p, q, a) =>
+            {
+                var sale = Static("sales", (string)q["sale"]);
+                return sale == null ? NotFound : Grant(p, (string)sale["in_app"], Store.TakePaid((string)sale["in_app"]), a);
             };
             _calls["CallMove"] = (p, q, a) =>
             {

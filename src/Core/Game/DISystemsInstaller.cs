@@ -1,6 +1,8 @@
 using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.gacha;
+using zaltanix.inapp;
+using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Systems;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
@@ -24,6 +26,10 @@ namespace Zaltanix.Game.Installers
             Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
             Container.Bind<QuestsGroupsWarehouse>().AsSingle();
             Container.Bind<QuestsSystem>().AsSingle();
+            Container.Bind<IWarehouse<ISale>>().To<Warehouse<ISale>>().AsSingle();
+            Container.Bind<NativeInAppSystem>().AsSingle();
+            Container.Bind<InAppSystem>().AsSingle();
+            Container.Bind<SalesSystem>().AsSingle();
         }
     }
 }

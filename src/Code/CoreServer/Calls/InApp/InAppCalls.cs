@@ -5,6 +5,7 @@ namespace zaltanix.coreserver.calls.inapp
     {
         public string inApp;
         public string tid;
+        [Newtonsoft.Json.JsonIgnore] public int result;
     }
 
     /// <summary>Asks the server whether a transaction id is valid (v).</summary>
