@@ -63,7 +63,7 @@ namespace zaltanix.buildings
                 return ErrorCodes.BuildingsAlreadyExists;
 
             UpdateTime();
-            var data = new BuildingDynamicModel { id = buildingId, templateId = templateId, lastProductionTime = Timestamp };
+            var data = new BuildingDynamicModel { id = buildingId, templateId = templateId };
             _gameDynamicModel.buildings[buildingId] = data;
             StartBuilding(Add(data));
             if (sendCall)
