@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using zaltanix.idlecats;
 using zaltanix.input;
+using zaltanix.localpushnotification;
 
 namespace Example
 {
@@ -16,6 +17,7 @@ namespace Example
         public static void Build()
         {
             new GameObject("EventSystem").AddComponent<FilteredInputModule>();
+            new GameObject("LocalPushNotificationController").AddComponent<LocalPushNotificationController>();
             var pool = new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
             var characters = new[] { "Farmer1", "Farmer2", "Farmer3", "Farmer4", "Farmer5", "Manager", "Mayor", "Mechanic", "Scientist" };
             pool.prefabs = characters.Select(name => CharacterPrefab(name).gameObject)

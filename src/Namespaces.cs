@@ -12,3 +12,4 @@ namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
 namespace zaltanix.idlecats.domain { }
+namespace Zaltanix.Core.Game.Progress.LocalQuests { }

@@ -78,7 +78,7 @@ namespace IdleCats.Tests
 
         private static DiContainer SaveAndRestart(DiContainer c)
         {
-            c.Resolve<SaveSystem>().Save();
+            Host.Pause(true);
             c.Resolve<RestartManager>().Restart();
             var again = Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(Host.RunUntil(() => again.Resolve<GameController>().isEnabled, 10));
@@ -118,6 +118,7 @@ namespace IdleCats.Tests
             model.timestamp -= 10 * 3600;
 
             var again = SaveAndRestart(c);
+            Assert.Contains(LocalNotifications.DeviceNotifications.scheduled, n => n.data == "SILOS" && n.delaySeconds == 10800);
             Assert.Equal(money + earnings * 10800, again.Resolve<GameController>().model.currentMoney, 1);
         }
 
@@ -161,6 +162,9 @@ namespace IdleCats.Tests
             game.model.GetResearchByTemplateId("SCIENTIFIC").level = 2;
             farms.RefreshResearch(farm, ResearchStaticModel.eResearchType.FRUIT_VALUE_MULT_IT);
             farms.RefreshResearch(farm, ResearchStaticModel.eResearchType.FRUITS_MULT);
+            game.ShowEvolutionLoading(farm);
+            Assert.True(c.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<EvolutionLoadingScreen>("EvolutionLoadingScreen").isVisible);
+            Assert.Equal("ob_laboratorio_carrot_2", game.mapController.farms[0].laboratoryTransform.Cast<Transform>().Last(t => t.gameObject.activeSelf).name);
             Assert.Equal(4 * 1.2, farm.fruitValue, 4);
             farm.dynamicModel.plants = 5;
             farms.UpdateSystem(0);

@@ -1,11 +1,12 @@
 using UnityEngine;
 using Zaltanix.Core.Game.Audio;
 using zaltanix.input;
+using zaltanix.localpushnotification;
 using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Binds the game's systems and the main scene's objects.</summary>
+    /// <summary>Binds the game's systems and the main scene's objects; in the main scene, its notifications.</summary>
     public class DIGameInstaller : MonoInstaller<DIGameInstaller>
     {
         public override void InstallBindings()
@@ -19,6 +20,10 @@ namespace zaltanix.idlecats
             Container.Bind<RestartManager>().AsSingle();
             Container.Bind<AudioSystem>().AsSingle();
             Container.Bind<BadgesDispatcher>().AsSingle();
+            if (FindObjectOfType<GameController>() != null)
+            {
+                Container.Bind<LocalPushNotificationGenerator>().To<IdleCatsLocalNotificationGenerator>().AsSingle();
+            }
         }
     }
 }

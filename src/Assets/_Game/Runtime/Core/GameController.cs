@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Zenject;
@@ -6,6 +7,7 @@ using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
+using zaltanix.ui;
 
 namespace zaltanix.idlecats
 {
@@ -14,6 +16,7 @@ namespace zaltanix.idlecats
     {
         private const int TUTORIAL_DONE = 100000;
         private const string USER_KEY = "id_user";
+        private const float EVOLUTION_LOADING_DURATION = 3;
 
         public MapController mapController;
 
@@ -26,6 +29,7 @@ namespace zaltanix.idlecats
         [Inject] private ServerTimeController _serverTimeController;
         [Inject] private CallFactory _callFactory;
         [Inject(Id = "localplayer")] private UserModel _userModel;
+        [Inject] private MenuProvider _menuProvider;
 
         public GameModel model { get; private set; }
         public FarmSystem farmSystem { get { return _farmSystem; } }
@@ -141,9 +145,13 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>After an evolution: the farm's map and characters start over.</summary>
+        /// <summary>After an evolution: the loading screen shows the new fruit while the farm's map and characters start over.</summary>
         public void ShowEvolutionLoading(FarmModel farmModel)
         {
+            EvolutionLoadingScreen screen = _menuProvider.GetMenuNow<EvolutionLoadingScreen>("EvolutionLoadingScreen");
+            screen.SetFarmModel(farmModel);
+            screen.Show();
+            StartCoroutine(HideAfterLoading(screen));
             foreach (CharacterController character in _characterSystem.characters.FindAll(c => c.farmModel == farmModel))
             {
                 _characterSystem.RemoveCharacter(character);
@@ -151,6 +159,12 @@ namespace zaltanix.idlecats
             _characterSystem.ResetGameFarmModel(farmModel);
             _mapSystem.ClearMapFarm(farmModel);
             _mapSystem.RefreshMapFarm(farmModel);
+        }
+
+        private IEnumerator HideAfterLoading(BasicMenu screen)
+        {
+            yield return new WaitForSeconds(EVOLUTION_LOADING_DURATION);
+            screen.Hide();
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace Zaltanix.Core.Game.Progress.LocalQuests
+namespace zaltanix.idlecats
 {
     /// <summary>The progress the client keeps of a quest whose goal it counts itself.</summary>
     public class LocalQuestModel
