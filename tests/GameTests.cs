@@ -123,6 +123,28 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void AChallengeIsDoneWhenItsFarmsReachTheirEvolutionAndPlants()
+        {
+            var c = Start(container =>
+            {
+                var player = container.Resolve<Zaltanix.Game.GameDynamicModel>("localplayer");
+                player.questGroups["CHALLENGES"] = new Zaltanix.Core.Game.Base.Model.Quests.QuestGroupDynamicModel { quests = new[] { "CHALLENGE_1", "CHALLENGE_2" } };
+                Zaltanix.Core.Game.Base.Utils.TaskInitWarehouses.InitQuestGroupsWarehouse(player, container.Resolve<Zaltanix.Game.GameStaticModel>(),
+                    container.Resolve<Zaltanix.Frameworks.Quests.Warehouses.QuestsGroupsWarehouse>());
+            });
+            var model = c.Resolve<GameController>().model;
+            var farms = c.Resolve<FarmSystem>();
+            Assert.Equal("CHALLENGE_1", model.currentLocalChallenge.id);
+            farms.GetModel(0).dynamicModel.level = 1;
+            farms.ResetFarm(farms.GetModel(0));
+            farms.GetModel(0).dynamicModel.cropLevels[0] = 2;
+            farms.RefreshMaxPlants(farms.GetModel(0));
+            Host.Frames(30 * 60);
+            Assert.Equal("CHALLENGE_1", model.currentLocalChallenges[0].id);
+            Assert.Equal("CHALLENGE_2", model.currentLocalChallenge.id);
+        }
+
+        [Fact]
         public void CropCapacityIsTheBuiltCropsCapacityWithTheResearch()
         {
             var c = Start();

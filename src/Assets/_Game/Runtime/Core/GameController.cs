@@ -8,6 +8,8 @@ using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
 using zaltanix.ui;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Frameworks.Quests.Warehouses;
 
 namespace zaltanix.idlecats
 {
@@ -17,6 +19,7 @@ namespace zaltanix.idlecats
         private const int TUTORIAL_DONE = 100000;
         private const string USER_KEY = "id_user";
         private const float EVOLUTION_LOADING_DURATION = 3;
+        private const string CHALLENGES = "CHALLENGES";
 
         public MapController mapController;
 
@@ -30,6 +33,8 @@ namespace zaltanix.idlecats
         [Inject] private CallFactory _callFactory;
         [Inject(Id = "localplayer")] private UserModel _userModel;
         [Inject] private MenuProvider _menuProvider;
+        [Inject] private BadgesDispatcher _badgesDispatcher;
+        [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
 
         public GameModel model { get; private set; }
         public FarmSystem farmSystem { get { return _farmSystem; } }
@@ -69,6 +74,8 @@ namespace zaltanix.idlecats
             GameConfigStaticModel config = _gameStaticModel.GetGameConfig();
             SaveSystem.SaveData saved = _saveSystem.Load();
             model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
+            model.currentQuest = null;
+            SetNewChallenge();
             RefreshPremiumResearches();
             _farmSystem.modelManager.Clear();
             foreach (FarmStaticModel farm in _gameStaticModel.farms.Values.OrderBy(f => f.type_index))
@@ -97,6 +104,7 @@ namespace zaltanix.idlecats
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
+            RefreshChallenge();
         }
 
         private void OnApplicationPause(bool paused)
@@ -143,6 +151,76 @@ namespace zaltanix.idlecats
                 _gameDynamicModel.premiumResearches.TryGetValue(research.id, out owned);
                 model.premiumResearches.Add(new ResearchModel(research, owned != null ? owned.level : 0));
             }
+        }
+
+        //---------------------------------------
+        // Quests
+
+        public void IncreaseQuestProgress(LocalQuestModel.eType type, double amount)
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(type))
+            {
+                quest.progressValue += amount;
+            }
+        }
+
+        public void SetQuestProgress(LocalQuestModel.eType type, double value)
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(type))
+            {
+                quest.progressValue = Math.Max(quest.progressValue, value);
+            }
+        }
+
+        /// <summary>After an evolution the farm's vehicles start over, and so does the transport capacity counted.</summary>
+        public void ResetQuestProgress()
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(LocalQuestModel.eType.TRANSPORT_CAPACITY))
+            {
+                quest.progressValue = 0;
+            }
+        }
+
+        /// <summary>A farm's evolution achievement has a tier for each evolution; each evolution counts a step.</summary>
+        public void RefreshAchievementProgress(LocalQuestModel.eType type)
+        {
+            FarmModel farmModel = _farmSystem.GetModel(type - LocalQuestModel.eType.TOMATO_EVOLUTION);
+            _badgesDispatcher.IncrementAchievement(type.ToString(), 1, farmModel.staticModel.fruit_values.Length - 1);
+        }
+
+        /// <summary>The player's first challenge neither completed nor waiting to be claimed becomes the current one.</summary>
+        public void SetNewChallenge()
+        {
+            QuestGroup challenges = _questsGroupsWarehouse.Find(CHALLENGES);
+            Quest next = challenges == null ? null : challenges.Quests.Values.FirstOrDefault(q => !q.IsCompleted && !model.currentLocalChallenges.ContainsKey(q.Template.group_id));
+            model.currentChallenge = next;
+            model.currentLocalChallenge = next == null ? null : new LocalQuestModel { id = next.Id, tier = next.Template.group_tier };
+        }
+
+        private LocalQuestModel[] GetLocalQuests(LocalQuestModel.eType type)
+        {
+            return new[] { model.currentLocalQuest, model.currentLocalChallenge }.Where(quest => quest != null && quest.type == type).ToArray();
+        }
+
+        /// <summary>The current challenge is done when each farm it names is at the evolution it names, with its plants.</summary>
+        private void RefreshChallenge()
+        {
+            Quest challenge = model.currentChallenge;
+            if (challenge == null)
+            {
+                return;
+            }
+            double[] goals = challenge.Template.local_goal_values;
+            for (int i = 0; i < goals.Length; i += 2)
+            {
+                FarmModel farmModel = _farmSystem.GetModel(i / 2);
+                if (farmModel == null || farmModel.dynamicModel.level != (int)goals[i] || farmModel.plants < goals[i + 1])
+                {
+                    return;
+                }
+            }
+            model.currentLocalChallenges[challenge.Template.group_id] = model.currentLocalChallenge;
+            SetNewChallenge();
         }
 
         /// <summary>After an evolution: the loading screen shows the new fruit while the farm's map and characters start over.</summary>
