@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using zaltanix.idlecats;
 using Zenject;
 
 namespace Example
@@ -36,6 +38,11 @@ namespace Example
         public static SceneContext Build(IEnumerable<Type> extraInstallers, Action build)
         {
             Host.Reset();
+            return Load(extraInstallers, build);
+        }
+
+        private static SceneContext Load(IEnumerable<Type> extraInstallers, Action build)
+        {
             SceneContext context = null;
             Host.LoadScene(() =>
             {
@@ -46,6 +53,13 @@ namespace Example
             });
             context.Container.Resolve<zaltanix.corebase.GameSettings>().SERVER_URL = ServerUrl;
             return context;
+        }
+
+        /// <summary>The game's main scene, as RestartManager loads it again.</summary>
+        public static SceneContext Main()
+        {
+            SceneManager.scenes[RestartManager.MAIN_SCENE] = () => Load(new Type[0], MainScene.Build);
+            return Build(new Type[0], MainScene.Build);
         }
     }
 }

@@ -5,8 +5,11 @@ namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.List { }
+namespace Zaltanix.codilog { }
+namespace zaltanix.UISystem { }
 namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
 namespace zaltanix.idlecats.domain { }
+namespace Zaltanix.Core.Game.Progress.LocalQuests { }

@@ -1,0 +1,248 @@
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Zenject;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.user;
+using zaltanix.coreserver.controllers;
+using zaltanix.ui;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Frameworks.Quests.Warehouses;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>The game's start (login, models, farms, map, characters, main menu) and its idle loop.</summary>
+    public class GameController : MonoBehaviour
+    {
+        private const int TUTORIAL_DONE = 100000;
+        private const string USER_KEY = "id_user";
+        private const float EVOLUTION_LOADING_DURATION = 3;
+        private const string CHALLENGES = "CHALLENGES";
+
+        public MapController mapController;
+
+        [Inject] private FarmSystem _farmSystem;
+        [Inject] private MapSystem _mapSystem;
+        [Inject] private CharacterSystem _characterSystem;
+        [Inject] private SaveSystem _saveSystem;
+        [Inject] private GameStaticModel _gameStaticModel;
+        [Inject(Id = "localplayer")] private GameDynamicModel _gameDynamicModel;
+        [Inject] private ServerTimeController _serverTimeController;
+        [Inject] private CallFactory _callFactory;
+        [Inject(Id = "localplayer")] private UserModel _userModel;
+        [Inject] private MenuProvider _menuProvider;
+        [Inject] private BadgesDispatcher _badgesDispatcher;
+        [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
+
+        public GameModel model { get; private set; }
+        public FarmSystem farmSystem { get { return _farmSystem; } }
+        public bool isEnabled { get; private set; }
+
+        //---------------------------------------
+        // Start
+
+        /// <summary>Logs in as the player this device played with, else registers a new one.</summary>
+        private void Start()
+        {
+            _userModel.id_user = PlayerPrefs.GetString(USER_KEY, string.Empty);
+            if (string.IsNullOrEmpty(_userModel.id_user))
+            {
+                Register();
+                return;
+            }
+            _callFactory.Create<CallUserLogin>().Call(call => OnLogin(), call => Register());
+        }
+
+        private void Register()
+        {
+            CallUserRegister call = _callFactory.Create<CallUserRegister>();
+            call.device = SystemInfo.deviceUniqueIdentifier;
+            call.Call(reply => OnLogin(), reply => Debug.LogError("GameController: login failed, error " + reply.errorCode));
+        }
+
+        private void OnLogin()
+        {
+            PlayerPrefs.SetString(USER_KEY, _userModel.id_user);
+            StartGame();
+        }
+
+        /// <summary>Fills the game's model from the saved game (a new one if none), builds the farms, the map and the characters.</summary>
+        public void StartGame()
+        {
+            GameConfigStaticModel config = _gameStaticModel.GetGameConfig();
+            SaveSystem.SaveData saved = _saveSystem.Load();
+            model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
+            model.currentQuest = null;
+            SetNewChallenge();
+            RefreshPremiumResearches();
+            _farmSystem.modelManager.Clear();
+            foreach (FarmStaticModel farm in _gameStaticModel.farms.Values.OrderBy(f => f.type_index))
+            {
+                FarmDynamicModel farmSaved = saved != null ? saved.farms.Find(f => f.templateId == farm.id) : null;
+                if (farmSaved != null || farm.type_index == 0)
+                {
+                    _farmSystem.AddFarm(farm, farmSaved);
+                }
+            }
+            _characterSystem.Enable();
+            _mapSystem.RefreshMap();
+            EarnOffline();
+            isEnabled = true;
+        }
+
+        private void Update()
+        {
+            if (!isEnabled)
+            {
+                return;
+            }
+            float deltaTime = Time.deltaTime;
+            model.baseMoneyEarnings = _farmSystem.UpdateSystem(deltaTime);
+            model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus);
+            model.AddMoney(model.moneyEarnings * deltaTime);
+            model.timestamp = _serverTimeController.GetServerTimestamp();
+            _characterSystem.UpdateSystem(deltaTime);
+            RefreshChallenge();
+        }
+
+        private void OnApplicationPause(bool paused)
+        {
+            if (paused && isEnabled)
+            {
+                _saveSystem.Save();
+            }
+        }
+
+        /// <summary>The silos keep what the farms earn while the game is closed, up to their total duration.</summary>
+        private void EarnOffline()
+        {
+            int now = _serverTimeController.GetServerTimestamp();
+            if (model.timestamp > 0 && now > model.timestamp)
+            {
+                model.baseMoneyEarnings = _farmSystem.UpdateSystem(0);
+                model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus);
+                model.AddMoney(model.moneyEarnings * Math.Min(now - model.timestamp, GetTotalSilosDuration()));
+            }
+            model.timestamp = now;
+        }
+
+        //---------------------------------------
+        // Public Methods
+
+        public float GetTotalSilosDuration()
+        {
+            return model.silos.silos * _gameStaticModel.GetGameConfig().silo_duration * (1 + model.siloDurationIncrease);
+        }
+
+        public bool IsSomeTutorialEnabled()
+        {
+            return model.tutorialProgress.Values.Any(progress => progress >= 0 && progress < TUTORIAL_DONE);
+        }
+
+        /// <summary>The premium researches at the levels the player's cards give.</summary>
+        public void RefreshPremiumResearches()
+        {
+            model.premiumResearches.Clear();
+            foreach (ResearchStaticModel research in _gameStaticModel.premiumResearches.Values)
+            {
+                ResearchDynamicModel owned;
+                _gameDynamicModel.premiumResearches.TryGetValue(research.id, out owned);
+                model.premiumResearches.Add(new ResearchModel(research, owned != null ? owned.level : 0));
+            }
+        }
+
+        //---------------------------------------
+        // Quests
+
+        public void IncreaseQuestProgress(LocalQuestModel.eType type, double amount)
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(type))
+            {
+                quest.progressValue += amount;
+            }
+        }
+
+        public void SetQuestProgress(LocalQuestModel.eType type, double value)
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(type))
+            {
+                quest.progressValue = Math.Max(quest.progressValue, value);
+            }
+        }
+
+        /// <summary>After an evolution the farm's vehicles start over, and so does the transport capacity counted.</summary>
+        public void ResetQuestProgress()
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(LocalQuestModel.eType.TRANSPORT_CAPACITY))
+            {
+                quest.progressValue = 0;
+            }
+        }
+
+        /// <summary>A farm's evolution achievement has a tier for each evolution; each evolution counts a step.</summary>
+        public void RefreshAchievementProgress(LocalQuestModel.eType type)
+        {
+            FarmModel farmModel = _farmSystem.GetModel(type - LocalQuestModel.eType.TOMATO_EVOLUTION);
+            _badgesDispatcher.IncrementAchievement(type.ToString(), 1, farmModel.staticModel.fruit_values.Length - 1);
+        }
+
+        /// <summary>The player's first challenge neither completed nor waiting to be claimed becomes the current one.</summary>
+        public void SetNewChallenge()
+        {
+            QuestGroup challenges = _questsGroupsWarehouse.Find(CHALLENGES);
+            Quest next = challenges == null ? null : challenges.Quests.Values.FirstOrDefault(q => !q.IsCompleted && !model.currentLocalChallenges.ContainsKey(q.Template.group_id));
+            model.currentChallenge = next;
+            model.currentLocalChallenge = next == null ? null : new LocalQuestModel { id = next.Id, tier = next.Template.group_tier };
+        }
+
+        private LocalQuestModel[] GetLocalQuests(LocalQuestModel.eType type)
+        {
+            return new[] { model.currentLocalQuest, model.currentLocalChallenge }.Where(quest => quest != null && quest.type == type).ToArray();
+        }
+
+        /// <summary>The current challenge is done when each farm it names is at the evolution it names, with its plants.</summary>
+        private void RefreshChallenge()
+        {
+            Quest challenge = model.currentChallenge;
+            if (challenge == null)
+            {
+                return;
+            }
+            double[] goals = challenge.Template.local_goal_values;
+            for (int i = 0; i < goals.Length; i += 2)
+            {
+                FarmModel farmModel = _farmSystem.GetModel(i / 2);
+                if (farmModel == null || farmModel.dynamicModel.level != (int)goals[i] || farmModel.plants < goals[i + 1])
+                {
+                    return;
+                }
+            }
+            model.currentLocalChallenges[challenge.Template.group_id] = model.currentLocalChallenge;
+            SetNewChallenge();
+        }
+
+        /// <summary>After an evolution: the loading screen shows the new fruit while the farm's map and characters start over.</summary>
+        public void ShowEvolutionLoading(FarmModel farmModel)
+        {
+            EvolutionLoadingScreen screen = _menuProvider.GetMenuNow<EvolutionLoadingScreen>("EvolutionLoadingScreen");
+            screen.SetFarmModel(farmModel);
+            screen.Show();
+            StartCoroutine(HideAfterLoading(screen));
+            foreach (CharacterController character in _characterSystem.characters.FindAll(c => c.farmModel == farmModel))
+            {
+                _characterSystem.RemoveCharacter(character);
+            }
+            _characterSystem.ResetGameFarmModel(farmModel);
+            _mapSystem.ClearMapFarm(farmModel);
+            _mapSystem.RefreshMapFarm(farmModel);
+        }
+
+        private IEnumerator HideAfterLoading(BasicMenu screen)
+        {
+            yield return new WaitForSeconds(EVOLUTION_LOADING_DURATION);
+            screen.Hide();
+        }
+    }
+}
