@@ -13,7 +13,6 @@ namespace Local { }
 namespace zaltanix.game.scenes { }
 namespace zaltanix.idlecats.domain { }
 namespace zaltanix.injection { }
-namespace Zaltanix.Core.Game.Base.Systems { }
 namespace zaltanix.core.global { }
 namespace zaltanix.coreserver.global { }
 namespace zaltanix.corebase.global { }
@@ -33,3 +32,4 @@ namespace zaltanix.idlecatsserver.global { }
 namespace zaltanix.coreserver.gachas { }
 namespace Zaltanix.Core.Game.Utils.StringHelpers { }
 namespace Zaltanix.Core.Game.Base.Model.GameDynamicData { }
+namespace Zaltanix.Core.Game.Progress.LocalQuests { }

@@ -78,7 +78,7 @@ namespace IdleCats.Tests
 
         private static DiContainer SaveAndRestart(DiContainer c)
         {
-            c.Resolve<SaveSystem>().Save();
+            Host.Pause(true);
             c.Resolve<RestartManager>().Restart();
             var again = Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(Host.RunUntil(() => again.Resolve<GameController>().isEnabled, 10));
@@ -118,7 +118,30 @@ namespace IdleCats.Tests
             model.timestamp -= 10 * 3600;
 
             var again = SaveAndRestart(c);
+            Assert.Contains(LocalNotifications.DeviceNotifications.scheduled, n => n.data == "SILOS" && n.delaySeconds == 10800);
             Assert.Equal(money + earnings * 10800, again.Resolve<GameController>().model.currentMoney, 1);
+        }
+
+        [Fact]
+        public void AChallengeIsDoneWhenItsFarmsReachTheirEvolutionAndPlants()
+        {
+            var c = Start(container =>
+            {
+                var player = container.Resolve<Zaltanix.Game.GameDynamicModel>("localplayer");
+                player.questGroups["CHALLENGES"] = new Zaltanix.Core.Game.Base.Model.Quests.QuestGroupDynamicModel { quests = new[] { "CHALLENGE_1", "CHALLENGE_2" } };
+                Zaltanix.Core.Game.Base.Utils.TaskInitWarehouses.InitQuestGroupsWarehouse(player, container.Resolve<Zaltanix.Game.GameStaticModel>(),
+                    container.Resolve<Zaltanix.Frameworks.Quests.Warehouses.QuestsGroupsWarehouse>());
+            });
+            var model = c.Resolve<GameController>().model;
+            var farms = c.Resolve<FarmSystem>();
+            Assert.Equal("CHALLENGE_1", model.currentLocalChallenge.id);
+            farms.GetModel(0).dynamicModel.level = 1;
+            farms.ResetFarm(farms.GetModel(0));
+            farms.GetModel(0).dynamicModel.cropLevels[0] = 2;
+            farms.RefreshMaxPlants(farms.GetModel(0));
+            Host.Frames(30 * 60);
+            Assert.Equal("CHALLENGE_1", model.currentLocalChallenges[0].id);
+            Assert.Equal("CHALLENGE_2", model.currentLocalChallenge.id);
         }
 
         [Fact]
@@ -161,6 +184,9 @@ namespace IdleCats.Tests
             game.model.GetResearchByTemplateId("SCIENTIFIC").level = 2;
             farms.RefreshResearch(farm, ResearchStaticModel.eResearchType.FRUIT_VALUE_MULT_IT);
             farms.RefreshResearch(farm, ResearchStaticModel.eResearchType.FRUITS_MULT);
+            game.ShowEvolutionLoading(farm);
+            Assert.True(c.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<EvolutionLoadingScreen>("EvolutionLoadingScreen").isVisible);
+            Assert.Equal("ob_laboratorio_carrot_2", game.mapController.farms[0].laboratoryTransform.Cast<Transform>().Last(t => t.gameObject.activeSelf).name);
             Assert.Equal(4 * 1.2, farm.fruitValue, 4);
             farm.dynamicModel.plants = 5;
             farms.UpdateSystem(0);

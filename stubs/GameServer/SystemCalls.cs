@@ -1,4 +1,4 @@
-// Stand-in for the game's server (continued): the calls on the player's buildings, items and inbox, applied with the
+// Stand-in for the game's server (continued): the calls on the player's buildings, items, inbox and sales, applied with the
 // same rules as the client's BuildingSystem and ItemSystem, amounts from the static data file. Not the server's code.
 using System;
 using System.Linq;
@@ -147,6 +147,21 @@ namespace GameServer
                 int error = Change(p, message["body"]["loot"].Select(l => ((string)l["json"], (int)l["value"])).ToArray());
                 if (error == None) message.Parent.Remove();
                 return error;
+            };
+            _calls["CallPurchaseSale"] = (p, q, a) =>
+            {
+                string id = (string)q["sale"];
+                JObject sale = Static("sales", id), info = Static("salesInfo", id);
+                int error = sale == null || info == null ? NotFound : Grant(p, (string)sale["in_app"], Store.TakePaid((string)sale["in_app"]), a);
+                if (error != None) return error;
+                var amounts = (info["card_amounts"] ?? new JArray()).Select(n => (int)n).ToArray();
+                var cards = (info["card_ids"] ?? new JArray()).Select(c => (string)c).ToArray();
+                for (int i = 0; i < cards.Length; i++)
+                    SetDynamic(p, a, "premiumResearches", cards[i], new JObject { ["level"] = ((int?)Dynamic(p, "premiumResearches", cards[i])?["level"] ?? 0) + amounts[i] });
+                int b = cards.Length;
+                foreach (var booster in info["boost_ids"] ?? new JArray()) NewItem(p, a, (string)booster, amounts[b++]);
+                (p.dynamicData["sales"] as JObject)?.Remove(id);
+                return None;
             };
             _calls["CallMove"] = (p, q, a) =>
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Zenject;
@@ -6,6 +7,9 @@ using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
+using zaltanix.ui;
+using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Frameworks.Quests.Warehouses;
 
 namespace zaltanix.idlecats
 {
@@ -14,6 +18,8 @@ namespace zaltanix.idlecats
     {
         private const int TUTORIAL_DONE = 100000;
         private const string USER_KEY = "id_user";
+        private const float EVOLUTION_LOADING_DURATION = 3;
+        private const string CHALLENGES = "CHALLENGES";
 
         public MapController mapController;
 
@@ -26,6 +32,9 @@ namespace zaltanix.idlecats
         [Inject] private ServerTimeController _serverTimeController;
         [Inject] private CallFactory _callFactory;
         [Inject(Id = "localplayer")] private UserModel _userModel;
+        [Inject] private MenuProvider _menuProvider;
+        [Inject] private BadgesDispatcher _badgesDispatcher;
+        [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
 
         public GameModel model { get; private set; }
         public FarmSystem farmSystem { get { return _farmSystem; } }
@@ -65,6 +74,8 @@ namespace zaltanix.idlecats
             GameConfigStaticModel config = _gameStaticModel.GetGameConfig();
             SaveSystem.SaveData saved = _saveSystem.Load();
             model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
+            model.currentQuest = null;
+            SetNewChallenge();
             RefreshPremiumResearches();
             _farmSystem.modelManager.Clear();
             foreach (FarmStaticModel farm in _gameStaticModel.farms.Values.OrderBy(f => f.type_index))
@@ -93,6 +104,7 @@ namespace zaltanix.idlecats
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
+            RefreshChallenge();
         }
 
         private void OnApplicationPause(bool paused)
@@ -141,9 +153,83 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>After an evolution: the farm's map and characters start over.</summary>
+        //---------------------------------------
+        // Quests
+
+        public void IncreaseQuestProgress(LocalQuestModel.eType type, double amount)
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(type))
+            {
+                quest.progressValue += amount;
+            }
+        }
+
+        public void SetQuestProgress(LocalQuestModel.eType type, double value)
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(type))
+            {
+                quest.progressValue = Math.Max(quest.progressValue, value);
+            }
+        }
+
+        /// <summary>After an evolution the farm's vehicles start over, and so does the transport capacity counted.</summary>
+        public void ResetQuestProgress()
+        {
+            foreach (LocalQuestModel quest in GetLocalQuests(LocalQuestModel.eType.TRANSPORT_CAPACITY))
+            {
+                quest.progressValue = 0;
+            }
+        }
+
+        /// <summary>A farm's evolution achievement has a tier for each evolution; each evolution counts a step.</summary>
+        public void RefreshAchievementProgress(LocalQuestModel.eType type)
+        {
+            FarmModel farmModel = _farmSystem.GetModel(type - LocalQuestModel.eType.TOMATO_EVOLUTION);
+            _badgesDispatcher.IncrementAchievement(type.ToString(), 1, farmModel.staticModel.fruit_values.Length - 1);
+        }
+
+        /// <summary>The player's first challenge neither completed nor waiting to be claimed becomes the current one.</summary>
+        public void SetNewChallenge()
+        {
+            QuestGroup challenges = _questsGroupsWarehouse.Find(CHALLENGES);
+            Quest next = challenges == null ? null : challenges.Quests.Values.FirstOrDefault(q => !q.IsCompleted && !model.currentLocalChallenges.ContainsKey(q.Template.group_id));
+            model.currentChallenge = next;
+            model.currentLocalChallenge = next == null ? null : new LocalQuestModel { id = next.Id, tier = next.Template.group_tier };
+        }
+
+        private LocalQuestModel[] GetLocalQuests(LocalQuestModel.eType type)
+        {
+            return new[] { model.currentLocalQuest, model.currentLocalChallenge }.Where(quest => quest != null && quest.type == type).ToArray();
+        }
+
+        /// <summary>The current challenge is done when each farm it names is at the evolution it names, with its plants.</summary>
+        private void RefreshChallenge()
+        {
+            Quest challenge = model.currentChallenge;
+            if (challenge == null)
+            {
+                return;
+            }
+            double[] goals = challenge.Template.local_goal_values;
+            for (int i = 0; i < goals.Length; i += 2)
+            {
+                FarmModel farmModel = _farmSystem.GetModel(i / 2);
+                if (farmModel == null || farmModel.dynamicModel.level != (int)goals[i] || farmModel.plants < goals[i + 1])
+                {
+                    return;
+                }
+            }
+            model.currentLocalChallenges[challenge.Template.group_id] = model.currentLocalChallenge;
+            SetNewChallenge();
+        }
+
+        /// <summary>After an evolution: the loading screen shows the new fruit while the farm's map and characters start over.</summary>
         public void ShowEvolutionLoading(FarmModel farmModel)
         {
+            EvolutionLoadingScreen screen = _menuProvider.GetMenuNow<EvolutionLoadingScreen>("EvolutionLoadingScreen");
+            screen.SetFarmModel(farmModel);
+            screen.Show();
+            StartCoroutine(HideAfterLoading(screen));
             foreach (CharacterController character in _characterSystem.characters.FindAll(c => c.farmModel == farmModel))
             {
                 _characterSystem.RemoveCharacter(character);
@@ -151,6 +237,12 @@ namespace zaltanix.idlecats
             _characterSystem.ResetGameFarmModel(farmModel);
             _mapSystem.ClearMapFarm(farmModel);
             _mapSystem.RefreshMapFarm(farmModel);
+        }
+
+        private IEnumerator HideAfterLoading(BasicMenu screen)
+        {
+            yield return new WaitForSeconds(EVOLUTION_LOADING_DURATION);
+            screen.Hide();
         }
     }
 }

@@ -30,7 +30,6 @@ using zaltanix.idlecatsserver.global;
 using EnhancedUI.EnhancedScroller;
 using Zaltanix.Core.Game.AssetsProviders;
 using TMPro;
-using Zaltanix.Core.Game.Progress.LocalQuests;
 
 namespace zaltanix.idlecats
 {
