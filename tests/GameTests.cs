@@ -46,6 +46,9 @@ namespace IdleCats.Tests
             Host.Frames(30 * 30);
             Assert.Equal(farm.maxPlants, farm.plants);
             Assert.Equal(FarmModel.eWarningMode.ENABLED, farm.cropWarningMode);
+            var mapFarm = c.Resolve<GameController>().mapController.farms[0];
+            Assert.True(mapFarm.fullCropWarningTransform.gameObject.activeSelf);
+            Assert.All(mapFarm.crops[0].plantTransforms, spot => Assert.Equal("ob_planta_carrot", spot.GetChild(0).name));
             Assert.Equal(farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
             Assert.True(model.currentMoney > money + model.moneyEarnings * 10);
         }

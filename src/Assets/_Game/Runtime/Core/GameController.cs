@@ -104,7 +104,37 @@ namespace zaltanix.idlecats
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
+            RefreshMapFarms();
             RefreshChallenge();
+        }
+
+        /// <summary>The map shows each farm's full warnings, and on each crop as many plants as the crops are full.</summary>
+        private void RefreshMapFarms()
+        {
+            foreach (FarmModel farmModel in _farmSystem.modelManager.models)
+            {
+                MapFarmModel mapFarmModel = mapController.farms[farmModel.id];
+                mapFarmModel.fullCropWarningTransform.gameObject.SetActive(farmModel.cropWarningMode == FarmModel.eWarningMode.ENABLED);
+                mapFarmModel.fullVehicleWarningTransform.gameObject.SetActive(farmModel.vehicleWarningMode == FarmModel.eWarningMode.ENABLED);
+                for (int i = 0; i < farmModel.cropPlantModes.Count; i++)
+                {
+                    Transform[] spots = mapFarmModel.crops[i].plantTransforms;
+                    int shown = farmModel.dynamicModel.cropLevels[i] < 0 ? 0 : (int)(farmModel.plants / farmModel.maxPlants * spots.Length);
+                    if (shown == farmModel.cropPlantModes[i])
+                    {
+                        continue;
+                    }
+                    farmModel.cropPlantModes[i] = shown;
+                    for (int j = 0; j < spots.Length; j++)
+                    {
+                        if (spots[j].childCount == 0)
+                        {
+                            GameObjectPool.instance.getObject("ob_planta_" + farmModel.staticModel.mesh_infix).transform.SetParent(spots[j], false);
+                        }
+                        spots[j].gameObject.SetActive(j < shown);
+                    }
+                }
+            }
         }
 
         private void OnApplicationPause(bool paused)
