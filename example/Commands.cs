@@ -136,7 +136,7 @@ namespace Example
                 }
                 return sb.ToString();
             }
-            if (target == null || target is string || target.GetType().IsPrimitive) return target == null ? "null" : target.ToString();
+            if (target == null || target is string || target.GetType().IsPrimitive || target.GetType().IsEnum) return target == null ? "null" : target.ToString();
             sb.Append(target.GetType().Name);
             foreach (var f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {

@@ -7,7 +7,7 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            Scene.Main();
+            Scene.BuildMain();
             string line;
             while ((line = Console.ReadLine()) != null)
             {

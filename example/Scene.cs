@@ -56,7 +56,7 @@ namespace Example
         }
 
         /// <summary>The game's main scene, as RestartManager loads it again.</summary>
-        public static SceneContext Main()
+        public static SceneContext BuildMain()
         {
             SceneManager.scenes[RestartManager.MAIN_SCENE] = () => Load(new Type[0], MainScene.Build);
             return Build(new Type[0], MainScene.Build);

@@ -14,7 +14,7 @@ namespace IdleCats.Tests
     {
         private static DiContainer Start(System.Action<DiContainer> beforeLogin = null)
         {
-            var container = Example.Scene.Main().Container;
+            var container = Example.Scene.BuildMain().Container;
             if (beforeLogin != null) beforeLogin(container);
             Assert.True(Host.RunUntil(() => container.Resolve<GameController>().isEnabled, 10));
             return container;
