@@ -1,6 +1,9 @@
 using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.gacha;
+using zaltanix.inapp;
+using Zaltanix.Core.Game.Base.Model.Sales;
+using Zaltanix.Core.Game.Base.Systems;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.Quests.Warehouses;
@@ -22,6 +25,11 @@ namespace Zaltanix.Game.Installers
             Container.Bind<IWarehouse<Building>>().To<Warehouse<Building>>().AsSingle();
             Container.Bind<IWarehouse<Character>>().To<Warehouse<Character>>().AsSingle();
             Container.Bind<QuestsGroupsWarehouse>().AsSingle();
+            Container.Bind<QuestsSystem>().AsSingle();
+            Container.Bind<IWarehouse<ISale>>().To<Warehouse<ISale>>().AsSingle();
+            Container.Bind<NativeInAppSystem>().AsSingle();
+            Container.Bind<InAppSystem>().AsSingle();
+            Container.Bind<SalesSystem>().AsSingle();
         }
     }
 }
