@@ -13,3 +13,5 @@ namespace Local { }
 namespace zaltanix.game.scenes { }
 namespace zaltanix.idlecats.domain { }
 namespace Zaltanix.Core.Game.Progress.LocalQuests { }
+namespace zaltanix.coreserver.eventcontrol { }
+namespace Zaltanix.Core.Game.Base.Model.GameDynamicData { }

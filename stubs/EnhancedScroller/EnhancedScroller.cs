@@ -73,6 +73,9 @@ namespace EnhancedUI.EnhancedScroller
         /// <summary>Where the visible part starts, from the start of the first cell.</summary>
         public float ScrollPosition { get; private set; }
 
+        /// <summary>ScrollPosition from 0 (the start) to 1 (the end).</summary>
+        public float NormalizedScrollPosition { get; private set; }
+
         /// <summary>Recycles the active cells, then creates the visible ones at the given position
         /// (0 the start, 1 the end).</summary>
         public void ReloadData(float scrollPositionFactor = 0f)
@@ -84,7 +87,8 @@ namespace EnhancedUI.EnhancedScroller
             int count = Delegate.GetNumberOfCells(this);
             var offsets = new float[count + 1];
             for (int i = 0; i < count; i++) offsets[i + 1] = offsets[i] + Delegate.GetCellViewSize(this, i) + (i < count - 1 ? spacing : 0f);
-            ScrollPosition = Mathf.Clamp01(scrollPositionFactor) * Mathf.Max(0f, offsets[count] - ScrollRectSize);
+            NormalizedScrollPosition = Mathf.Clamp01(scrollPositionFactor);
+            ScrollPosition = NormalizedScrollPosition * Mathf.Max(0f, offsets[count] - ScrollRectSize);
 
             float end = ScrollPosition + ScrollRectSize;
             for (int i = 0; i < count; i++)

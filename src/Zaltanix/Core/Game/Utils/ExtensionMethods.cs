@@ -1,3 +1,6 @@
+// The scripts reach the formats with Zaltanix.Core.Game.Utils alone, and name them as ExtensionMethods.IntExtensions.
+global using Zaltanix.Core.Game.Utils.ExtensionMethods;
+global using ExtensionMethods = Zaltanix.Core.Game.Utils.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -5,6 +5,7 @@ namespace zaltanix.idlecats
         public string id;
         public double plants_per_min;
         public double[] crop_max_plants;
+        public double[][] crop_prices;
         public int type_index;
         public string icon;
         public string mesh_infix;
@@ -33,6 +34,9 @@ namespace zaltanix.idlecats
         public eResearchType type;
         public int tier;
         public float value;
+        public double price;
+        public double price_multiplier;
+        public int max_level;
     }
 
     public class ResearchTierStaticModel

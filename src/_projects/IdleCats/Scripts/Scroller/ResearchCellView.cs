@@ -1,0 +1,157 @@
+using EnhancedUI.EnhancedScroller;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Zaltanix.Core.Game.AssetsProviders;
+using Zenject;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>A research of the farm: its level and the price of the levels the popup's mode buys (1, 10 or as many
+    /// as the money pays). Locked while the farm has fewer research levels than its tier requires.</summary>
+    public class ResearchCellView : MonoBehaviour, IEnhancedScrollerCellView
+    {
+        public delegate void OnResearchCellViewClick(ResearchCellView researchCellView);
+
+        public Image icon;
+        public TextMeshProUGUI nameLabel;
+        public TextMeshProUGUI levelLabel;
+        public TextMeshProUGUI levelsToBuyLabel;
+        public BasicButton upgradeButton;
+        public BasicButton disabledUpgradeButton;
+        public GameObject completedIconObject;
+        public GameObject lockedObject;
+
+        [Inject]
+        private GameController _gameController;
+
+        [Inject]
+        private IAssetProvider _assetProvider;
+
+        private OnResearchCellViewClick _clickCallback;
+        private int _pricedLevel;
+
+        public string cellIdentifier { get; set; }
+        public int cellIndex { get; set; }
+        public int dataIndex { get; set; }
+        public bool active { get; set; }
+        public bool isInjected { get; set; }
+        public FarmModel farmModel { get; private set; }
+        public ResearchModel researchModel { get; private set; }
+        public ResearchTierStaticModel researchTierStaticModel { get; private set; }
+        public double price { get; private set; }
+        public int levelsToBuy { get; private set; }
+        public bool requiresResearch { get; private set; }
+
+        public void SetClickCallback(OnResearchCellViewClick clickCallback)
+        {
+            _clickCallback = clickCallback;
+        }
+
+        public void SetFarmModel(FarmModel newFarmModel)
+        {
+            farmModel = newFarmModel;
+        }
+
+        public void SetResearchTierStaticModel(ResearchTierStaticModel newResearchTierStaticModel)
+        {
+            researchTierStaticModel = newResearchTierStaticModel;
+        }
+
+        public void SetResearchModel(ResearchModel newResearchModel)
+        {
+            researchModel = newResearchModel;
+        }
+
+        public void Show()
+        {
+            gameObject.SetActive(true);
+            icon.sprite = _assetProvider.ProvideResourceByName<Sprite>(researchModel.staticModel.icon);
+            nameLabel.text = Language.Get("RESEARCH_" + researchModel.templateId, "RESEARCHES");
+            ForceRefreshPrice();
+            RefreshTierState();
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+
+        public void RefreshCellView()
+        {
+            ForceRefreshPrice();
+        }
+
+        public void RefreshTierState()
+        {
+            requiresResearch = researchTierStaticModel.required_researches > farmModel.researchLevelsCount;
+            RefreshButton();
+        }
+
+        /// <summary>Prices again when the level or the levels to buy changed; false when nothing changed.</summary>
+        public bool RefreshPrice()
+        {
+            if (_pricedLevel == researchModel.level && levelsToBuy == GetLevelsToBuy()) return false;
+            ForceRefreshPrice();
+            return true;
+        }
+
+        public void ForceRefreshPrice()
+        {
+            _pricedLevel = researchModel.level;
+            levelsToBuy = GetLevelsToBuy();
+            price = GetPrice(levelsToBuy);
+            levelLabel.text = researchModel.level + "/" + researchModel.staticModel.max_level;
+            levelsToBuyLabel.text = "x" + levelsToBuy;
+            string unit;
+            string text = price.ToShortUnit(out unit);
+            upgradeButton.label.text = disabledUpgradeButton.label.text = string.IsNullOrEmpty(unit) ? text : text + " " + unit;
+            RefreshButton();
+        }
+
+        public void RefreshButton()
+        {
+            CropWidget.RefreshButtons(upgradeButton, disabledUpgradeButton, completedIconObject, lockedObject,
+                researchModel.level >= researchModel.staticModel.max_level, requiresResearch, _gameController.model.currentMoney >= price);
+        }
+
+        public void OnUpgradeButtonClick()
+        {
+            if (_clickCallback != null) _clickCallback(this);
+        }
+
+        /// <summary>The levels the mode buys, up to the last level; in MAX mode as many as the money pays, at least one.</summary>
+        protected virtual int GetLevelsToBuy()
+        {
+            int left = Mathf.Max(1, researchModel.staticModel.max_level - researchModel.level);
+            switch (ResearchPopup.mode)
+            {
+                case ResearchPopup.eMode.X10:
+                    return Mathf.Min(10, left);
+                case ResearchPopup.eMode.MAX:
+                    int levels = 1;
+                    while (levels < left && GetPrice(levels + 1) <= _gameController.model.currentMoney) levels++;
+                    return levels;
+                default:
+                    return 1;
+            }
+        }
+
+        /// <summary>Each level costs the research's price times its multiplier to the power of the level.</summary>
+        private double GetPrice(int levels)
+        {
+            ResearchStaticModel staticModel = researchModel.staticModel;
+            double total = 0;
+            for (int i = 0; i < levels; i++)
+            {
+                total += staticModel.price * System.Math.Pow(staticModel.price_multiplier, researchModel.level + i);
+            }
+            return total;
+        }
+
+        private void OnDisable()
+        {
+            _clickCallback = null;
+        }
+    }
+}
