@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>The typed lines: `frames N`, `click PATH METHOD`, `show PATH`. PATH is a scene object's or
-    /// MonoBehaviour type's name followed by fields and indexes, e.g. MainMenu.plantBarWidgets[1].button.</summary>
+    /// MonoBehaviour type's or menu's name followed by fields and indexes, e.g. MainMenu.plantBarWidgets[1].button.</summary>
     public static class Commands
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -60,7 +60,17 @@ namespace Example
         {
             var all = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Concat(LiveInactive());
             return (object)all.FirstOrDefault(b => b.GetType().Name == name)
-                   ?? all.Select(b => b.gameObject).FirstOrDefault(g => g.name == name || g.name == name + "(Clone)");
+                   ?? all.Select(b => b.gameObject).FirstOrDefault(g => g.name == name || g.name == name + "(Clone)")
+                   ?? Menu(name);
+        }
+
+        /// <summary>A menu not opened yet, as the game's MenuProvider gives it by name.</summary>
+        private static object Menu(string name)
+        {
+            var type = Scene.Game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(zaltanix.ui.BasicMenu).IsAssignableFrom(t));
+            if (type == null) return null;
+            var provider = UnityEngine.Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<zaltanix.ui.MenuProvider>();
+            return typeof(zaltanix.ui.MenuProvider).GetMethod("GetMenuNow").MakeGenericMethod(type).Invoke(provider, new object[] { name });
         }
 
         private static System.Collections.Generic.IEnumerable<MonoBehaviour> LiveInactive()
@@ -95,7 +105,8 @@ namespace Example
                 foreach (DictionaryEntry e in dict) if (e.Key.ToString() == key) return e.Value;
                 return null;
             }
-            return ((IList)target)[int.Parse(key)];
+            if (target is IList list) return list[int.Parse(key)];
+            return target.GetType().GetProperty("Item").GetValue(target, new object[] { int.Parse(key) });
         }
 
         //---------------------------------------
@@ -114,10 +125,16 @@ namespace Example
                 m = t.GetMethods(Members | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length);
             if (m == null) throw new ArgumentException(target.GetType().Name + " has no method " + method);
             var ps = m.GetParameters();
-            var values = ps.Select((p, i) => i < args.Length ? Convert.ChangeType(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            var values = ps.Select((p, i) => i < args.Length ? Argument(args[i], p.ParameterType) : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
             try { m.Invoke(target, values); }
             catch (TargetInvocationException e) { throw e.InnerException; }
             return "clicked " + Describe(target) + "." + method;
+        }
+
+        /// <summary>A typed value, or the object at a PATH (a farm: GameController.farmSystem.modelManager.models[0]).</summary>
+        private static object Argument(string arg, Type type)
+        {
+            return typeof(IConvertible).IsAssignableFrom(type) ? Convert.ChangeType(arg, type) : Resolve(arg);
         }
 
         public static string Show(object target)

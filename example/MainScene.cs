@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using zaltanix.idlecats;
 using zaltanix.input;
@@ -7,7 +8,7 @@ using zaltanix.localpushnotification;
 namespace Example
 {
     /// <summary>The main scene's objects as the editor lays them out: the map with its farms, the game controller,
-    /// the input module and the pool with the characters' and vehicles' prefabs.</summary>
+    /// the input module, the pool with the characters' and vehicles' prefabs and the UI effects' prefabs, a stat widget a stat.</summary>
     public static class MainScene
     {
         public const int FARMS = 3;
@@ -23,6 +24,11 @@ namespace Example
             pool.prefabs = characters.Select(name => CharacterPrefab(name).gameObject)
                 .Concat(Enumerable.Range(1, VEHICLE_LEVELS).Select(level => Resources.Load<VehicleController>("vehiculo_" + level).gameObject)).ToArray();
 
+            Resources.Load<UIPooledParticle>("FX_UpgradeButton");
+            var stats = Resources.Load<StatsPopup>("StatsPopup");
+            var statNames = (StatWidget.Stat[])System.Enum.GetValues(typeof(StatWidget.Stat));
+            stats.statWidgets = stats.statWidgets.Take(statNames.Length).ToArray();
+            for (int i = 0; i < statNames.Length; i++) typeof(StatWidget).GetField("_stat", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stats.statWidgets[i], statNames[i]);
             var map = Object.Instantiate(Resources.Load<MapController>("MapController"));
             map.farms = map.farms.Take(FARMS).ToArray();
             foreach (var farm in map.farms) farm.crops = farm.crops.Take(CROPS).ToArray();

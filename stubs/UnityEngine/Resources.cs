@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources and for the assets it loads: prefabs are placeholders (see Cloner),
-// sprites and materials blank and named, text assets read from the folders listed in Resources.roots.
+// a prefab loaded as a component is also the GameObject asset of its path; sprites and materials blank and named, text assets read from the folders listed in Resources.roots.
 // Not Unity's code.
 using System;
 using System.Collections.Generic;
@@ -21,6 +21,9 @@ namespace UnityEngine
         {
             string key = type.FullName + ":" + path;
             if (_loaded.TryGetValue(key, out var cached) && cached) return cached;
+            if (type == typeof(GameObject))
+                foreach (var pair in _loaded)
+                    if (pair.Key.EndsWith(":" + path) && pair.Value is Component c && c) return c.gameObject;
             Object asset = Create(path, type);
             if (asset != null) _loaded[key] = asset;
             return asset;

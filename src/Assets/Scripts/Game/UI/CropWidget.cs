@@ -62,7 +62,7 @@ namespace zaltanix.idlecats
             var cropLevels = _farmModel.dynamicModel.cropLevels;
             cropLevel = index < cropLevels.Count ? cropLevels[index] : -1;
             levelLabel.text = (cropLevel + 1).ToString();
-            capacityLabel.text = _farmModel.staticModel.crop_max_plants[Mathf.Min(cropLevel + 1, maxLevel)].ToDotSeparated("N0");
+            capacityLabel.text = _farmModel.staticModel.crop_max_plants[Mathf.Max(cropLevel, 0)].ToDotSeparated("N0");
             icon.sprite = _assetProvider.ProvideResourceByName<Sprite>(cropLevel >= 0 ? _farmModel.staticModel.icon + "_crop_" + (cropLevel + 1) : "icon_add");
             RefreshPrice();
             RefreshButton();
