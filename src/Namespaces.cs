@@ -33,3 +33,5 @@ namespace zaltanix.coreserver.gachas { }
 namespace Zaltanix.Core.Game.Utils.StringHelpers { }
 namespace Zaltanix.Core.Game.Base.Model.GameDynamicData { }
 namespace Zaltanix.Core.Game.Progress.LocalQuests { }
+namespace zaltanix.coreserver.eventcontrol { }
+namespace Zaltanix.Core.Game.Base.Model.GameDynamicData { }
