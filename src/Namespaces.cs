@@ -12,7 +12,6 @@ namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
 namespace zaltanix.idlecats.domain { }
-namespace zaltanix.injection { }
 namespace zaltanix.core.global { }
 namespace zaltanix.coreserver.global { }
 namespace zaltanix.corebase.global { }
