@@ -14,6 +14,11 @@ namespace zaltanix.inapp
         [Inject] private CallFactory _callFactory;
         [Inject(Id = "localplayer")] private GameDynamicModel _gameDynamicModel;
 
+        public void Purchase(string saleId, Action<CallPurchaseSale> onSuccess, Action onError)
+        {
+            Purchase(saleId, onSuccess, call => onError());
+        }
+
         public void Purchase(string saleId, Action<CallPurchaseSale> onSuccess, Action<CallPurchaseSale> onError)
         {
             CallPurchaseSale call = _callFactory.Create<CallPurchaseSale>();

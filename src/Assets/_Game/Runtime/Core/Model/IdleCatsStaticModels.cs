@@ -78,6 +78,7 @@ namespace zaltanix.idlecats
     public class SaleStaticModel
     {
         public string in_app;
+        public int duration;
     }
 
     public class SaleTierStaticModel
