@@ -218,6 +218,23 @@ namespace IdleCats.Tests
             Assert.Equal(gems + 300, user.GetResourceAmount("gems"));
         }
 
+        [Fact]
+        public void InboxCheckerShowsTheMessageAndAcceptingClaimsIt()
+        {
+            DiContainer container = LoggedIn();
+            var user = container.Resolve<UserController>();
+            int gems = user.GetResourceAmount("gems");
+            var checker = new zaltanix.idlecats.Util.InBoxChecker(container.Resolve<CoreInBoxSystem>(), container.Resolve<GameDynamicModel>("localplayer"),
+                container.Resolve<zaltanix.ui.MenuProvider>(), null, container.Resolve<Zaltanix.Core.Analytics.IAnalyticsProvider>());
+            checker.RefreshInbox();
+            var popup = container.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<zaltanix.idlecats.LabelPopup>("LabelPopup");
+            Assert.Equal("INBOX_WELCOME", popup.title.text);
+            popup.OnAcceptButtonClick();
+            Host.RunUntil(() => user.GetResourceAmount("gems") != gems, 5f);
+            Assert.Equal(gems + 10, user.GetResourceAmount("gems"));
+            Assert.Equal(0, container.Resolve<CoreInBoxSystem>().GetMessageCount());
+        }
+
         /// <summary>Runs a first-commit test script that has no DynamicTest mark as the integration-test runner does.</summary>
         [Theory]
         [InlineData("TestInventory")]
