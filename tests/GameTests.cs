@@ -51,6 +51,9 @@ namespace IdleCats.Tests
             Assert.All(mapFarm.crops[0].plantTransforms, spot => Assert.Equal("ob_planta_carrot", spot.GetChild(0).name));
             Assert.Equal(farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
             Assert.True(model.currentMoney > money + model.moneyEarnings * 10);
+            model.finishVideoPowerUpTimestamp = model.timestamp + 60;
+            Host.Frames(1);
+            Assert.Equal(2 * farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
         }
 
         [Fact]

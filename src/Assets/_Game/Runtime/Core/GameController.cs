@@ -20,6 +20,7 @@ namespace zaltanix.idlecats
         private const string USER_KEY = "id_user";
         private const float EVOLUTION_LOADING_DURATION = 3;
         private const string CHALLENGES = "CHALLENGES";
+        private const int VIDEO_POWER_UP_MULTIPLIER = 2;
 
         public MapController mapController;
 
@@ -99,8 +100,7 @@ namespace zaltanix.idlecats
                 return;
             }
             float deltaTime = Time.deltaTime;
-            model.baseMoneyEarnings = _farmSystem.UpdateSystem(deltaTime);
-            model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus);
+            RefreshEarnings(deltaTime);
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
@@ -145,14 +145,21 @@ namespace zaltanix.idlecats
             }
         }
 
+        /// <summary>The farms' earnings a second, raised by the infinity seeds and, while it lasts, the video power-up.</summary>
+        private void RefreshEarnings(float deltaTime)
+        {
+            model.baseMoneyEarnings = _farmSystem.UpdateSystem(deltaTime);
+            bool videoPowerUp = model.finishVideoPowerUpTimestamp > _serverTimeController.GetServerTimestamp();
+            model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus) * (videoPowerUp ? VIDEO_POWER_UP_MULTIPLIER : 1);
+        }
+
         /// <summary>The silos keep what the farms earn while the game is closed, up to their total duration.</summary>
         private void EarnOffline()
         {
             int now = _serverTimeController.GetServerTimestamp();
             if (model.timestamp > 0 && now > model.timestamp)
             {
-                model.baseMoneyEarnings = _farmSystem.UpdateSystem(0);
-                model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus);
+                RefreshEarnings(0);
                 model.AddMoney(model.moneyEarnings * Math.Min(now - model.timestamp, GetTotalSilosDuration()));
             }
             model.timestamp = now;
