@@ -37,6 +37,20 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void AFailedLoginIsToldAndTriedAgainOnAccepting()
+        {
+            var c = Example.Scene.BuildMain().Container;
+            var settings = c.Resolve<zaltanix.corebase.GameSettings>();
+            string url = settings.SERVER_URL;
+            settings.SERVER_URL = "http://127.0.0.1:1/";
+            var popup = c.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<LoginFailPopup>("LoginFailPopup");
+            Assert.True(Host.RunUntil(() => popup.isVisible, 10));
+            settings.SERVER_URL = url;
+            popup.OnAcceptButtonClick();
+            Assert.True(Host.RunUntil(() => c.Resolve<GameController>().isEnabled, 10));
+        }
+
+        [Fact]
         public void IdleEconomyFillsTheCropAndSellsWhatTheVehiclesShip()
         {
             var c = Start();

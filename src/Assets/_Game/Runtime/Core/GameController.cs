@@ -60,7 +60,16 @@ namespace zaltanix.idlecats
         {
             CallUserRegister call = _callFactory.Create<CallUserRegister>();
             call.device = SystemInfo.deviceUniqueIdentifier;
-            call.Call(reply => OnLogin(), reply => Debug.LogError("GameController: login failed, error " + reply.errorCode));
+            call.Call(reply => OnLogin(), reply => ShowLoginFail());
+        }
+
+        /// <summary>The player is told the login failed and tries again on accepting.</summary>
+        private void ShowLoginFail()
+        {
+            LoginFailPopup popup = _menuProvider.GetMenuNow<LoginFailPopup>("LoginFailPopup");
+            popup.SetDescriptionText(Language.Get("UI_LOGIN_FAIL_DESCRIPTION"));
+            popup.SetAcceptButtonCallback(Start);
+            popup.Show();
         }
 
         private void OnLogin()
