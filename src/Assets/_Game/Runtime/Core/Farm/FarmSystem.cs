@@ -73,22 +73,14 @@ namespace zaltanix.idlecats
 
         public void RefreshMaxPlants(FarmModel farmModel)
         {
-            double maxPlants = 0;
-            foreach (int level in farmModel.dynamicModel.cropLevels)
-            {
-                maxPlants += level >= 0 ? farmModel.staticModel.crop_max_plants[level] : 0;
-            }
-            farmModel.maxPlants = maxPlants * (1 + GetResearchValue(farmModel, ResearchStaticModel.eResearchType.CROP_CAPACITY));
+            farmModel.maxPlants = SumByLevel(farmModel.dynamicModel.cropLevels, farmModel.staticModel.crop_max_plants)
+                                  * (1 + GetResearchValue(farmModel, ResearchStaticModel.eResearchType.CROP_CAPACITY));
         }
 
         public void RefreshVehicleCapacity(FarmModel farmModel)
         {
-            double capacity = 0;
-            foreach (int level in farmModel.dynamicModel.vehicleLevels)
-            {
-                capacity += level >= 0 ? farmModel.staticModel.vehicle_max_fruits[level] : 0;
-            }
-            farmModel.vehicleCapacity = capacity * (1 + GetResearchValue(farmModel, ResearchStaticModel.eResearchType.VEHICLE_CAPACITY));
+            farmModel.vehicleCapacity = SumByLevel(farmModel.dynamicModel.vehicleLevels, farmModel.staticModel.vehicle_max_fruits)
+                                        * (1 + GetResearchValue(farmModel, ResearchStaticModel.eResearchType.VEHICLE_CAPACITY));
         }
 
         public void RefreshResearch(FarmModel farmModel, ResearchStaticModel.eResearchType type)
@@ -158,6 +150,17 @@ namespace zaltanix.idlecats
             dynamicModel.cropLevels = new List<int> { 0 };
             dynamicModel.vehicleLevels = new List<int> { 0 };
             dynamicModel.researchLevels.Clear();
+        }
+
+        /// <summary>The values of the levels built (a level below 0 is not built).</summary>
+        private static double SumByLevel(List<int> levels, double[] values)
+        {
+            double sum = 0;
+            foreach (int level in levels)
+            {
+                sum += level >= 0 ? values[level] : 0;
+            }
+            return sum;
         }
 
         /// <summary>The sum of the farm's and the premium researches of a type, each its value a level.</summary>
