@@ -61,16 +61,6 @@ namespace zaltanix.idlecats
             RefreshAll(farmModel);
         }
 
-        public void RefreshAll(FarmModel farmModel)
-        {
-            foreach (ResearchStaticModel.eResearchType type in Enum.GetValues(typeof(ResearchStaticModel.eResearchType)))
-            {
-                RefreshResearch(farmModel, type);
-            }
-            RefreshMaxPlants(farmModel);
-            RefreshVehicleCapacity(farmModel);
-        }
-
         public void RefreshMaxPlants(FarmModel farmModel)
         {
             farmModel.maxPlants = SumByLevel(farmModel.dynamicModel.cropLevels, farmModel.staticModel.crop_max_plants)
@@ -143,6 +133,15 @@ namespace zaltanix.idlecats
 
         //---------------------------------------
         // Private Methods
+
+        /// <summary>Every rate of the farm, each type of research refreshing its own.</summary>
+        private void RefreshAll(FarmModel farmModel)
+        {
+            foreach (ResearchStaticModel.eResearchType type in Enum.GetValues(typeof(ResearchStaticModel.eResearchType)))
+            {
+                RefreshResearch(farmModel, type);
+            }
+        }
 
         private void StartFarm(FarmDynamicModel dynamicModel)
         {
