@@ -37,6 +37,20 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void AFailedLoginIsToldAndTriedAgainOnAccepting()
+        {
+            var c = Example.Scene.BuildMain().Container;
+            var settings = c.Resolve<zaltanix.corebase.GameSettings>();
+            string url = settings.SERVER_URL;
+            settings.SERVER_URL = "http://127.0.0.1:1/";
+            var popup = c.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<LoginFailPopup>("LoginFailPopup");
+            Assert.True(Host.RunUntil(() => popup.isVisible, 10));
+            settings.SERVER_URL = url;
+            popup.OnAcceptButtonClick();
+            Assert.True(Host.RunUntil(() => c.Resolve<GameController>().isEnabled, 10));
+        }
+
+        [Fact]
         public void IdleEconomyFillsTheCropAndSellsWhatTheVehiclesShip()
         {
             var c = Start();
@@ -51,6 +65,9 @@ namespace IdleCats.Tests
             Assert.All(mapFarm.crops[0].plantTransforms, spot => Assert.Equal("ob_planta_carrot", spot.GetChild(0).name));
             Assert.Equal(farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
             Assert.True(model.currentMoney > money + model.moneyEarnings * 10);
+            model.finishVideoPowerUpTimestamp = model.timestamp + 60;
+            Host.Frames(1);
+            Assert.Equal(2 * farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
         }
 
         [Fact]
