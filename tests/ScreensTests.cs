@@ -12,6 +12,7 @@ namespace IdleCats.Tests
     public class ScreensTests
     {
         private const string FARM = "GameController.farmSystem.modelManager.models[0]";
+        private const string VEHICLES = "ShippingDepotPopup.vehiclesScroller.enhancedScroller.activeCellViews";
         private const string CELLS = "ResearchPopup.researchesScroller.enhancedScroller.activeCellViews";
 
         private static GameModel Start(double money)
@@ -31,6 +32,63 @@ namespace IdleCats.Tests
         private static T Get<T>(string path)
         {
             return (T)Resolve(path);
+        }
+
+        [Fact]
+        public void EvolutionPopupDiscoversAndEvolvesWhenPaidAndShowsThePriceWhenNot()
+        {
+            GameModel model = Start(100);
+            FarmModel farm = Farm(0);
+            Run("click EvolutionPopup SetFarmModel " + FARM);
+            Run("click EvolutionPopup Show");
+            var popup = Get<EvolutionPopup>("EvolutionPopup");
+            Assert.True(popup.disabledEvolveButton.gameObject.activeSelf);
+            Assert.Equal("500", popup.disabledEvolveButton.label.text);
+            Run("click EvolutionPopup OnEvolveButtonClick");
+            Assert.Equal(100, model.currentMoney);
+
+            model.currentMoney = 3000;
+            Run("frames 1");
+            Run("click EvolutionPopup OnEvolveButtonClick");
+            Assert.Equal(1, farm.fruitLevelDiscovered);
+            Assert.Equal("FRUIT_0_1", popup.fruitNameLabel.text);
+            Assert.Equal("2.5 K", popup.evolveButton.label.text);
+            Run("click EvolutionPopup OnRightArrowButtonClick");
+            Assert.Equal("UI_EVOLUTION_POPUP_NOT_DISCOVERED_FRUIT_NAME", popup.fruitNameLabel.text);
+            Run("click EvolutionPopup OnLeftArrowButtonClick");
+
+            farm.dynamicModel.vehicleLevels.Add(0);
+            Run("click EvolutionPopup OnEvolveButtonClick");
+            Assert.True(model.currentMoney < 1);
+            Assert.Equal(1, farm.dynamicModel.level);
+            Assert.Equal(new[] { 0 }, farm.dynamicModel.vehicleLevels);
+            Assert.Equal(1, Get<SaveSystem>("GameController._saveSystem").Load().farms[0].level);
+            Assert.Equal("FRUIT_0_1", Get<EvolutionLoadingScreen>("EvolutionLoadingScreen").fruitNameLabel.text);
+            Assert.True(Get<EvolutionLoadingScreen>("EvolutionLoadingScreen").isVisible);
+        }
+
+        [Fact]
+        public void ShippingDepotBuysAndUpgradesVehiclesAndHoldingRepeatsTheUpgrade()
+        {
+            GameModel model = Start(1150);
+            FarmModel farm = Farm(0);
+            Run("click ShippingDepotPopup SetFarmModel " + FARM);
+            Run("click ShippingDepotPopup Show");
+            Run("click " + VEHICLES + "[1] OnUpgradeButtonClick");
+            Assert.Equal(1100, model.currentMoney);
+            Assert.Equal(new[] { 0, 0 }, farm.dynamicModel.vehicleLevels);
+            Assert.Equal(20, farm.vehicleCapacity);
+            Assert.Equal("UI_SHIPPING_DEPOT_POPUP_TITLE 2/3", Get<TMPro.TextMeshProUGUI>("ShippingDepotPopup.title").text);
+            Assert.Contains(Get<Transform>("GameController.mapController.farms[0].vehicleTransforms[1]").Cast<Transform>(), t => t.name == "vehiculo_1");
+
+            var cell = Get<VehicleCellView>(VEHICLES + "[0]");
+            cell.OnButtonPointerDown();
+            Run("frames 30");
+            cell.OnButtonPointerUp();
+            Assert.Equal(new[] { 2, 0 }, farm.dynamicModel.vehicleLevels);
+            Assert.InRange(model.currentMoney, 0, 1);
+            Assert.Equal(70, farm.vehicleCapacity);
+            Assert.Contains(Get<Transform>("GameController.mapController.farms[0].vehicleTransforms[0]").Cast<Transform>(), t => t.gameObject.activeSelf && t.name == "vehiculo_3");
         }
 
         [Fact]
@@ -106,6 +164,16 @@ namespace IdleCats.Tests
             Run("click ResearchPopup Show");
             Run("click ResearchPopup.smallTabButtons[0]");
             Assert.Same(tomato, Get<ResearchCellView>(CELLS + "[0]").farmModel);
+
+            Run("click ShippingDepotPopup SetFarmModel " + FARM);
+            Run("click ShippingDepotPopup Show");
+            Run("click ShippingDepotPopup.smallTabButtons[0]");
+            Assert.Same(tomato, Get<ShippingDepotPopup>("ShippingDepotPopup").farmModel);
+
+            Run("click EvolutionPopup SetFarmModel " + FARM);
+            Run("click EvolutionPopup Show");
+            Run("click EvolutionPopup.smallTabButtons[0]");
+            Assert.Equal("10 K", Get<EvolutionPopup>("EvolutionPopup").disabledEvolveButton.label.text);
         }
 
         [Fact]

@@ -370,6 +370,7 @@ namespace zaltanix.idlecats
 			{
 				if (gameModel.currentMoney < _evolvePrice) return;
 
+				gameModel.currentMoney -= _evolvePrice;
 				_farmModel.dynamicModel.level = _currentFruitIndex;
 				this._farmSystem.ResetFarm(_farmModel);
 
