@@ -201,6 +201,11 @@ namespace DG.Tweening
             });
         }
 
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return new Tweener(() => { if (target != null) target.position = endValue; });
+        }
+
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             return new Tweener(() => { if (target != null) target.localScale = new Vector3(endValue, endValue, endValue); });

@@ -1,0 +1,7 @@
+namespace zaltanix.idlecats
+{
+    /// <summary>The boosters the player owns, to use.</summary>
+    public class BoosterInventoryPopup : IdleCatsBasicPopup
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
+namespace zaltanix.idlecats
+{
+    /// <summary>A widget that hides by itself showTime seconds after it shows.</summary>
+    public class TimedWidget : ShownWidget
+    {
+        public float showTime = 3f;
+
+        private Coroutine _hiding;
+
+        public override void Show()
+        {
+            base.Show();
+            if (_hiding != null) StopCoroutine(_hiding);
+            _hiding = StartCoroutine(HideLater());
+        }
+
+        private IEnumerator HideLater()
+        {
+            yield return new WaitForSeconds(showTime);
+            _hiding = null;
+            Hide();
+        }
+    }
+}

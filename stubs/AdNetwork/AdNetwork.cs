@@ -1,0 +1,29 @@
+// Stand-in for the ad network's Unity SDK (its offerwall): an offerwall is available unless a test says
+// none is; showing it "plays" at once and reports it closed, watched. Not the network's code.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace AdNetwork
+{
+    public static class Offerwall
+    {
+        static Offerwall() { Host.resetting += () => { available = true; shown.Clear(); }; }
+
+        /// <summary>Whether the network has an offerwall to show; a test may set none.</summary>
+        public static bool available = true;
+
+        /// <summary>Placements shown, the last at the end.</summary>
+        public static readonly List<string> shown = new List<string>();
+
+        public static bool IsAvailable() { return available; }
+
+        public static void Show(string placement, Action onClosed)
+        {
+            if (!available) throw new InvalidOperationException("no offerwall available");
+            shown.Add(placement ?? "DefaultOfferwall");
+            Console.WriteLine("[AdNetwork] offerwall " + (placement ?? "DefaultOfferwall") + " shown and closed");
+            if (onClosed != null) onClosed();
+        }
+    }
+}
