@@ -5,8 +5,11 @@ namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
 namespace zaltanix.corebase.List { }
+<<<<<<< HEAD
 namespace Zaltanix.codilog { }
 namespace zaltanix.UISystem { }
+=======
+>>>>>>> systems
 namespace Zaltanix.Core.Game.Systems { }
 namespace zaltanix.corebase.inapp { }
 namespace Local { }
