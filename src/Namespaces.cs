@@ -2,11 +2,8 @@
 namespace zaltanix.coreserver.util { }
 namespace zaltanix.staticdata.third { }
 namespace zaltanix.corebase.List { }
-<<<<<<< HEAD
 namespace Zaltanix.codilog { }
 namespace zaltanix.UISystem { }
-=======
->>>>>>> systems
 namespace Zaltanix.Core.Game.Rewards { }
 namespace Zaltanix.Utils.Condition { }
 namespace Zaltanix.Experiments { }
