@@ -14,7 +14,7 @@ namespace IdleCats.Tests
     {
         private static DiContainer Start(System.Action<DiContainer> beforeLogin = null)
         {
-            var container = Example.Scene.Main().Container;
+            var container = Example.Scene.BuildMain().Container;
             if (beforeLogin != null) beforeLogin(container);
             Assert.True(Host.RunUntil(() => container.Resolve<GameController>().isEnabled, 10));
             return container;
@@ -46,6 +46,9 @@ namespace IdleCats.Tests
             Host.Frames(30 * 30);
             Assert.Equal(farm.maxPlants, farm.plants);
             Assert.Equal(FarmModel.eWarningMode.ENABLED, farm.cropWarningMode);
+            var mapFarm = c.Resolve<GameController>().mapController.farms[0];
+            Assert.True(mapFarm.fullCropWarningTransform.gameObject.activeSelf);
+            Assert.All(mapFarm.crops[0].plantTransforms, spot => Assert.Equal("ob_planta_carrot", spot.GetChild(0).name));
             Assert.Equal(farm.vehicleCapacity * farm.fruitValue / 60, model.moneyEarnings, 6);
             Assert.True(model.currentMoney > money + model.moneyEarnings * 10);
         }
@@ -120,6 +123,28 @@ namespace IdleCats.Tests
             var again = SaveAndRestart(c);
             Assert.Contains(LocalNotifications.DeviceNotifications.scheduled, n => n.data == "SILOS" && n.delaySeconds == 10800);
             Assert.Equal(money + earnings * 10800, again.Resolve<GameController>().model.currentMoney, 1);
+        }
+
+        [Fact]
+        public void AChallengeIsDoneWhenItsFarmsReachTheirEvolutionAndPlants()
+        {
+            var c = Start(container =>
+            {
+                var player = container.Resolve<Zaltanix.Game.GameDynamicModel>("localplayer");
+                player.questGroups["CHALLENGES"] = new Zaltanix.Core.Game.Base.Model.Quests.QuestGroupDynamicModel { quests = new[] { "CHALLENGE_1", "CHALLENGE_2" } };
+                Zaltanix.Core.Game.Base.Utils.TaskInitWarehouses.InitQuestGroupsWarehouse(player, container.Resolve<Zaltanix.Game.GameStaticModel>(),
+                    container.Resolve<Zaltanix.Frameworks.Quests.Warehouses.QuestsGroupsWarehouse>());
+            });
+            var model = c.Resolve<GameController>().model;
+            var farms = c.Resolve<FarmSystem>();
+            Assert.Equal("CHALLENGE_1", model.currentLocalChallenge.id);
+            farms.GetModel(0).dynamicModel.level = 1;
+            farms.ResetFarm(farms.GetModel(0));
+            farms.GetModel(0).dynamicModel.cropLevels[0] = 2;
+            farms.RefreshMaxPlants(farms.GetModel(0));
+            Host.Frames(30 * 60);
+            Assert.Equal("CHALLENGE_1", model.currentLocalChallenges[0].id);
+            Assert.Equal("CHALLENGE_2", model.currentLocalChallenge.id);
         }
 
         [Fact]
