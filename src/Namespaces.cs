@@ -35,3 +35,9 @@ namespace Zaltanix.Core.Game.Utils.StringHelpers { }
 namespace Zaltanix.Core.Game.Base.Model.GameDynamicData { }
 namespace Zaltanix.Core.Game.Progress.LocalQuests { }
 namespace zaltanix.coreserver.eventcontrol { }
+namespace zaltanix.coreserver.calls.offline { }
+namespace zaltanix.coreserver.inbox { }
+namespace zaltanix.frameworks.uiElements { }
+namespace Zaltanix.Core.Game.Base.Analytics.Events { }
+namespace Zaltanix.Core.Game.Base.Logic.Quests { }
+namespace Zaltanix.Frameworks.Logging { }

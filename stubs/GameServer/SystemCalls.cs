@@ -17,7 +17,7 @@ namespace GameServer
         }
 
         /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names;
-        /// a welcome message in the inbox with the loot of the configuration.</summary>
+        /// a welcome message in the inbox with the loot of the configuration; every quest group with its quests.</summary>
         private static void GiveStartingItems(Player player)
         {
             foreach (var inventory in ((JObject)StaticData["inventories"]).Properties())
@@ -27,6 +27,8 @@ namespace GameServer
                     slots.Add(new JObject { ["position"] = slots.Count, ["itemId"] = NewItem(player, null, template, 1) });
                 SetDynamic(player, null, "inventories", inventory.Name, new JObject { ["id"] = inventory.Name, ["templateId"] = inventory.Name, ["slots"] = slots });
             }
+            foreach (var group in ((JObject)StaticData["questGroups"]).Properties())
+                SetDynamic(player, null, "questGroups", group.Name, new JObject { ["quests"] = group.Value["quests"].DeepClone() });
             var loot = StaticData["configurations"]["default"]["welcome_loot"].DeepClone();
             SetDynamic(player, null, "inbox", "WELCOME", new JObject { ["id"] = "WELCOME", ["from"] = "Idle Cats", ["title"] = new JObject { ["key"] = "INBOX_WELCOME" },
                 ["body"] = new JObject { ["loot"] = loot }, ["expiration"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup + 7 * 24 * 3600 });

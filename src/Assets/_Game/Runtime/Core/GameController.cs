@@ -9,6 +9,7 @@ using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
 using zaltanix.ui;
 using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Core.Game.Base.Utils;
 using Zaltanix.Frameworks.Quests.Warehouses;
 
 namespace zaltanix.idlecats
@@ -75,6 +76,7 @@ namespace zaltanix.idlecats
             SaveSystem.SaveData saved = _saveSystem.Load();
             model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
             model.currentQuest = null;
+            TaskInitWarehouses.InitQuestGroupsWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, (Zaltanix.Game.GameStaticModel)_gameStaticModel, _questsGroupsWarehouse);
             SetNewChallenge();
             RefreshPremiumResearches();
             _farmSystem.modelManager.Clear();
