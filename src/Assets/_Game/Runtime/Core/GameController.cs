@@ -287,6 +287,14 @@ namespace zaltanix.idlecats
             _mapSystem.RefreshMapFarm(farmModel);
         }
 
+        /// <summary>After ancient seeds are won: the loading screen counts them from the amount before to the new one.</summary>
+        public void ShowArcaneLoading(int addition, int previousAmount)
+        {
+            ArcaneLoadingScreen screen = _menuProvider.GetMenuNow<ArcaneLoadingScreen>("ArcaneLoadingScreen");
+            screen.SetAmounts(previousAmount, previousAmount + addition);
+            screen.Show();
+        }
+
         private IEnumerator HideAfterLoading(BasicMenu screen)
         {
             yield return new WaitForSeconds(EVOLUTION_LOADING_DURATION);
