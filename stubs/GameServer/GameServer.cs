@@ -168,6 +168,18 @@ namespace GameServer
             return Change(player, ((string)model["resource1"], (int)model["amount1"]), ((string)model["resource2"], (int?)model["amount2"] ?? 0));
         }
 
+        /// <summary>A new player is offered the first sale of each sale tier, from now for its duration.</summary>
+        private static void GiveStartingSales(Player player)
+        {
+            long now = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup;
+            foreach (var tier in ((JObject)StaticData["saleTiers"]).Properties())
+            {
+                string id = (string)tier.Value["sales"][0];
+                var sale = Static("sales", id);
+                SetDynamic(player, null, "sales", id, new JObject { ["id"] = id, ["in_app"] = sale["in_app"], ["start_time"] = now, ["end_time"] = now + (int)sale["duration"] });
+            }
+        }
+
         //---------------------------------------
         // The calls
 
@@ -181,6 +193,7 @@ namespace GameServer
                 foreach (var r in ((JObject)StaticData["resources"]).Properties()) p.resources[r.Name] = (int?)r.Value["initial"] ?? 0;
                 Players.Add(p);
                 GiveStartingItems(p);
+                GiveStartingSales(p);
                 LogIn(p, q, a);
                 return None;
             };

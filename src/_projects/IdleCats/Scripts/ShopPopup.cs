@@ -1,4 +1,5 @@
 using System.Linq;
+using zaltanix.inapp;
 using Zenject;
 
 namespace zaltanix.idlecats
@@ -11,8 +12,16 @@ namespace zaltanix.idlecats
         [Inject]
         private GameStaticModel _gameStaticModel;
 
+        [Inject]
+        private NativeInAppSystem _nativeInAppSystem;
+
+        /// <summary>The store's prices are asked for the first time the shop opens.</summary>
         public void OnInAnimationStart()
         {
+            if (!_nativeInAppSystem.areNativeInAppsLoaded)
+            {
+                _nativeInAppSystem.LoadNativeInApps();
+            }
             var saleInApps = _gameStaticModel.sales.Values.Select(sale => sale.in_app).ToList();
             var inApps = _gameStaticModel.inApps.Values.Where(inApp => !saleInApps.Contains(inApp.id)).OrderBy(inApp => inApp.pseudoprice).ToList();
             for (int i = 0; i < shopWidgets.Length; ++i)
