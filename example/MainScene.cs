@@ -8,7 +8,7 @@ using zaltanix.localpushnotification;
 namespace Example
 {
     /// <summary>The main scene's objects as the editor lays them out: the map with its farms, the game controller,
-    /// the input module, the pool with the characters' and vehicles' prefabs and the UI effects' prefabs, a stat widget a stat.</summary>
+    /// the input module, the pool with the characters' and vehicles' prefabs, the UI effects' and flying resources' prefabs, a stat widget a stat.</summary>
     public static class MainScene
     {
         public const int FARMS = 3;
@@ -25,6 +25,8 @@ namespace Example
                 .Concat(Enumerable.Range(1, VEHICLE_LEVELS).Select(level => Resources.Load<VehicleController>("vehiculo_" + level).gameObject)).ToArray();
 
             Resources.Load<UIPooledParticle>("FX_UpgradeButton");
+            foreach (var name in new[] { "FX_SpawnEpic", "FX_SpawnInfinity" }) Resources.Load<UIPooledParticle>(name);
+            foreach (var name in new[] { "FlyingGemsWidget", "FlyingGoldWidget", "FlyingBoosterWidget" }) Resources.Load<FlyingResourceWidget>(name);
             var stats = Resources.Load<StatsPopup>("StatsPopup");
             var statNames = (StatWidget.Stat[])System.Enum.GetValues(typeof(StatWidget.Stat));
             stats.statWidgets = stats.statWidgets.Take(statNames.Length).ToArray();

@@ -41,6 +41,51 @@ namespace IdleCats.Tests
             Run("frames 20");
         }
 
+        private int Gems
+        {
+            get { return _container.Resolve<UserController>().GetResourceAmount("gems"); }
+        }
+
+        [Fact]
+        public void ASaleOnMainMenuIsRefusedUnpaidAndGrantedWhenPaid()
+        {
+            var player = _container.Resolve<GameDynamicModel>("localplayer");
+            Click("MainMenu", "Show");
+            Assert.True(IsActive("MainMenu.saleButtonWidgets[0]"));
+            Click("MainMenu.saleButtonWidgets[0]", "OnButtonClick");
+            Assert.Equal("+ 300 gems", Text("SalePopup.gemsLabel"));
+            Assert.Equal("+10 MECHANIC", Text("SalePopup.cardSaleWidgets[0].nameLabel"));
+            Assert.Equal("+1 ULTRA_CAT", Text("SalePopup.cardSaleWidgets[1].nameLabel"));
+
+            Click("SalePopup", "OnBuyButtonClick");
+            Assert.Equal(100, Gems);
+            Assert.False(player.premiumResearches.ContainsKey("MECHANIC"));
+            Assert.NotNull(player.GetSale("CATS_SALE_1"));
+
+            GameServer.Store.MarkPaid("sale_pack_1");
+            Click("SalePopup", "OnBuyButtonClick");
+            Assert.Equal(400, Gems);
+            Assert.Equal(10, player.premiumResearches["MECHANIC"].level);
+            Assert.Null(player.GetSale("CATS_SALE_1"));
+            Assert.False(IsActive("MainMenu.saleButtonWidgets[0]"));
+        }
+
+        [Fact]
+        public void TheShopShowsStorePricesRefusesAnUnpaidPurchaseAndGivesPaidGems()
+        {
+            Click("MainMenu", "Show");
+            Click("MainMenu", "OnShopButtonClick");
+            Assert.Equal("500", Text("ShopPopup.shopWidgets[1].amountLabel"));
+            Assert.Equal("$ 4.99", Text("ShopPopup.shopWidgets[1].priceLabel"));
+            Click("ShopPopup.shopWidgets[1]", "OnButtonClick");
+            Assert.Equal("ME_ERROR_INAPP_PURCHASE_DESC", Text("LabelPopup.descriptionLabel"));
+            Assert.Equal(100, Gems);
+
+            GameServer.Store.MarkPaid("gems_pack_1");
+            Click("ShopPopup.shopWidgets[1]", "OnButtonClick");
+            Assert.Equal(600, Gems);
+        }
+
         [Fact]
         public void SettingsMuteLinkTheAccountContactShowStatsAndRestore()
         {
