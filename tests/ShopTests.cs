@@ -87,6 +87,45 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void TheDailyRewardShowsTheDaysAndGrantsTodaysRewardOnce()
+        {
+            Click("MainMenu", "Show");
+            Click("DailyRewardPopup", "Show");
+            Assert.Equal("10", Text("DailyRewardPopup.rewardWidgets[1].amountLabel"));
+            Assert.Equal("DAILY_1", Text("DailyRewardPopup.dayLabel"));
+            Assert.Equal("DAILY_1_DESC", Text("DailyRewardPopup.gemsLabel"));
+            Run("click DailyRewardPopup OnClaimQuestClick");
+            Click("DailyRewardPopup", "OnClaimQuestClick");
+            Assert.Equal(105, Gems);
+            Assert.False(IsActive("DailyRewardPopup"));
+
+            Click("DailyRewardPopup", "Show");
+            Assert.True(IsActive("DailyRewardPopup.rewardWidgets[0].claimedMark"));
+            Assert.Equal("DAILY_2", Text("DailyRewardPopup.dayLabel"));
+        }
+
+        [Fact]
+        public void ACompletedChallengeIsClaimedAndListedAsCompleted()
+        {
+            Click("MainMenu", "Show");
+            FarmModel farm = _container.Resolve<FarmSystem>().GetModel(0);
+            farm.dynamicModel.level = 1;
+            farm.maxPlants = 100;
+            farm.dynamicModel.plants = 50;
+            Click("ChallengesPopup", "Show");
+            const string CELL = "ChallengesPopup.challengesScroller.enhancedScroller.activeCellViews[0]";
+            Assert.Equal("CHALLENGE_1", Text(CELL + ".nameLabel"));
+            Assert.True(IsActive(CELL + ".claimButton"));
+            Assert.False(IsActive("ChallengesPopup.challengesScroller.enhancedScroller.activeCellViews[1].claimButton"));
+
+            Click(CELL, "OnClaimButtonClick");
+            Assert.Equal(110, Gems);
+            Assert.IsType<CompletedChallengeWidget>(Resolve(CELL));
+            Assert.Equal("CHALLENGE_1", Text(CELL + ".nameLabel"));
+            Assert.Equal("CHALLENGE_2", _container.Resolve<GameController>().model.currentChallenge.Id);
+        }
+
+        [Fact]
         public void SettingsMuteLinkTheAccountContactShowStatsAndRestore()
         {
             var music = _container.Resolve<MusicSystem>();

@@ -233,11 +233,17 @@ namespace GameServer
             };
             _calls["CallCheckLink"] = (p, q, a) => _links.ContainsKey((string)q["id"]) ? None : LinkDoesNotExist;
             _calls["CallUpdateLink"] = (p, q, a) => { _links[(string)q["id"]] = (string)q["idUser"]; return None; };
+            // A claimed quest leaves its group's list; a quest the group does not list is not found.
             _calls["CallQuestsClaim"] = (p, q, a) =>
             {
-                var model = Static("quests", (string)q["quest"]);
-                if (model == null) return NotFound;
-                return Change(p, model["reward_resource"].Zip(model["reward_amount"], (r, n) => ((string)r, (int)n)).ToArray());
+                JObject model = Static("quests", (string)q["quest"]), group = Dynamic(p, "questGroups", (string)q["group"]);
+                var listed = (group?["quests"] as JArray)?.FirstOrDefault(t => (string)t == (string)q["quest"]);
+                if (model == null || listed == null) return NotFound;
+                int error = Change(p, model["reward_resource"].Zip(model["reward_amount"], (r, n) => ((string)r, (int)n)).ToArray());
+                if (error != None) return error;
+                listed.Remove();
+                SetDynamic(p, a, "questGroups", (string)q["group"], group);
+                return None;
             };
             _calls["CallSpinLaunch"] = (p, q, a) =>
             {
