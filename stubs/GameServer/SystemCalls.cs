@@ -17,7 +17,7 @@ namespace GameServer
         }
 
         /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names;
-        /// a welcome message in the inbox with the loot of the configuration.</summary>
+        /// a welcome message in the inbox with the loot of the configuration; every quest group with its quests.</summary>
         private static void GiveStartingItems(Player player)
         {
             foreach (var inventory in ((JObject)StaticData["inventories"]).Properties())
@@ -27,6 +27,8 @@ namespace GameServer
                     slots.Add(new JObject { ["position"] = slots.Count, ["itemId"] = NewItem(player, null, template, 1) });
                 SetDynamic(player, null, "inventories", inventory.Name, new JObject { ["id"] = inventory.Name, ["templateId"] = inventory.Name, ["slots"] = slots });
             }
+            foreach (var group in ((JObject)StaticData["questGroups"]).Properties())
+                SetDynamic(player, null, "questGroups", group.Name, new JObject { ["quests"] = group.Value["quests"].DeepClone() });
             var loot = StaticData["configurations"]["default"]["welcome_loot"].DeepClone();
             SetDynamic(player, null, "inbox", "WELCOME", new JObject { ["id"] = "WELCOME", ["from"] = "Idle Cats", ["title"] = new JObject { ["key"] = "INBOX_WELCOME" },
                 ["body"] = new JObject { ["loot"] = loot }, ["expiration"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup + 7 * 24 * 3600 });
@@ -150,8 +152,18 @@ namespace GameServer
             };
             _calls["CallPurchaseSale"] = (p, q, a) =>
             {
-                var sale = Static("sales", (string)q["sale"]);
-                return sale == null ? NotFound : Grant(p, (string)sale["in_app"], Store.TakePaid((string)sale["in_app"]), a);
+                string id = (string)q["sale"];
+                JObject sale = Static("sales", id), info = Static("salesInfo", id);
+                int error = sale == null || info == null ? NotFound : Grant(p, (string)sale["in_app"], Store.TakePaid((string)sale["in_app"]), a);
+                if (error != None) return error;
+                var amounts = (info["card_amounts"] ?? new JArray()).Select(n => (int)n).ToArray();
+                var cards = (info["card_ids"] ?? new JArray()).Select(c => (string)c).ToArray();
+                for (int i = 0; i < cards.Length; i++)
+                    SetDynamic(p, a, "premiumResearches", cards[i], new JObject { ["level"] = ((int?)Dynamic(p, "premiumResearches", cards[i])?["level"] ?? 0) + amounts[i] });
+                int b = cards.Length;
+                foreach (var booster in info["boost_ids"] ?? new JArray()) NewItem(p, a, (string)booster, amounts[b++]);
+                (p.dynamicData["sales"] as JObject)?.Remove(id);
+                return None;
             };
             _calls["CallMove"] = (p, q, a) =>
             {
