@@ -34,6 +34,7 @@ namespace Example
             foreach (var farm in map.farms) farm.crops = farm.crops.Take(CROPS).ToArray();
             var game = new GameObject("GameController").AddComponent<GameController>();
             game.mapController = map;
+            MainMenuLayout.Build();
         }
 
         private static CharacterController CharacterPrefab(string name)

@@ -36,6 +36,7 @@ namespace zaltanix.idlecats
         [Inject(Id = "localplayer")] private UserModel _userModel;
         [Inject] private MenuProvider _menuProvider;
         [Inject] private BadgesDispatcher _badgesDispatcher;
+        [Inject] private MenuController _menuController;
         [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
 
         public GameModel model { get; private set; }
@@ -102,6 +103,7 @@ namespace zaltanix.idlecats
             _mapSystem.RefreshMap();
             EarnOffline();
             isEnabled = true;
+            _menuController.ShowMainMenu(_menuProvider.GetMenuNow<IdleCatsBasicMenu>("MainMenu"), false);
         }
 
         private void Update()

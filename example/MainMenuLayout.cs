@@ -1,0 +1,28 @@
+using UnityEngine;
+using Zaltanix.Core.Game.Utils;
+using Zaltanix.Game.Installers;
+using zaltanix.idlecats;
+
+namespace Example
+{
+    /// <summary>MainMenu's prefab and the UI colours as the editor sets them: each farm's crop and vehicle full warnings
+    /// know the farm's index; the colour library holds the main menu's colours.</summary>
+    public static class MainMenuLayout
+    {
+        public static void Build()
+        {
+            var fullWarningWidgets = Resources.Load<IdleCatsBasicMenu>("MainMenu").GetComponentsInChildren<FullWarningWidget>(true);
+            for (int i = 0; i < fullWarningWidgets.Length; i++) fullWarningWidgets[i].typeIndex = i / 2;
+            Object.FindObjectOfType<DIColorLibraryInstaller>().colorLibrary.entries = new[]
+            {
+                Entry("googlePlayButtonConnected", Color.green), Entry("googlePlayButtonDisconnected", Color.grey),
+                Entry("tapBonusWidgetColorGreen", Color.green), Entry("tapBonusWidgetColorPurple", new Color(0.6f, 0.2f, 0.8f, 1))
+            };
+        }
+
+        private static ColorLibrary.Entry Entry(string key, Color color)
+        {
+            return new ColorLibrary.Entry { key = key, color = color };
+        }
+    }
+}
