@@ -11,8 +11,8 @@ namespace Example
     {
         public static void Build()
         {
-            var fullWarningWidgets = Resources.Load<IdleCatsBasicMenu>("MainMenu").GetComponentsInChildren<FullWarningWidget>(true);
-            for (int i = 0; i < fullWarningWidgets.Length; i++) fullWarningWidgets[i].typeIndex = i / 2;
+            var menu = Resources.Load<MainMenu>("MainMenu");
+            for (int i = 0; i < menu.fullWarningWidgets.Length; i++) menu.fullWarningWidgets[i].typeIndex = i / 2;
             Object.FindObjectOfType<DIColorLibraryInstaller>().colorLibrary.entries = new[]
             {
                 Entry("googlePlayButtonConnected", Color.green), Entry("googlePlayButtonDisconnected", Color.grey),

@@ -103,7 +103,7 @@ namespace zaltanix.idlecats
             _mapSystem.RefreshMap();
             EarnOffline();
             isEnabled = true;
-            _menuController.ShowMainMenu(_menuProvider.GetMenuNow<IdleCatsBasicMenu>("MainMenu"), false);
+            _menuController.ShowMainMenu(_menuProvider.GetMenuNow<MainMenu>("MainMenu"), false);
         }
 
         private void Update()
