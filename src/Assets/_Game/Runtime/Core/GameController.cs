@@ -36,6 +36,7 @@ namespace zaltanix.idlecats
         [Inject(Id = "localplayer")] private UserModel _userModel;
         [Inject] private MenuProvider _menuProvider;
         [Inject] private BadgesDispatcher _badgesDispatcher;
+        [Inject] private MenuController _menuController;
         [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
 
         public GameModel model { get; private set; }
@@ -102,6 +103,7 @@ namespace zaltanix.idlecats
             _mapSystem.RefreshMap();
             EarnOffline();
             isEnabled = true;
+            _menuController.ShowMainMenu(_menuProvider.GetMenuNow<MainMenu>("MainMenu"), false);
         }
 
         private void Update()
@@ -285,6 +287,14 @@ namespace zaltanix.idlecats
             _characterSystem.ResetGameFarmModel(farmModel);
             _mapSystem.ClearMapFarm(farmModel);
             _mapSystem.RefreshMapFarm(farmModel);
+        }
+
+        /// <summary>After ancient seeds are won: the loading screen counts them from the amount before to the new one.</summary>
+        public void ShowArcaneLoading(int addition, int previousAmount)
+        {
+            ArcaneLoadingScreen screen = _menuProvider.GetMenuNow<ArcaneLoadingScreen>("ArcaneLoadingScreen");
+            screen.SetAmounts(previousAmount, previousAmount + addition);
+            screen.Show();
         }
 
         private IEnumerator HideAfterLoading(BasicMenu screen)
