@@ -8,7 +8,7 @@ using zaltanix.localpushnotification;
 namespace Example
 {
     /// <summary>The main scene's objects as the editor lays them out: the map with its farms, the game controller,
-    /// the input module, the pool with the characters' and vehicles' prefabs and the UI effects' prefabs, a stat widget a stat.</summary>
+    /// the input module, the pool with the characters', vehicles' and drones' prefabs and the UI effects' prefabs, a stat widget a stat.</summary>
     public static class MainScene
     {
         public const int FARMS = 3;
@@ -22,7 +22,8 @@ namespace Example
             var pool = new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
             var characters = new[] { "Farmer1", "Farmer2", "Farmer3", "Farmer4", "Farmer5", "Manager", "Mayor", "Mechanic", "Scientist" };
             pool.prefabs = characters.Select(name => CharacterPrefab(name).gameObject)
-                .Concat(Enumerable.Range(1, VEHICLE_LEVELS).Select(level => Resources.Load<VehicleController>("vehiculo_" + level).gameObject)).ToArray();
+                .Concat(Enumerable.Range(1, VEHICLE_LEVELS).Select(level => Resources.Load<VehicleController>("vehiculo_" + level).gameObject))
+                .Concat(new[] { DronePrefab(DroneController.eType.BLACK), DronePrefab(DroneController.eType.GOLD) }).ToArray();
 
             Resources.Load<UIPooledParticle>("FX_UpgradeButton");
             var stats = Resources.Load<StatsPopup>("StatsPopup");
@@ -35,6 +36,14 @@ namespace Example
             var game = new GameObject("GameController").AddComponent<GameController>();
             game.mapController = map;
             MainMenuLayout.Build();
+        }
+
+        private static GameObject DronePrefab(DroneController.eType type)
+        {
+            var prefab = Resources.Load<DroneController>("Drone_" + type);
+            prefab.type = type;
+            prefab.cachedTransform = prefab.transform;
+            return prefab.gameObject;
         }
 
         private static CharacterController CharacterPrefab(string name)

@@ -238,6 +238,7 @@ namespace GameServer
                 a["data"]["prizes"] = new JArray(prize.DeepClone());
                 return None;
             };
+            _calls["CallDroneKill"] = (p, q, a) => Change(p, ("gems", (int)(a["data"]["prizeGems"] = Static("drones", "GOLD")["prize_gems"])));
             AddSystemCalls();
         }
     }

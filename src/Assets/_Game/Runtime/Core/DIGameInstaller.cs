@@ -16,6 +16,7 @@ namespace zaltanix.idlecats
             Container.Bind<FarmSystem>().AsSingle();
             Container.Bind<MapSystem>().AsSingle();
             Container.Bind<CharacterSystem>().AsSingle();
+            Container.Bind<DroneSystem>().AsSingle();
             Container.Bind<SaveSystem>().AsSingle();
             Container.Bind<RestartManager>().AsSingle();
             Container.Bind<AudioSystem>().AsSingle();

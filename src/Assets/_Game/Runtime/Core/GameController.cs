@@ -28,6 +28,7 @@ namespace zaltanix.idlecats
         [Inject] private FarmSystem _farmSystem;
         [Inject] private MapSystem _mapSystem;
         [Inject] private CharacterSystem _characterSystem;
+        [Inject] private DroneSystem _droneSystem;
         [Inject] private SaveSystem _saveSystem;
         [Inject] private GameStaticModel _gameStaticModel;
         [Inject(Id = "localplayer")] private GameDynamicModel _gameDynamicModel;
@@ -100,6 +101,7 @@ namespace zaltanix.idlecats
                 }
             }
             _characterSystem.Enable();
+            _droneSystem.Enable();
             _mapSystem.RefreshMap();
             EarnOffline();
             isEnabled = true;
@@ -117,6 +119,7 @@ namespace zaltanix.idlecats
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
+            _droneSystem.UpdateSystem(deltaTime);
             RefreshMapFarms();
             RefreshChallenge();
         }

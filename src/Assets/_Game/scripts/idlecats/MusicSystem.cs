@@ -20,6 +20,11 @@ namespace zaltanix.idlecats
             }
         }
 
+        public void PlayDroneTap(DroneController.eType type)
+        {
+            PlayUISound("fx_drone_tap_" + type.ToString().ToLower());
+        }
+
         public bool IsMute(AudioSystem.ECategory category)
         {
             return _audioSystem.IsMute(category);
