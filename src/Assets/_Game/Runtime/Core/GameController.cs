@@ -28,6 +28,7 @@ namespace zaltanix.idlecats
         [Inject] private FarmSystem _farmSystem;
         [Inject] private MapSystem _mapSystem;
         [Inject] private CharacterSystem _characterSystem;
+        [Inject] private DroneSystem _droneSystem;
         [Inject] private SaveSystem _saveSystem;
         [Inject] private GameStaticModel _gameStaticModel;
         [Inject(Id = "localplayer")] private GameDynamicModel _gameDynamicModel;
@@ -36,6 +37,7 @@ namespace zaltanix.idlecats
         [Inject(Id = "localplayer")] private UserModel _userModel;
         [Inject] private MenuProvider _menuProvider;
         [Inject] private BadgesDispatcher _badgesDispatcher;
+        [Inject] private MenuController _menuController;
         [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
 
         public GameModel model { get; private set; }
@@ -99,9 +101,11 @@ namespace zaltanix.idlecats
                 }
             }
             _characterSystem.Enable();
+            _droneSystem.Enable();
             _mapSystem.RefreshMap();
             EarnOffline();
             isEnabled = true;
+            _menuController.ShowMainMenu(_menuProvider.GetMenuNow<MainMenu>("MainMenu"), false);
         }
 
         private void Update()
@@ -115,6 +119,7 @@ namespace zaltanix.idlecats
             model.AddMoney(model.moneyEarnings * deltaTime);
             model.timestamp = _serverTimeController.GetServerTimestamp();
             _characterSystem.UpdateSystem(deltaTime);
+            _droneSystem.UpdateSystem(deltaTime);
             RefreshMapFarms();
             RefreshChallenge();
         }
