@@ -91,7 +91,7 @@ namespace IdleCats.Tests
         {
             Click("MainMenu", "Show");
             Click("DailyRewardPopup", "Show");
-            Assert.Equal("10", Text("DailyRewardPopup.rewardWidgets[1].amountLabel"));
+            Assert.Equal("20", Text("DailyRewardPopup.rewardWidgets[2].amountLabel"));
             Assert.Equal("DAILY_1", Text("DailyRewardPopup.dayLabel"));
             Assert.Equal("DAILY_1_DESC", Text("DailyRewardPopup.gemsLabel"));
             Run("click DailyRewardPopup OnClaimQuestClick");
@@ -102,6 +102,10 @@ namespace IdleCats.Tests
             Click("DailyRewardPopup", "Show");
             Assert.True(IsActive("DailyRewardPopup.rewardWidgets[0].claimedMark"));
             Assert.Equal("DAILY_2", Text("DailyRewardPopup.dayLabel"));
+            Click("DailyRewardPopup", "OnClaimQuestClick");
+            Assert.Contains(_container.Resolve<GameDynamicModel>("localplayer").items.Values, item => item.templateId == "ULTRA_CAT");
+            Assert.Equal(105, Gems);
+            Assert.False(IsActive("DailyRewardPopup"));
         }
 
         [Fact]

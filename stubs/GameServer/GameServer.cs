@@ -180,6 +180,22 @@ namespace GameServer
             }
         }
 
+        /// <summary>Rolls a prize of the gacha by the prizes' weights and gives it: a resource, a booster item or research cards.</summary>
+        private static JObject Spin(Player player, JObject answer, string spin)
+        {
+            var prizes = Static("gachaSpins", spin)?["prizes"] as JArray;
+            if (prizes == null) return null;
+            int roll = _random.Next(prizes.Sum(x => (int?)x["weight"] ?? 1)), i = 0;
+            while ((roll -= (int?)prizes[i]["weight"] ?? 1) >= 0) i++;
+            var prize = (JObject)prizes[i].DeepClone();
+            string type = (string)prize["Type"] ?? "RESOURCE", id = (string)prize["json"];
+            int amount = (int)prize["amount"];
+            if (type == "RESOURCE") Change(player, (id, amount));
+            else if (type == "BOOSTER") NewItem(player, answer, id, amount);
+            else SetDynamic(player, answer, "premiumResearches", id, new JObject { ["level"] = ((int?)Dynamic(player, "premiumResearches", id)?["level"] ?? 0) + amount });
+            return prize;
+        }
+
         //---------------------------------------
         // The calls
 
@@ -239,22 +255,18 @@ namespace GameServer
                 JObject model = Static("quests", (string)q["quest"]), group = Dynamic(p, "questGroups", (string)q["group"]);
                 var listed = (group?["quests"] as JArray)?.FirstOrDefault(t => (string)t == (string)q["quest"]);
                 if (model == null || listed == null) return NotFound;
-                int error = Change(p, model["reward_resource"].Zip(model["reward_amount"], (r, n) => ((string)r, (int)n)).ToArray());
+                int error = Change(p, model["reward_resource"].Zip(model["reward_amount"], (r, n) => ((string)r == "none" ? null : (string)r, (int)n)).ToArray());
                 if (error != None) return error;
+                if (model["reward_gacha"] != null) a["data"]["questGachaReward"] = new JObject { ["gacha"] = new JArray(Spin(p, a, (string)model["reward_gacha"])) };
                 listed.Remove();
                 SetDynamic(p, a, "questGroups", (string)q["group"], group);
                 return None;
             };
             _calls["CallSpinLaunch"] = (p, q, a) =>
             {
-                var model = Static("gachaSpins", (string)q["spin"]);
-                if (model == null) return NotFound;
-                var prizes = (JArray)model["prizes"];
-                int roll = _random.Next(prizes.Sum(x => (int?)x["weight"] ?? 1)), i = 0;
-                while ((roll -= (int?)prizes[i]["weight"] ?? 1) >= 0) i++;
-                var prize = (JObject)prizes[i];
-                if (((string)prize["Type"] ?? "RESOURCE") == "RESOURCE") Change(p, ((string)prize["json"], (int)prize["amount"]));
-                a["data"]["prizes"] = new JArray(prize.DeepClone());
+                var prize = Spin(p, a, (string)q["spin"]);
+                if (prize == null) return NotFound;
+                a["data"]["prizes"] = new JArray(prize);
                 return None;
             };
             _calls["CallDroneKill"] = (p, q, a) => Change(p, ("gems", (int)(a["data"]["prizeGems"] = Static("drones", "GOLD")["prize_gems"])));
