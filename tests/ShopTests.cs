@@ -64,7 +64,7 @@ namespace IdleCats.Tests
 
             GameServer.Store.MarkPaid("sale_pack_1");
             Click("SalePopup", "OnBuyButtonClick");
-            Assert.Equal(400, Gems);
+            Assert.Equal("400", Text("MainMenu.gemsLabel"));
             Assert.Equal(10, player.premiumResearches["MECHANIC"].level);
             Assert.Null(player.GetSale("CATS_SALE_1"));
             Assert.False(IsActive("MainMenu.saleButtonWidgets[0]"));
@@ -84,6 +84,7 @@ namespace IdleCats.Tests
             GameServer.Store.MarkPaid("gems_pack_1");
             Click("ShopPopup.shopWidgets[1]", "OnButtonClick");
             Assert.Equal(600, Gems);
+            Assert.Equal("600", Text("MainMenu.gemsLabel"));
         }
 
         [Fact]
@@ -123,7 +124,7 @@ namespace IdleCats.Tests
             Assert.False(IsActive("ChallengesPopup.challengesScroller.enhancedScroller.activeCellViews[1].claimButton"));
 
             Click(CELL, "OnClaimButtonClick");
-            Assert.Equal(110, Gems);
+            Assert.Equal("110", Text("MainMenu.gemsLabel"));
             Assert.IsType<CompletedChallengeWidget>(Resolve(CELL));
             Assert.Equal("CHALLENGE_1", Text(CELL + ".nameLabel"));
             Assert.Equal("CHALLENGE_2", _container.Resolve<GameController>().model.currentChallenge.Id);

@@ -1,5 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
+using zaltanix.injection;
+using zaltanix.ui;
 
 namespace zaltanix.idlecats
 {
@@ -12,7 +14,22 @@ namespace zaltanix.idlecats
         public void Init(Vector3 position)
         {
             transform.position = position;
-            transform.DOMove(destination, flightTime).OnComplete(() => WidgetPool.instance.returnObject(gameObject));
+            transform.DOMove(destination, flightTime).OnComplete(Arrive);
+        }
+
+        /// <summary>On arrival the main menu's counter, locked while the resource was won, shows the new amount.</summary>
+        private void Arrive()
+        {
+            MainMenu mainMenu = InjectionSystem.Zenject.Resolve<MenuProvider>().GetMenuNow<MainMenu>("MainMenu");
+            if (name == "FlyingGemsWidget")
+            {
+                mainMenu.UnlockGems();
+            }
+            else if (name == "FlyingGoldWidget")
+            {
+                mainMenu.UnlockMoney();
+            }
+            WidgetPool.instance.returnObject(gameObject);
         }
     }
 }
