@@ -101,8 +101,6 @@ namespace UnityEngine
         {
             _scheduled.Add(new Scheduled { at = Time.time + delay, action = action, owner = owner });
         }
-        internal static void CancelScheduled(object owner) { _scheduled.RemoveAll(s => s.owner == owner); }
-        internal static bool HasScheduled(object owner) { return _scheduled.Any(s => s.owner == owner); }
 
         private static void RunScheduled()
         {
@@ -248,10 +246,7 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float realtimeSinceStartup { get; private set; }
-        public static float unscaledTime { get { return realtimeSinceStartup; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale = 1f;
         public static int frameCount { get { return Host.frameCount; } }
 

@@ -15,13 +15,11 @@ namespace UnityEngine
         private string _name;
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public Object() { }
 
         internal virtual bool IsAsset { get { return false; } }
 
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
         public override string ToString() { return (name ?? "") + " (" + GetType().Name + ")"; }
 
@@ -55,7 +53,6 @@ namespace UnityEngine
 
         internal virtual bool IsFindable { get { return !_destroyed; } }
 
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -64,7 +61,6 @@ namespace UnityEngine
             if (t > 0f) { Host.Schedule(t, () => Destroy(obj)); return; }
             obj.DestroyNow();
         }
-        public static void DestroyImmediate(Object obj) { Destroy(obj); }
 
         internal virtual void DestroyNow()
         {
@@ -95,7 +91,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false); }
     }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
     //---------------------------------------
     // GameObject
@@ -143,7 +138,6 @@ namespace UnityEngine
         {
             get { return _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
         }
-        public bool isStatic { get; set; }
         public GameObject scene { get { return null; } }
 
         public void SetActive(bool value)
@@ -310,7 +304,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -344,9 +337,6 @@ namespace UnityEngine
             };
             Host.Schedule(time, tick, this);
         }
-        public void CancelInvoke() { Host.CancelScheduled(this); }
-        public void CancelInvoke(string methodName) { Host.CancelScheduled(this); }
-        public bool IsInvoking() { return Host.HasScheduled(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }

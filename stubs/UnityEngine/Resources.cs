@@ -40,7 +40,6 @@ namespace UnityEngine
                 if (ReferenceEquals(pair.Value, asset)) _loaded.Remove(pair.Key);
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 
         internal static string FindFile(string path, params string[] extensions)
         {
@@ -129,20 +128,15 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; }
         public void SetFloat(string property, float value) { _properties[property] = value; }
         public float GetFloat(string property) { return _properties.TryGetValue(property, out var v) ? (float)v : 0f; }
-        public void SetColor(string property, Color value) { _properties[property] = value; }
-        public void SetTexture(string property, Texture value) { _properties[property] = value; }
-        public void SetVector(string property, Vector4 value) { _properties[property] = value; }
     }
     public class AudioClip : Object
     {
         public float length { get; set; }
     }
-    public class Font : Object { }
 }

@@ -27,7 +27,6 @@ namespace Zenject
 
     public interface IInitializable { void Initialize(); }
     public interface ITickable { void Tick(); }
-    public interface ILateTickable { void LateTick(); }
 
     public class InjectContext
     {
@@ -268,7 +267,6 @@ namespace Zenject
                 yield return (T)Provide(b, typeof(T));
         }
 
-        internal void Configure(Binding b, Action<Binding> change) { change(b); }
     }
 
     //---------------------------------------
@@ -290,7 +288,6 @@ namespace Zenject
         public ConcreteIdBinderGeneric<TContract> WithId(object id) { binding.id = id; return this; }
         public ConcreteIdBinderGeneric<TContract> To<TConcrete>() { binding.concrete = typeof(TConcrete); return this; }
         public ConcreteIdBinderGeneric<TContract> To(Type concrete) { binding.concrete = concrete; return this; }
-        public ConcreteIdBinderGeneric<TContract> ToSelf() { return this; }
         public ConcreteIdBinderGeneric<TContract> FromInstance(object instance)
         {
             binding.hasInstance = true;
@@ -303,11 +300,8 @@ namespace Zenject
             binding.method = ctx => method(ctx);
             return this;
         }
-        public ConcreteIdBinderGeneric<TContract> FromNew() { return this; }
         public ConcreteIdBinderGeneric<TContract> AsSingle() { binding.single = true; return this; }
-        public ConcreteIdBinderGeneric<TContract> AsCached() { binding.single = true; return this; }
         public ConcreteIdBinderGeneric<TContract> AsTransient() { binding.single = false; return this; }
         public ConcreteIdBinderGeneric<TContract> NonLazy() { (factoryBinding ?? binding).nonLazy = true; return this; }
-        public ConcreteIdBinderGeneric<TContract> Lazy() { (factoryBinding ?? binding).nonLazy = false; return this; }
     }
 }
