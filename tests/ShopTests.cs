@@ -6,6 +6,9 @@ using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game.Authentication;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
+using zaltanix.coreserver.controllers;
+using Zaltanix.Core.Game.Base.Model.Sales;
+using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.idlecats;
 using Zenject;
 using static Example.Commands;
@@ -50,6 +53,9 @@ namespace IdleCats.Tests
         public void ASaleOnMainMenuIsRefusedUnpaidAndGrantedWhenPaid()
         {
             var player = _container.Resolve<GameDynamicModel>("localplayer");
+            var localSale = new Sale();
+            localSale.Init(player.GetSale("CATS_SALE_1"));
+            _container.Resolve<IWarehouse<ISale>>().RegisterAndResolve("CATS_SALE_1", localSale);
             Click("MainMenu", "Show");
             Assert.True(IsActive("MainMenu.saleButtonWidgets[0]"));
             Click("MainMenu.saleButtonWidgets[0]", "OnButtonClick");
@@ -67,6 +73,7 @@ namespace IdleCats.Tests
             Assert.Equal("400", Text("MainMenu.gemsLabel"));
             Assert.Equal(10, player.premiumResearches["MECHANIC"].level);
             Assert.Null(player.GetSale("CATS_SALE_1"));
+            Assert.InRange(player.GetSale("CATS_SALE_2").start_time - _container.Resolve<ServerTimeController>().GetServerTimestamp(), 86399, 86400);
             Assert.False(IsActive("MainMenu.saleButtonWidgets[0]"));
         }
 

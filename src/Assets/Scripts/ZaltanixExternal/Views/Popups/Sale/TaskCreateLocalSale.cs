@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.injection;
@@ -8,12 +9,17 @@ namespace zaltanix.idlecats
     /// <summary>The local sale: the sales of a tier offered one after another, the next one created when one is bought.</summary>
     public static class TaskCreateLocalSale
     {
-        public static int lastSaleIndex { get; private set; }
+        private const string LAST_SALE_KEY = "localSaleIndex";
+
+        public static int lastSaleIndex
+        {
+            get { return PlayerPrefs.GetInt(LAST_SALE_KEY); }
+        }
 
         /// <summary>Offers the tier's next sale from the start time, for its duration.</summary>
         public static void SetNewSale(SaleTierStaticModel saleTier, DateTime startTime)
         {
-            lastSaleIndex = (lastSaleIndex + 1) % saleTier.sales.Length;
+            PlayerPrefs.SetInt(LAST_SALE_KEY, (lastSaleIndex + 1) % saleTier.sales.Length);
             string id = saleTier.sales[lastSaleIndex];
             SaleStaticModel saleStaticModel = InjectionSystem.Zenject.Resolve<GameStaticModel>().GetSale(id);
             int start = (int)new DateTimeOffset(startTime).ToUnixTimeSeconds();
