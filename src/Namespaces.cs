@@ -12,7 +12,6 @@ namespace zaltanix.corebase.inapp { }
 namespace Local { }
 namespace zaltanix.game.scenes { }
 namespace zaltanix.idlecats.domain { }
-namespace Zaltanix.Core.Game.Base.Systems { }
 namespace zaltanix.core.global { }
 namespace zaltanix.coreserver.global { }
 namespace zaltanix.corebase.global { }
