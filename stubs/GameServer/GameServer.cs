@@ -192,8 +192,14 @@ namespace GameServer
             int amount = (int)prize["amount"];
             if (type == "RESOURCE") Change(player, (id, amount));
             else if (type == "BOOSTER") NewItem(player, answer, id, amount);
-            else SetDynamic(player, answer, "premiumResearches", id, new JObject { ["level"] = ((int?)Dynamic(player, "premiumResearches", id)?["level"] ?? 0) + amount });
+            else AddCards(player, answer, id, amount);
             return prize;
+        }
+
+        /// <summary>Cards of a premium research: each raises its level by one.</summary>
+        private static void AddCards(Player player, JObject answer, string research, int amount)
+        {
+            SetDynamic(player, answer, "premiumResearches", research, new JObject { ["level"] = ((int?)Dynamic(player, "premiumResearches", research)?["level"] ?? 0) + amount });
         }
 
         //---------------------------------------

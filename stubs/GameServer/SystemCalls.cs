@@ -159,7 +159,7 @@ namespace GameServer
                 var amounts = (info["card_amounts"] ?? new JArray()).Select(n => (int)n).ToArray();
                 var cards = (info["card_ids"] ?? new JArray()).Select(c => (string)c).ToArray();
                 for (int i = 0; i < cards.Length; i++)
-                    SetDynamic(p, a, "premiumResearches", cards[i], new JObject { ["level"] = ((int?)Dynamic(p, "premiumResearches", cards[i])?["level"] ?? 0) + amounts[i] });
+                    AddCards(p, a, cards[i], amounts[i]);
                 int b = cards.Length;
                 foreach (var booster in info["boost_ids"] ?? new JArray()) NewItem(p, a, (string)booster, amounts[b++]);
                 (p.dynamicData["sales"] as JObject)?.Remove(id);
