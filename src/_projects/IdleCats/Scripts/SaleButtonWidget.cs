@@ -90,7 +90,7 @@ namespace zaltanix.idlecats
                 int currentTime = _serverTimeController.GetServerTimestamp();
                 timeLeft = saleDynamicModel.end_time - currentTime;
                 timeLeftLabel.text = timeLeft.
-                    ToCronometer(TIME_UNIT.SECS, TIME_UNIT.HOURS);
+                    ToCronometer(ExtensionMethods.TIME_UNIT.HOUR, ExtensionMethods.TIME_UNIT.SECOND);
                 yield return new WaitForSeconds(0.2f);
             }
 

@@ -11,6 +11,11 @@ using zaltanix.ui;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Utils;
 using Zaltanix.Frameworks.Quests.Warehouses;
+using Zaltanix.Core.Analytics;
+using Zaltanix.Core.Game.Base.Model.Sales;
+using Zaltanix.Core.Game.Base.Warehouses;
+using zaltanix.idlecats.Analytics;
+using zaltanix.inapp;
 
 namespace zaltanix.idlecats
 {
@@ -39,6 +44,10 @@ namespace zaltanix.idlecats
         [Inject] private BadgesDispatcher _badgesDispatcher;
         [Inject] private MenuController _menuController;
         [Inject] private QuestsGroupsWarehouse _questsGroupsWarehouse;
+        [Inject] private IWarehouse<ISale> _salesWarehouse;
+        [Inject] private NativeInAppSystem _nativeInAppSystem;
+        [Inject] private IAnalyticsProvider _analyticsController;
+        [Inject] private DiContainer _container;
 
         public GameModel model { get; private set; }
         public FarmSystem farmSystem { get { return _farmSystem; } }
@@ -78,6 +87,9 @@ namespace zaltanix.idlecats
         private void OnLogin()
         {
             PlayerPrefs.SetString(USER_KEY, _userModel.id_user);
+            _analyticsController.Initialize();
+            _container.Instantiate<TaskTrackAppLaunch>().Run();
+            _nativeInAppSystem.LoadNativeInApps();
             StartGame();
         }
 
@@ -89,6 +101,7 @@ namespace zaltanix.idlecats
             model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
             model.currentQuest = null;
             TaskInitWarehouses.InitQuestGroupsWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, (Zaltanix.Game.GameStaticModel)_gameStaticModel, _questsGroupsWarehouse);
+            TaskInitWarehouses.InitSalesWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, _salesWarehouse);
             SetNewChallenge();
             RefreshPremiumResearches();
             _farmSystem.modelManager.Clear();

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace Zaltanix.Core.Game.Utils.ExtensionMethods
 {
-    public enum TIME_UNIT { SECS, MINS, HOURS, DAYS }
+    public enum TIME_UNIT { SECS, MINS, HOURS, DAYS, SECOND = SECS, HOUR = HOURS }
 
     public static class IntExtensions
     {
@@ -29,10 +29,12 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             return NumberFormat.ReadableTime(seconds, units, smallest, largest, true);
         }
 
-        /// <summary>Two digits a unit from the largest to the smallest, the largest taking all above it: "05:09", "26:00:00".</summary>
+        /// <summary>Two digits a unit from the largest to the smallest, the largest taking all above it: "05:09", "26:00:00".
+        /// The two units bound it in either order.</summary>
         public static string ToCronometer(this int seconds, TIME_UNIT smallest = TIME_UNIT.SECS, TIME_UNIT largest = TIME_UNIT.MINS)
         {
-            return string.Join(":", Array.ConvertAll(NumberFormat.SplitTime(seconds, smallest, largest), amount => amount.ToString("00")));
+            TIME_UNIT from = smallest < largest ? smallest : largest, to = smallest < largest ? largest : smallest;
+            return string.Join(":", Array.ConvertAll(NumberFormat.SplitTime(seconds, from, to), amount => amount.ToString("00")));
         }
     }
 

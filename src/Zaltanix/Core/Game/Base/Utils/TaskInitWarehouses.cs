@@ -5,6 +5,7 @@ using Zaltanix.Frameworks.Quests.Warehouses;
 using Zaltanix.Game;
 using zaltanix.core.model.character;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Core.Game.Base.Model.Sales;
 
 namespace Zaltanix.Core.Game.Base.Utils
 {
@@ -20,6 +21,17 @@ namespace Zaltanix.Core.Game.Base.Utils
                 characterWarehouse.Register(id, characterFactory.Create(gameStaticModel.GetCharacter(data.templateId), data));
             }
             characterWarehouse.ResolvePending();
+        }
+
+        public static void InitSalesWarehouse(GameDynamicModel gameDynamicModel, IWarehouse<ISale> salesWarehouse)
+        {
+            foreach (string id in gameDynamicModel.Sales)
+            {
+                var sale = new Sale();
+                sale.Init(gameDynamicModel.GetSale(id));
+                salesWarehouse.Register(id, sale);
+            }
+            salesWarehouse.ResolvePending();
         }
 
         /// <summary>A quest the server keeps no state of is its template's, not completed.</summary>
