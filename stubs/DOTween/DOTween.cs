@@ -18,14 +18,12 @@ namespace DG.Tweening
         internal bool playing = true;
         internal bool complete;
         internal bool completeNotified;
-        internal bool killed;
         internal bool autoKill = true;
         internal Sequence owner;
         internal TweenCallback onComplete;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease;
-        internal float delay;
 
         /// <summary>Runs what is left of the tween at once; then, once complete, its OnComplete (once).</summary>
         internal abstract void RunToEnd();
@@ -65,17 +63,16 @@ namespace DG.Tweening
 
         internal override void RunToEnd()
         {
-            if (killed || !playing && owner == null) return;
+            if (!playing && owner == null) return;
             if (!complete) _applyEnd();
             complete = true;
             NotifyComplete();
         }
     }
 
-    /// <summary>Steps run in the order they were added (an interval takes no time).</summary>
+    /// <summary>Steps run in the order they were added.</summary>
     public sealed class Sequence : Tween
     {
-        private static readonly object Interval = new object();
         private readonly List<object> _steps = new List<object>();
         private int _ran;
         internal bool running;
@@ -84,18 +81,15 @@ namespace DG.Tweening
 
         internal void AddStep(object step)
         {
-            if (killed) return;
             if (step is Tween t) t.owner = this;
             _steps.Add(step);
             complete = false;
             RunToEnd();
         }
 
-        internal void AddInterval() { AddStep(Interval); }
-
         internal override void RunToEnd()
         {
-            if (killed || running || !playing && owner == null) return;
+            if (running || !playing && owner == null) return;
             running = true;
             try
             {
@@ -128,7 +122,6 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
         public static T SetAutoKill<T>(this T t) where T : Tween { return t.SetAutoKill(true); }
@@ -147,7 +140,6 @@ namespace DG.Tweening
         public static Sequence Join(this Sequence s, Tween t) { s.AddStep(t); return s; }
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.AddStep(t); return s; }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.AddStep(callback); return s; }
-        public static Sequence AppendInterval(this Sequence s, float interval) { s.AddInterval(); return s; }
     }
 
     public static class TweenExtensions
@@ -158,34 +150,26 @@ namespace DG.Tweening
         /// does not auto-kill.</summary>
         public static T Play<T>(this T t) where T : Tween
         {
-            if (t.killed || t.playing) return t;
+            if (t.playing) return t;
             t.playing = true;
             if (!t.complete) t.RunToEnd();
             else if (!t.autoKill) t.Rewind();
             return t;
         }
 
-        /// <summary>Runs the tween again from its beginning, unless it was killed.</summary>
+        /// <summary>Runs the tween again from its beginning.</summary>
         public static void Restart(this Tween t)
         {
-            if (t.killed) return;
             t.playing = true;
             t.Rewind();
         }
 
         public static void Complete(this Tween t)
         {
-            if (t.killed) return;
             bool wasPlaying = t.playing;
             t.playing = true;
             t.RunToEnd();
             t.playing = wasPlaying;
-        }
-
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (complete) t.Complete();
-            t.killed = true;
         }
     }
 

@@ -28,7 +28,6 @@ namespace GooglePlayGames
 
         public bool authenticated { get; internal set; }
         public string id { get { return authenticated ? "local-" + SystemInfo.deviceUniqueIdentifier : ""; } }
-        public string userName { get { return authenticated ? "Local Player" : ""; } }
     }
 
     public class PlayGamesPlatform
@@ -38,8 +37,6 @@ namespace GooglePlayGames
         static PlayGamesPlatform() { Host.resetting += () => _instance = null; }
 
         private PlayGamesPlatform() { }
-
-        public static bool DebugLogEnabled { get; set; }
 
         public static PlayGamesPlatform Instance { get { return _instance ?? (_instance = new PlayGamesPlatform()); } }
 
@@ -63,12 +60,6 @@ namespace GooglePlayGames
             localUser.authenticated = true;
             Console.WriteLine("[PlayGames] Authenticated as " + localUser.id);
             if (callback != null) callback(true, "");
-        }
-
-        public void SignOut()
-        {
-            localUser.authenticated = false;
-            Console.WriteLine("[PlayGames] Signed out");
         }
 
         public void ShowAchievementsUI(Action<UIStatus> callback)

@@ -8,8 +8,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-        private readonly Dictionary<string, int> _integers = new Dictionary<string, int>();
-        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private float _speed = 1f;
         private float _baseNormalizedTime;
         private float _baseTime;
@@ -32,10 +30,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetBool(string name, bool value) { _bools[name] = value; }
         public bool GetBool(string name) { return _bools.TryGetValue(name, out var v) && v; }
-        public void SetInteger(string name, int value) { _integers[name] = value; }
-        public int GetInteger(string name) { return _integers.TryGetValue(name, out var v) ? v : 0; }
-        public void SetFloat(string name, float value) { _floats[name] = value; }
-        public float GetFloat(string name) { return _floats.TryGetValue(name, out var v) ? v : 0f; }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }

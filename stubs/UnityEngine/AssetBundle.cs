@@ -122,12 +122,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            return new AssetBundleRequest { asset = LoadAsset(name, type), isDone = true };
-        }
-
         /// <summary>Unloads the bundle; with true, the assets loaded from it are destroyed too.</summary>
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -242,11 +236,6 @@ namespace UnityEngine
             _componentTypes.TryGetValue(name, out var type);
             return type;
         }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     /// <summary>A 128-bit hash, written as 32 hex digits.</summary>

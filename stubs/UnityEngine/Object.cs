@@ -205,18 +205,11 @@ namespace UnityEngine
         {
             foreach (var c in components.ToArray()) Messages.Send(c, methodName, value);
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject Find(string name)
         {
             foreach (var o in live.ToArray())
                 if (o is GameObject go && go.name == name && go.IsFindable) return go;
-            return null;
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var o in live.ToArray())
-                if (o is GameObject go && go.tag == tag && go.IsFindable) return go;
             return null;
         }
 
@@ -255,7 +248,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-        public bool CompareTag(string t) { return _gameObject.CompareTag(t); }
 
         internal void DestroyComponent(bool wasActive)
         {
@@ -325,17 +317,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Host.Schedule(time, () => { if (this) Messages.Send(this, methodName); }, this);
-        }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Action tick = null;
-            tick = () =>
-            {
-                if (!this) return;
-                Messages.Send(this, methodName);
-                Host.Schedule(repeatRate, tick, this);
-            };
-            Host.Schedule(time, tick, this);
         }
 
         public static void print(object message) { Debug.Log(message); }

@@ -29,18 +29,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return new ResourceRequest { asset = Load<T>(path), isDone = true };
-        }
-
-        public static void UnloadAsset(Object asset)
-        {
-            foreach (var pair in new List<KeyValuePair<string, Object>>(_loaded))
-                if (ReferenceEquals(pair.Value, asset)) _loaded.Remove(pair.Key);
-        }
-
-
         internal static string FindFile(string path, params string[] extensions)
         {
             foreach (var root in roots)
@@ -77,11 +65,6 @@ namespace UnityEngine
             blank.name = name;
             return blank;
         }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     public class TextAsset : Object
@@ -125,15 +108,12 @@ namespace UnityEngine
     }
     public class Material : Object
     {
-        private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Vector2 mainTextureOffset { get; set; }
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; }
-        public void SetFloat(string property, float value) { _properties[property] = value; }
-        public float GetFloat(string property) { return _properties.TryGetValue(property, out var v) ? (float)v : 0f; }
     }
     public class AudioClip : Object
     {

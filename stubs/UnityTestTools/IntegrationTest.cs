@@ -50,7 +50,4 @@ public static class IntegrationTest
         public float timeout { get; }
         public TimeoutAttribute(float seconds) { timeout = seconds; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class SucceedWithAssertions : Attribute { }
 }

@@ -20,17 +20,6 @@ namespace Zenject
     public class MonoInstaller : MonoInstallerBase { }
     public class MonoInstaller<TDerived> : MonoInstaller where TDerived : MonoInstaller<TDerived> { }
 
-    public abstract class Installer<TDerived> : IInstaller where TDerived : Installer<TDerived>
-    {
-        [Inject] protected DiContainer Container { get; set; }
-        public abstract void InstallBindings();
-        public static void Install(DiContainer container)
-        {
-            var installer = container.Instantiate<TDerived>();
-            installer.InstallBindings();
-        }
-    }
-
     //---------------------------------------
     // Factories
 
@@ -66,8 +55,6 @@ namespace Zenject
 
         public virtual TValue Create(TParam1 param1) { return (TValue)_container.Instantiate(_valueType, new object[] { param1 }); }
     }
-
-    public class PlaceholderFactory<TValue> : Factory<TValue> { }
 
     //---------------------------------------
     // Contexts

@@ -105,19 +105,14 @@ namespace Zenject
 
         internal void Remove(Binding b) { _bindings.Remove(b); }
 
-        public bool HasBinding<T>() { return Find(typeof(T), null).Any(); }
-        public bool HasBindingId<T>(object id) { return Find(typeof(T), id).Any(); }
-
         //---------------------------------------
         // Resolving
 
         public T Resolve<T>() { return (T)Resolve(typeof(T), null); }
         public T Resolve<T>(object id) { return (T)Resolve(typeof(T), id); }
-        public T ResolveId<T>(object id) { return (T)Resolve(typeof(T), id); }
         public object Resolve(Type type) { return Resolve(type, null); }
 
         public T TryResolve<T>() where T : class { return TryResolve(typeof(T), null) as T; }
-        public T TryResolveId<T>(object id) where T : class { return TryResolve(typeof(T), id) as T; }
 
         public List<T> ResolveAll<T>() { return Find(typeof(T), null).Select(b => (T)Provide(b, typeof(T))).ToList(); }
 
