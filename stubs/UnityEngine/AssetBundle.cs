@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         private static readonly List<AssetBundle> _loaded = new List<AssetBundle>();
-        private static Dictionary<string, Type> _componentTypes;
 
         private readonly List<Entry> _entries = new List<Entry>();
         private readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
@@ -155,7 +154,7 @@ namespace UnityEngine
             {
                 string extension = Path.GetExtension(entry.path);
                 if (extension != "" && !extension.Equals(".prefab", StringComparison.OrdinalIgnoreCase)) return null;
-                var prefab = Cloner.CreatePrefab(stem, Cloner.FindBehaviourType(stem));
+                var prefab = Cloner.CreatePrefab(stem, Cloner.FindType(typeof(MonoBehaviour), stem));
                 foreach (var spec in entry.specs) Apply(prefab, spec);
                 if (type == typeof(GameObject)) return prefab;
                 return prefab.GetComponent(type);
@@ -173,7 +172,7 @@ namespace UnityEngine
             string target = eq < 0 ? spec : spec.Substring(0, eq);
             int dot = target.IndexOf('.');
             string typeName = dot < 0 ? target : target.Substring(0, dot);
-            var type = FindComponentType(typeName);
+            var type = Cloner.FindType(typeof(Component), typeName);
             if (type == null)
             {
                 Debug.LogError("Asset bundle: no component type named " + typeName);
@@ -216,25 +215,6 @@ namespace UnityEngine
             else if (memberType.IsEnum) value = Enum.Parse(memberType, text, true);
             else value = Convert.ChangeType(text, memberType, CultureInfo.InvariantCulture);
             if (property != null) property.SetValue(component, value); else field.SetValue(component, value);
-        }
-
-        private static Type FindComponentType(string name)
-        {
-            if (_componentTypes == null)
-            {
-                var types = new Dictionary<string, Type>();
-                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    Type[] all;
-                    try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
-                    foreach (var t in all)
-                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !types.ContainsKey(t.Name))
-                            types[t.Name] = t;
-                }
-                _componentTypes = types;
-            }
-            _componentTypes.TryGetValue(name, out var type);
-            return type;
         }
     }
 

@@ -16,7 +16,7 @@ namespace UnityEngine
         public const int PlaceholderArrayLength = 8;
         private const int MaxDepth = 5;
 
-        private static Dictionary<string, Type> _behaviourTypes;
+        private static readonly Dictionary<Type, Dictionary<string, Type>> _types = new Dictionary<Type, Dictionary<string, Type>>();
 
         internal static Transform TransformOf(Object o)
         {
@@ -159,22 +159,21 @@ namespace UnityEngine
         //---------------------------------------
         // Placeholder prefabs
 
-        internal static Type FindBehaviourType(string name)
+        internal static Type FindType(Type baseType, string name)
         {
-            if (_behaviourTypes == null)
+            if (!_types.TryGetValue(baseType, out var types))
             {
-                var types = new Dictionary<string, Type>();
+                _types[baseType] = types = new Dictionary<string, Type>();
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     Type[] all;
                     try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
                     foreach (var t in all)
-                        if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !types.ContainsKey(t.Name))
+                        if (baseType.IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !types.ContainsKey(t.Name))
                             types[t.Name] = t;
                 }
-                _behaviourTypes = types;
             }
-            _behaviourTypes.TryGetValue(name, out var type);
+            types.TryGetValue(name, out var type);
             return type;
         }
 

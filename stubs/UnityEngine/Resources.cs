@@ -50,7 +50,7 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var prefab = Cloner.CreatePrefab(name, Cloner.FindBehaviourType(name));
+                var prefab = Cloner.CreatePrefab(name, Cloner.FindType(typeof(MonoBehaviour), name));
                 if (type == typeof(GameObject)) return prefab;
                 var component = prefab.GetComponent(type);
                 if (component == null)
