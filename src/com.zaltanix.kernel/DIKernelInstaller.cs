@@ -14,6 +14,7 @@ namespace Zaltanix.Kernel
             Container.BindAllInterfaces<MessageBus>().To<MessageBus>().AsSingle();
             Container.Bind<ServerTimeController>().AsSingle();
             Container.Bind<IAssetProvider>().To<AssetProvider>().AsSingle();
+            Container.Bind<zaltanix.kernel.Kernel>().AsSingle();
         }
     }
 }

@@ -13,11 +13,6 @@ namespace Zaltanix.Game
             Container.Bind<GameDynamicModel>(); //Generic
             Container.Bind<IGameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().AsSingle().NonLazy();
             Container.Bind<IGameDynamicModel>().To<GameDynamicModel>().FromResolve(); //Generic
-            Container.Bind<zaltanix.idlecats.GameStaticModel>().To<GameStaticModel>().FromResolve();
-            Container.Bind<zaltanix.idlecats.GameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().FromResolve();
-            Container.Bind<zaltanix.idlecats.GameDynamicModel>().To<GameDynamicModel>().FromResolve();
-            Container.Bind<GameSettings>().AsSingle();
-            Container.Bind<zaltanix.kernel.Kernel>().AsSingle();
         }
     }
 }

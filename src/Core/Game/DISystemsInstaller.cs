@@ -11,7 +11,7 @@ using Zenject;
 
 namespace Zaltanix.Game.Installers
 {
-    /// <summary>Binds the warehouses of the framework's systems and the systems no first-commit installer binds.</summary>
+    /// <summary>Binds the warehouses of the framework's systems the systems no first-commit installer binds, GameSettings, and the game's model types as the models.</summary>
     public class DISystemsInstaller : MonoInstaller
     {
         public override void InstallBindings()
@@ -30,6 +30,10 @@ namespace Zaltanix.Game.Installers
             Container.Bind<NativeInAppSystem>().AsSingle();
             Container.Bind<InAppSystem>().AsSingle();
             Container.Bind<SalesSystem>().AsSingle();
+            Container.Bind<zaltanix.idlecats.GameStaticModel>().To<GameStaticModel>().FromResolve();
+            Container.Bind<zaltanix.idlecats.GameDynamicModel>().WithId("localplayer").To<GameDynamicModel>().FromResolve();
+            Container.Bind<zaltanix.idlecats.GameDynamicModel>().To<GameDynamicModel>().FromResolve();
+            Container.Bind<GameSettings>().AsSingle();
         }
     }
 }
