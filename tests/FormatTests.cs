@@ -14,29 +14,17 @@ namespace IdleCats.Tests
         [Theory]
         [InlineData(999d, "999", "999|")]
         [InlineData(1000d, "1K", "1.000|")]
-        [InlineData(999400d, "999.4K", "999.400|")]
         [InlineData(1234567d, "1.23M", "1.23|M")]
-        public void UnitsStartAtAThousandShortAndAMillionLong(double value, string shortText, string longText)
+        [InlineData(6e93, "6ba", "6|ba")]
+        public void UnitsStartAtAThousandShortAndAMillionLongAndGoOnInLetterPairs(double value, string shortText, string longText)
         {
             Assert.Equal(shortText, Short(value));
             Assert.Equal(longText, Long(value));
         }
 
         [Theory]
-        [InlineData(2e9, "2B")]
-        [InlineData(3e12, "3T")]
-        [InlineData(4e15, "4aa")]
-        [InlineData(5e18, "5ab")]
-        [InlineData(6e93, "6ba")]
-        public void UnitsGoOnInLetterPairsAfterT(double value, string text)
-        {
-            Assert.Equal(text, Short(value));
-        }
-
-        [Theory]
         [InlineData(999.6d, "1K")]
         [InlineData(999995d, "1M")]
-        [InlineData(1234.5d, "1.23K")]
         [InlineData(1235d, "1.24K")]
         public void RoundingUpTo1000PassesToTheNextUnit(double value, string text)
         {

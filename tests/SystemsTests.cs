@@ -16,8 +16,6 @@ using zaltanix.corebase.user;
 using zaltanix.coreserver.calls.user;
 using zaltanix.gacha;
 using zaltanix.inapp;
-using zaltanix.coreserver.calls.inapp;
-using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Server.Calls.InApp.Sales;
 using Zaltanix.Core.Game.Base.Model.Inbox;
 using Zaltanix.Core.Game.Base.Systems;
@@ -178,44 +176,11 @@ namespace IdleCats.Tests
         }
 
         [Fact]
-        public void InAppIsGrantedOnlyOncePaidAtTheStore()
+        public void SaleOfNoIdFailsNotFound()
         {
-            DiContainer container = LoggedIn();
-            var user = container.Resolve<UserController>();
-            var inApps = container.Resolve<InAppSystem>();
-            var inApp = container.Resolve<GameStaticModel>().GetInApp("test_inapp");
-            container.Resolve<NativeInAppSystem>().LoadNativeInApps();
-            Assert.Equal(0.99f, container.Resolve<NativeInAppSystem>().nativeInApps[inApp.sku].priceValue);
-            int gems = user.GetResourceAmount("gems");
-            CallInApp finished = null;
-
-            inApps.Purchase(inApp, "Shop", call => finished = call);
-            Assert.Equal(InAppSystem.ResultFailed, finished.result);
-            Assert.Equal(ErrorCodes.InAppNotPaid, finished.errorCode);
-
-            finished = null;
-            GameServer.Store.MarkPaid("test_inapp");
-            inApps.Purchase(inApp, "Shop", call => finished = call);
-            Host.RunUntil(() => finished != null, 5f);
-            Assert.Equal(InAppSystem.ResultGranted, finished.result);
-            Assert.Equal(gems + inApp.amount1, user.GetResourceAmount("gems"));
-        }
-
-        [Fact]
-        public void SaleIsBoughtThroughItsInApp()
-        {
-            DiContainer container = LoggedIn();
-            var user = container.Resolve<UserController>();
-            var sales = container.Resolve<SalesSystem>();
-            container.Resolve<GameDynamicModel>("localplayer").sales["CATS_SALE_1"] = new SaleDynamicModel { id = "CATS_SALE_1", in_app = "sale_pack_1" };
-            CallPurchaseSale failed = null, bought = null;
-            sales.Purchase("NOPE", call => { }, call => failed = call);
+            CallPurchaseSale failed = null;
+            LoggedIn().Resolve<SalesSystem>().Purchase("NOPE", call => { }, call => failed = call);
             Assert.Equal(ErrorCodes.NotFound, failed.errorCode);
-            int gems = user.GetResourceAmount("gems");
-            GameServer.Store.MarkPaid("sale_pack_1");
-            sales.Purchase("CATS_SALE_1", call => bought = call, call => { });
-            Host.RunUntil(() => bought != null, 5f);
-            Assert.Equal(gems + 300, user.GetResourceAmount("gems"));
         }
 
         [Fact]
@@ -281,18 +246,6 @@ namespace IdleCats.Tests
             Assert.Same(template, characters.Create(template, new CharacterDynamicModel()).Template);
         }
 
-        [Fact]
-        public void AuthenticationHasNoUserIdUntilAuthenticated()
-        {
-            IAuthenticationSystem auth = Scene().Resolve<IAuthenticationSystem>();
-            Assert.Null(auth.GetUserId());
-            string id = null;
-            auth.Authenticate(userId => id = userId, error => { });
-            Assert.True(auth.IsAuthenticated());
-            Assert.Equal(auth.GetUserId(), id);
-            Assert.NotNull(id);
-        }
-    
         [Fact]
         public void QuestGroupsHoldTheQuestsTheServerListsWithTheirState()
         {

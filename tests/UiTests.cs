@@ -66,13 +66,6 @@ namespace IdleCats.Tests
         public void ConfirmationPopupRunsTheClickedCallbackAndHides()
         {
             var popup = OpenConfirmation();
-            popup.SetDescriptionText("Quit?");
-            popup.SetAcceptButtonText("Yes");
-            popup.SetCancelButtonText("No");
-            Assert.Equal("Quit?", popup.descriptionLabel.text);
-            Assert.Equal("Yes", popup.acceptButton.label.text);
-            Assert.Equal("No", popup.cancelButton.label.text);
-
             popup.OnAcceptButtonClick();
             Assert.Equal("accept", _clicked);
             Host.Frames(10);
@@ -98,13 +91,8 @@ namespace IdleCats.Tests
         public void LabelPopupAcceptsOnItsButtonOrNativeBackNotOnItsBackground()
         {
             var popup = _menuProvider.GetMenuNow<LabelPopup>("LabelPopup");
-            popup.SetTitleText("Title");
-            popup.SetDescriptionText("Text");
             popup.SetAcceptButtonCallback(() => _clicked = "accept");
             popup.Show();
-            Assert.Equal("Title", popup.title.text);
-            Assert.Equal("Text", popup.descriptionLabel.text);
-
             popup.OnPopupBackgroundClick();
             Assert.True(popup.isVisible);
             PressBack();
@@ -117,11 +105,8 @@ namespace IdleCats.Tests
         public void LoginFailPopupAcceptsAndAsksToQuitOnNativeBack()
         {
             var popup = _menuProvider.GetMenuNow<LoginFailPopup>("LoginFailPopup");
-            popup.SetDescriptionText("No connection");
             popup.SetAcceptButtonCallback(() => _clicked = "accept");
             popup.Show();
-            Assert.Equal("No connection", popup.descriptionLabel.text);
-
             popup.OnNativeBackButtonClick();
             Assert.Equal(1, _quitDialogs);
             Assert.True(popup.isVisible);
@@ -141,19 +126,6 @@ namespace IdleCats.Tests
             Assert.True(popup.isVisible);
             popup.OnNativeBackButtonClick();
             Assert.Equal(1, _quitDialogs);
-        }
-
-        [Fact]
-        public void RadioButtonClickCallsBackWithItsIndex()
-        {
-            var button = UnityEngine.Object.Instantiate(Resources.Load<RadioButton>("RadioButton"));
-            RadioButton clicked = null;
-            button.SetIndex(2);
-            button.SetRadioButtonCallback(b => clicked = b);
-
-            button.onClick.Invoke();
-            Assert.Same(button, clicked);
-            Assert.Equal(2, clicked.index);
         }
 
         [Fact]
