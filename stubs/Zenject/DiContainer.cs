@@ -14,12 +14,6 @@ namespace Zenject
         public bool Optional { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter)]
-    public class InjectOptionalAttribute : InjectAttribute
-    {
-        public InjectOptionalAttribute() { Optional = true; }
-    }
-
     public class ZenjectException : Exception
     {
         public ZenjectException(string message) : base(message) { }
