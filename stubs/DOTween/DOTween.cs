@@ -1,7 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): no time passes in a tween. A tween reaches its end value and runs
 // its callbacks at once: a DO* tween when it is created, a sequence's steps as they are added, an
 // OnComplete callback when the tween is already complete (or when it completes). Pausing a tween and
-// playing it again runs it again, unless it was killed (or auto-killed on completion). Not Daniele
+// playing it again runs it again, unless it auto-killed on completion. Not Daniele
 // Giardini's code.
 using System.Collections.Generic;
 using UnityEngine;

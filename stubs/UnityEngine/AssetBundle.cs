@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset bundles (AssetBundle, AssetBundleRequest, Hash128, Caching). A bundle file
+// Stand-in for Unity's asset bundles (AssetBundle, Hash128, Caching). A bundle file
 // is a plain text file of the stand-in's own format (not Unity's):
 //
 //   StandInAssetBundle [name=<bundle name>] [crc=<number>]

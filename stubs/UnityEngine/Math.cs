@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types and maths: Vector2/3/4, Quaternion, Color, Rect, Mathf and Random
+// Stand-in for Unity's value types and maths: Vector2/3, Quaternion, Color, Rect, Mathf and Random
 // with Unity's signatures (Random.Range with ints excludes the maximum). Not Unity's code.
 using System;
 
