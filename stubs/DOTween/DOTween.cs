@@ -11,7 +11,6 @@ namespace DG.Tweening
     public delegate void TweenCallback();
 
     public enum Ease { Unset, Linear, InQuad, OutQuad }
-    public enum LoopType { Restart, Yoyo, Incremental }
 
     public abstract class Tween
     {
@@ -22,7 +21,6 @@ namespace DG.Tweening
         internal Sequence owner;
         internal TweenCallback onComplete;
         internal int loops = 1;
-        internal LoopType loopType;
         internal Ease ease;
 
         /// <summary>Runs what is left of the tween at once; then, once complete, its OnComplete (once).</summary>
@@ -123,8 +121,6 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
-        public static T SetAutoKill<T>(this T t) where T : Tween { return t.SetAutoKill(true); }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
 
         /// <summary>Runs the callback when the tween completes: at once if it is already complete.</summary>

@@ -11,5 +11,4 @@ public static class PlayerPrefsX
     }
 
     public static bool GetBool(string name) { return PlayerPrefs.GetInt(name) == 1; }
-    public static bool GetBool(string name, bool defaultValue) { return PlayerPrefs.HasKey(name) ? GetBool(name) : defaultValue; }
 }

@@ -144,7 +144,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
-        public DownloadHandlerAssetBundle(string url, uint crc) { this.crc = crc; }
         public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc) { this.hash = hash; this.crc = crc; }
 
         internal uint crc { get; }
@@ -170,11 +169,6 @@ namespace UnityEngine.Networking
 
     public static class UnityWebRequestAssetBundle
     {
-        public static UnityWebRequest GetAssetBundle(string uri) { return GetAssetBundle(uri, 0u); }
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc)
-        {
-            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc));
-        }
         public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc)
         {
             return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, hash, crc));

@@ -32,7 +32,6 @@ namespace UnityEngine
         public bool GetBool(string name) { return _bools.TryGetValue(name, out var v) && v; }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             currentState = stateName;

@@ -44,7 +44,6 @@ namespace UnityEngine
         /// <summary>The declared crc, 0 when the file declares none.</summary>
         internal uint crc { get; private set; }
 
-        public static AssetBundle LoadFromFile(string path) { return LoadFromFile(path, 0); }
         public static AssetBundle LoadFromFile(string path, uint crc)
         {
             if (!File.Exists(path))

@@ -19,7 +19,6 @@ public static class IntegrationTest
     }
 
     public static void Pass() { Report(eResult.Passed, null); }
-    public static void Pass(GameObject go) { Pass(); }
     public static void Fail() { Fail("IntegrationTest.Fail"); }
     public static void Fail(string reason) { Report(eResult.Failed, reason); }
     public static void Fail(GameObject go, string reason) { Fail(reason); }

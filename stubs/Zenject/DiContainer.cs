@@ -197,7 +197,6 @@ namespace Zenject
         }
 
         public T InstantiatePrefabForComponent<T>(UnityEngine.Object prefab) { return InstantiatePrefab(prefab).GetComponentInChildren<T>(true); }
-        public T InstantiatePrefabForComponent<T>(UnityEngine.Object prefab, UnityEngine.Transform parent) { return InstantiatePrefab(prefab, parent).GetComponentInChildren<T>(true); }
 
         public void Inject(object injectable) { Inject(injectable, new List<object>()); }
         public void InjectGameObject(UnityEngine.GameObject gameObject)
@@ -276,7 +275,6 @@ namespace Zenject
 
         public ConcreteIdBinderGeneric<TContract> WithId(object id) { binding.id = id; return this; }
         public ConcreteIdBinderGeneric<TContract> To<TConcrete>() { binding.concrete = typeof(TConcrete); return this; }
-        public ConcreteIdBinderGeneric<TContract> To(Type concrete) { binding.concrete = concrete; return this; }
         public ConcreteIdBinderGeneric<TContract> FromInstance(object instance)
         {
             binding.hasInstance = true;
