@@ -159,14 +159,6 @@ namespace DG.Tweening
             t.playing = true;
             t.Rewind();
         }
-
-        public static void Complete(this Tween t)
-        {
-            bool wasPlaying = t.playing;
-            t.playing = true;
-            t.RunToEnd();
-            t.playing = wasPlaying;
-        }
     }
 
     public static class ShortcutExtensions

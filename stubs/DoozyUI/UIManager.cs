@@ -12,7 +12,6 @@ namespace DoozyUI
         {
             public string notificationName;
             public float lifetime;
-            public bool addToNotificationQueue;
             public string title;
             public string message;
         }
@@ -28,7 +27,6 @@ namespace DoozyUI
             {
                 notificationName = notificationName,
                 lifetime = lifetime,
-                addToNotificationQueue = addToNotificationQueue,
                 title = title,
                 message = message
             });

@@ -33,7 +33,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public bool isDone { get { return _operation != null; } }
         public string error { get; private set; }
-        public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public long responseCode { get; private set; }
 
@@ -53,7 +52,7 @@ namespace UnityEngine.Networking
                 if (handlerError != null) error = handlerError;
                 else if (bundleHandler != null) Caching.Put(BundleName(), bundleHandler.hash, data);
             }
-            _operation = new UnityWebRequestAsyncOperation(this) { isDone = true };
+            _operation = new UnityWebRequestAsyncOperation { isDone = true };
             return _operation;
         }
 
@@ -100,7 +99,6 @@ namespace UnityEngine.Networking
 
         private byte[] Fail(string message)
         {
-            isNetworkError = true;
             error = message;
             return null;
         }
@@ -117,11 +115,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
-        public UnityWebRequest webRequest { get; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public abstract class DownloadHandler : IDisposable
     {

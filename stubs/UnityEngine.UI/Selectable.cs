@@ -20,19 +20,15 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         private float _value;
-        private float _minValue;
-        private float _maxValue = 1f;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get { return _minValue; } set { _minValue = value; Set(_value); } }
-        public float maxValue { get { return _maxValue; } set { _maxValue = value; Set(_value); } }
 
-        /// <summary>Clamped to [minValue, maxValue]; a change calls onValueChanged.</summary>
+        /// <summary>Clamped to [0, 1]; a change calls onValueChanged.</summary>
         public float value { get { return _value; } set { Set(value); } }
 
         private void Set(float input)
         {
-            float v = Mathf.Clamp(input, Mathf.Min(_minValue, _maxValue), Mathf.Max(_minValue, _maxValue));
+            float v = Mathf.Clamp01(input);
             if (_value == v) return;
             _value = v;
             onValueChanged.Invoke(v);

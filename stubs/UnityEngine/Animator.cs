@@ -16,8 +16,6 @@ namespace UnityEngine
         public readonly List<string> triggers = new List<string>();
         /// <summary>Every state played, in order.</summary>
         public readonly List<string> statesPlayed = new List<string>();
-        /// <summary>The state playing now (the last one played).</summary>
-        public string currentState { get; private set; } = "";
         /// <summary>Length in seconds of every state (the stand-in has no clips).</summary>
         public float stateLength = 1f;
 
@@ -34,7 +32,6 @@ namespace UnityEngine
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            currentState = stateName;
             statesPlayed.Add(stateName);
             _baseNormalizedTime = normalizedTime;
             _baseTime = Time.time;

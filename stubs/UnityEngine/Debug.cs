@@ -39,9 +39,7 @@ namespace UnityEngine
             Console.WriteLine("OpenURL: " + url);
         }
 
-        public static event Action quitting;
-        public static bool quitRequested { get; private set; }
-        public static void Quit() { quitRequested = true; if (quitting != null) quitting(); Console.WriteLine("Application.Quit"); }
+        public static void Quit() { Console.WriteLine("Application.Quit"); }
     }
 
     public static class SystemInfo
@@ -60,7 +58,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { _values[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return _values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static bool HasKey(string key) { return _values.ContainsKey(key); }
         public static void DeleteAll() { _values.Clear(); }
         public static void Save() { }
     }

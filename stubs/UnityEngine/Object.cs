@@ -124,7 +124,6 @@ namespace UnityEngine
         {
             get { return _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
         }
-        public GameObject scene { get { return null; } }
 
         public void SetActive(bool value)
         {
@@ -305,7 +304,6 @@ namespace UnityEngine
             Host.Schedule(time, () => { if (this) Messages.Send(this, methodName); }, this);
         }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     //---------------------------------------

@@ -95,7 +95,6 @@ namespace UnityEngine
     public class Texture2D : Texture { }
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; } = new Texture2D();
         public Rect rect { get; set; }
     }
     public class Shader : Object

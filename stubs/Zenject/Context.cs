@@ -114,9 +114,6 @@ namespace Zenject
         [SerializeField] private string _identifier = "";
         [SerializeField] private bool _bindAllInterfaces;
 
-        public Component[] Components { get { return _components; } set { _components = value; } }
-        public string Identifier { get { return _identifier; } set { _identifier = value; } }
-
         internal void Bind(DiContainer container)
         {
             foreach (var c in _components.Where(c => c != null))

@@ -25,8 +25,6 @@ namespace Zenject
     public class InjectContext
     {
         public DiContainer Container { get; internal set; }
-        public Type MemberType { get; internal set; }
-        public object Identifier { get; internal set; }
     }
 
     internal class Binding
@@ -106,8 +104,6 @@ namespace Zenject
         public T Resolve<T>(object id) { return (T)Resolve(typeof(T), id); }
         public object Resolve(Type type) { return Resolve(type, null); }
 
-        public T TryResolve<T>() where T : class { return TryResolve(typeof(T), null) as T; }
-
         public List<T> ResolveAll<T>() { return Find(typeof(T), null).Select(b => (T)Provide(b, typeof(T))).ToList(); }
 
         public object Resolve(Type type, object id)
@@ -137,7 +133,7 @@ namespace Zenject
             object value;
             if (b.method != null)
             {
-                value = b.method(new InjectContext { Container = this, MemberType = contract, Identifier = b.id });
+                value = b.method(new InjectContext { Container = this });
                 if (b.single) { b.hasInstance = true; b.instance = value; }
                 return value;
             }
@@ -174,13 +170,6 @@ namespace Zenject
             var instance = ctor.Invoke(args);
             Inject(instance, extras);
             return instance;
-        }
-
-        public T InstantiateComponent<T>(UnityEngine.GameObject gameObject) where T : UnityEngine.Component
-        {
-            var c = gameObject.AddComponent<T>();
-            Inject(c);
-            return c;
         }
 
         public UnityEngine.GameObject InstantiatePrefab(UnityEngine.Object prefab) { return InstantiatePrefab(prefab, null); }
