@@ -38,8 +38,6 @@ namespace UnityEngine
             openedUrls.Add(url);
             Console.WriteLine("OpenURL: " + url);
         }
-
-        public static void Quit() { Console.WriteLine("Application.Quit"); }
     }
 
     public static class SystemInfo
