@@ -12,13 +12,6 @@ namespace IdleCats.Tests
     [Collection("Scene")]
     public class DroneTests
     {
-        private static DiContainer Start()
-        {
-            var container = Example.Scene.BuildMain().Container;
-            Assert.True(Host.RunUntil(() => container.Resolve<GameController>().isEnabled, 10));
-            return container;
-        }
-
         /// <summary>The drone once it flies, within the seconds given.</summary>
         private static DroneController Flying(string id, float seconds)
         {
@@ -30,7 +23,7 @@ namespace IdleCats.Tests
         [Fact]
         public void ACaughtDroneGivesMoneyOrGemsThroughTheServerAndCounts()
         {
-            var c = Start();
+            var c = GameTests.Start();
             GameModel model = c.Resolve<GameController>().model;
             DroneController black = Flying("BLACK", 31);
             double money = model.currentMoney, minPrize = 60 * c.Resolve<FarmSystem>().GetMoneyEarningsWithMinimum();
@@ -56,7 +49,7 @@ namespace IdleCats.Tests
         [Fact]
         public void AnUncaughtDroneFliesAwayAfterItsTimeAndComesBackAfterItsWait()
         {
-            Start();
+            GameTests.Start();
             DroneController black = Flying("BLACK", 31);
             Assert.False(Host.RunUntil(() => !black.gameObject.activeSelf, 19.9f));
             Assert.True(Host.RunUntil(() => !black.gameObject.activeSelf, 0.2f));

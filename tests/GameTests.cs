@@ -12,7 +12,7 @@ namespace IdleCats.Tests
     [Collection("Scene")]
     public class GameTests
     {
-        private static DiContainer Start(System.Action<DiContainer> beforeLogin = null)
+        internal static DiContainer Start(System.Action<DiContainer> beforeLogin = null)
         {
             var container = Example.Scene.BuildMain().Container;
             if (beforeLogin != null) beforeLogin(container);

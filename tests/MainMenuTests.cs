@@ -15,8 +15,7 @@ namespace IdleCats.Tests
     {
         private static DiContainer Start()
         {
-            var container = Example.Scene.BuildMain().Container;
-            Assert.True(Host.RunUntil(() => container.Resolve<GameController>().isEnabled, 10));
+            var container = GameTests.Start();
             Host.Frames(1);
             return container;
         }

@@ -16,9 +16,8 @@ namespace IdleCats.Tests
         [Fact]
         public void PauseSchedulesTheGamesNotificationsWithTheDurationsOfItsFarms()
         {
-            var c = Example.Scene.BuildMain().Container;
+            var c = GameTests.Start();
             var game = c.Resolve<GameController>();
-            Assert.True(Host.RunUntil(() => game.isEnabled, 10));
             var time = c.Resolve<ServerTimeController>();
             int videoEnd = game.model.finishVideoPowerUpTimestamp = time.GetServerTimestamp() + 600;
             Host.Frames(30 * 5);

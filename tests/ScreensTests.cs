@@ -17,9 +17,7 @@ namespace IdleCats.Tests
 
         private static GameModel Start(double money)
         {
-            var container = Example.Scene.BuildMain().Container;
-            Assert.True(Host.RunUntil(() => container.Resolve<GameController>().isEnabled, 10));
-            GameModel model = container.Resolve<GameController>().model;
+            GameModel model = GameTests.Start().Resolve<GameController>().model;
             model.currentMoney = money;
             return model;
         }

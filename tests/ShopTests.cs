@@ -23,8 +23,7 @@ namespace IdleCats.Tests
 
         public ShopTests()
         {
-            _container = Example.Scene.BuildMain().Container;
-            Assert.True(Host.RunUntil(() => _container.Resolve<GameController>().isEnabled, 10));
+            _container = GameTests.Start();
         }
 
         private static string Text(string path)
