@@ -6,8 +6,12 @@ using UnityEngine;
 using Xunit;
 using zaltanix;
 using zaltanix.corebase;
+using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.inapp;
+using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.engine;
+using Zaltanix.Messaging;
 using Zenject;
 
 namespace IdleCats.Tests
@@ -16,6 +20,23 @@ namespace IdleCats.Tests
     public class WebCallEngineTests
     {
         private static DiContainer Scene() { return Example.Scene.Build(new Type[0], null).Container; }
+
+        [Fact]
+        public void AnInAppNotPaidAtTheStoreIsRefusedWithItsCode()
+        {
+            var container = Scene();
+            SyncErrorEvent syncError = null;
+            container.Resolve<IMessageBus>().Subscribe<SyncErrorEvent>(e => syncError = (SyncErrorEvent)e);
+            var inApp = container.Resolve<CallInApp>();
+            inApp.inApp = "test_inapp";
+            bool refused = false;
+            container.Resolve<CallUserRegister>().Call(r => inApp.Call(c => { }, c => refused = true), r => { });
+            Host.RunUntil(() => refused, 5f);
+
+            Assert.Equal(ErrorCodes.InAppNotPaid, inApp.errorCode);
+            Assert.Equal(ErrorCodes.InAppNotPaid, syncError.errorCode);
+            Assert.Equal((int)GameServer.Server.Static("resources", "gems")["initial"], container.Resolve<UserController>().GetResourceAmount("gems"));
+        }
 
         [Fact]
         public void AnUnreachableServerEndsInOnErrorAfterTheTries()
