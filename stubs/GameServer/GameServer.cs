@@ -49,9 +49,9 @@ namespace GameServer
             lock (Players)
             {
                 _clockStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                if (_listener != null) return Url;
                 StaticData = JObject.Parse(File.ReadAllText(staticDataPath));
                 _crcs = StaticData.Properties().ToDictionary(p => p.Name, p => Crc(p.Value));
-                if (_listener != null) return Url;
                 var probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
                 int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -105,7 +105,7 @@ namespace GameServer
             }
             player = player ?? Players.FirstOrDefault(p => p.session != null && p.session == (string)answer["data"]["session"]);
             answer["errorCode"] = error;
-            answer["serverTime"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup;
+            answer["serverTime"] = Now;
             if (player != null)
                 answer["user"] = new JObject { ["id_user"] = player.id_user, ["nick"] = player.nick, ["isfirstSessionOfDay"] = player.firstSessionOfDay, ["resources"] = JObject.FromObject(player.resources) };
             return answer;
@@ -118,6 +118,12 @@ namespace GameServer
         public static JObject Static(string section, string id)
         {
             return id == null ? null : StaticData[section]?[id] as JObject;
+        }
+
+        /// <summary>The gems that buy the units of the resource.</summary>
+        private static int GemsFor(JObject resource, int units)
+        {
+            return (int)Math.Ceiling(units / (double)(int)resource["units_per_gem"]);
         }
 
         private static int Amount(Player player, string resource)
@@ -141,7 +147,7 @@ namespace GameServer
             {
                 if (target == null) continue;
                 if (target[section] == null) target[section] = new JObject();
-                target[section][id] = value.DeepClone();
+                if (!ReferenceEquals(target[section][id], value)) target[section][id] = value.DeepClone();
             }
         }
 
@@ -158,10 +164,12 @@ namespace GameServer
                 .Select(p => new JProperty(p.Name, new JObject { ["crc"] = _crcs[p.Name], ["data"] = p.Value.DeepClone() })));
         }
 
-        private static int Grant(Player player, string inApp, string tid, JObject answer)
+        /// <summary>Grants the in-app for a paid purchase of it at the store, which it takes.</summary>
+        private static int Grant(Player player, string inApp, JObject answer)
         {
             var model = Static("inApps", inApp);
             if (model == null) return NotFound;
+            string tid = Store.TakePaid(inApp);
             if (tid == null) return NotPaid;
             player.tids.Add(tid);
             answer["data"]["tid"] = tid;
@@ -171,7 +179,7 @@ namespace GameServer
         /// <summary>A new player is offered the first sale of each sale tier, from now for its duration.</summary>
         private static void GiveStartingSales(Player player)
         {
-            long now = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup;
+            long now = Now;
             foreach (var tier in ((JObject)StaticData["saleTiers"]).Properties())
             {
                 string id = (string)tier.Value["sales"][0];
@@ -238,7 +246,7 @@ namespace GameServer
                 var model = Static("inGames", (string)q["inGame"]);
                 return model == null ? NotFound : Change(p, ((string)model["price_resource"], -(int)model["price"]), ((string)model["resource"], (int)model["amount"]));
             };
-            _calls["CallInApp"] = (p, q, a) => Grant(p, (string)q["inApp"], Store.TakePaid((string)q["inApp"]), a);
+            _calls["CallInApp"] = (p, q, a) => Grant(p, (string)q["inApp"], a);
             _calls["CallClaimInapp"] = _calls["CallInApp"];
             _calls["CallTestTid"] = (p, q, a) => { a["data"]["v"] = p.tids.Contains((string)q["tid"]); return None; };
             _calls["CallUserFillWarehouse"] = (p, q, a) =>
@@ -246,12 +254,12 @@ namespace GameServer
                 var model = Static("resources", (string)q["resource"]);
                 if (model == null) return NotFound;
                 int missing = Math.Max(0, (int)((int)model["capacity"] * (float)q["percentage"]) - Amount(p, (string)q["resource"]));
-                return Change(p, ("gems", -(int)Math.Ceiling(missing / (double)(int)model["units_per_gem"])), ((string)q["resource"], missing));
+                return Change(p, ("gems", -GemsFor(model, missing)), ((string)q["resource"], missing));
             };
             _calls["CallUserConvertResource"] = (p, q, a) =>
             {
                 var model = Static("resources", (string)q["resource"]);
-                return model == null ? NotFound : Change(p, ("gems", -(int)Math.Ceiling((int)q["amount"] / (double)(int)model["units_per_gem"])), ((string)q["resource"], (int)q["amount"]));
+                return model == null ? NotFound : Change(p, ("gems", -GemsFor(model, (int)q["amount"])), ((string)q["resource"], (int)q["amount"]));
             };
             _calls["CallCheckLink"] = (p, q, a) => _links.ContainsKey((string)q["id"]) ? None : LinkDoesNotExist;
             _calls["CallUpdateLink"] = (p, q, a) => { _links[(string)q["id"]] = (string)q["idUser"]; return None; };

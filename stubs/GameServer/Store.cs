@@ -25,14 +25,7 @@ namespace GameServer
         }
 
         /// <summary>The transaction id of a paid purchase of the in-app that the server has not granted yet, or null.</summary>
-        public static string PaidPurchase(string inApp)
-        {
-            lock (_paid)
-            {
-                Queue<string> queue;
-                return _paid.TryGetValue(inApp, out queue) && queue.Count > 0 ? queue.Peek() : null;
-            }
-        }
+        public static string PaidPurchase(string inApp) { return Paid(inApp, false); }
 
         /// <summary>The store's listing of a product: its price in dollars, from the pseudo-price of the static data's in-app.</summary>
         public static float? Price(string sku)
@@ -42,12 +35,15 @@ namespace GameServer
         }
 
         /// <summary>Takes a paid purchase of the in-app: its transaction id, or null when none was paid.</summary>
-        public static string TakePaid(string inApp)
+        public static string TakePaid(string inApp) { return Paid(inApp, true); }
+
+        private static string Paid(string inApp, bool take)
         {
             lock (_paid)
             {
                 Queue<string> queue;
-                return _paid.TryGetValue(inApp, out queue) && queue.Count > 0 ? queue.Dequeue() : null;
+                if (!_paid.TryGetValue(inApp, out queue) || queue.Count == 0) return null;
+                return take ? queue.Dequeue() : queue.Peek();
             }
         }
 

@@ -10,6 +10,7 @@ namespace GameServer
     {
         // The server's clock runs with the host's simulated one, from the real time the scene was built.
         private static long _clockStart;
+        private static long Now { get { return _clockStart + (long)UnityEngine.Time.realtimeSinceStartup; } }
 
         private static JObject Dynamic(Player player, string section, string id)
         {
@@ -31,7 +32,7 @@ namespace GameServer
                 SetDynamic(player, null, "questGroups", group.Name, new JObject { ["quests"] = group.Value["quests"].DeepClone() });
             var loot = StaticData["configurations"]["default"]["welcome_loot"].DeepClone();
             SetDynamic(player, null, "inbox", "WELCOME", new JObject { ["id"] = "WELCOME", ["from"] = "Idle Cats", ["title"] = new JObject { ["key"] = "INBOX_WELCOME" },
-                ["body"] = new JObject { ["loot"] = loot }, ["expiration"] = _clockStart + (long)UnityEngine.Time.realtimeSinceStartup + 7 * 24 * 3600 });
+                ["body"] = new JObject { ["loot"] = loot }, ["expiration"] = Now + 7 * 24 * 3600 });
         }
 
         private static string NewItem(Player player, JObject answer, string templateId, int quantity)
@@ -154,7 +155,7 @@ namespace GameServer
             {
                 string id = (string)q["sale"];
                 JObject sale = Static("sales", id), info = Static("salesInfo", id);
-                int error = sale == null || info == null ? NotFound : Grant(p, (string)sale["in_app"], Store.TakePaid((string)sale["in_app"]), a);
+                int error = sale == null || info == null ? NotFound : Grant(p, (string)sale["in_app"], a);
                 if (error != None) return error;
                 var amounts = (info["card_amounts"] ?? new JArray()).Select(n => (int)n).ToArray();
                 var cards = (info["card_ids"] ?? new JArray()).Select(c => (string)c).ToArray();

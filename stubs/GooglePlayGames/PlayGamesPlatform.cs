@@ -1,8 +1,7 @@
 // Stand-in for Google Play Games for Unity (GooglePlayGames PlayGamesPlatform, BasicApi.UIStatus): the
 // player is signed out until Authenticate, which succeeds at once with a local id; the achievements UI
-// "closes" at once, calling back. Achievement steps are kept per id. Not Google's code.
+// "closes" at once, calling back. Not Google's code.
 using System;
-using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 
@@ -22,14 +21,6 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    public class PlayGamesLocalUser
-    {
-        internal PlayGamesLocalUser() { }
-
-        public bool authenticated { get; internal set; }
-        public string id { get { return authenticated ? "local-" + SystemInfo.deviceUniqueIdentifier : ""; } }
-    }
-
     public class PlayGamesPlatform
     {
         private static PlayGamesPlatform _instance;
@@ -46,19 +37,15 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        public PlayGamesLocalUser localUser { get; } = new PlayGamesLocalUser();
+        private bool _authenticated;
 
-        /// <summary>Steps reported for each achievement id.</summary>
-        public readonly Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
+        public bool IsAuthenticated() { return _authenticated; }
+        public string GetUserId() { return _authenticated ? "local-" + SystemInfo.deviceUniqueIdentifier : ""; }
 
-        public bool IsAuthenticated() { return localUser.authenticated; }
-        public string GetUserId() { return localUser.id; }
-
-        public void Authenticate(Action<bool> callback) { Authenticate((ok, _) => { if (callback != null) callback(ok); }); }
         public void Authenticate(Action<bool, string> callback)
         {
-            localUser.authenticated = true;
-            Console.WriteLine("[PlayGames] Authenticated as " + localUser.id);
+            _authenticated = true;
+            Console.WriteLine("[PlayGames] Authenticated as " + GetUserId());
             if (callback != null) callback(true, "");
         }
 
@@ -72,12 +59,7 @@ namespace GooglePlayGames
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
         {
             bool ok = IsAuthenticated();
-            if (ok)
-            {
-                achievementSteps.TryGetValue(achievementID, out var current);
-                achievementSteps[achievementID] = current + steps;
-                Console.WriteLine("[PlayGames] IncrementAchievement " + achievementID + " +" + steps + " = " + achievementSteps[achievementID]);
-            }
+            if (ok) Console.WriteLine("[PlayGames] IncrementAchievement " + achievementID + " +" + steps);
             if (callback != null) callback(ok);
         }
     }

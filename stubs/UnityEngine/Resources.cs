@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources and for the assets it loads: prefabs are placeholders (see Cloner),
-// a prefab loaded as a component is also the GameObject asset of its path; sprites and materials blank and named, text assets read from the folders listed in Resources.roots.
+// a prefab loaded as a component is also the GameObject asset of its path; sprites and materials blank and named.
 // Not Unity's code.
 using System;
 using System.Collections.Generic;
@@ -10,9 +10,6 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
-
-        /// <summary>Folders searched for text and binary assets (the host sets them).</summary>
-        public static readonly List<string> roots = new List<string>();
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path) { return Load(path, typeof(GameObject)); }
@@ -29,25 +26,9 @@ namespace UnityEngine
             return asset;
         }
 
-        internal static string FindFile(string path, params string[] extensions)
-        {
-            foreach (var root in roots)
-                foreach (var ext in extensions)
-                {
-                    var file = Path.Combine(root, path + ext);
-                    if (File.Exists(file)) return file;
-                }
-            return null;
-        }
-
         private static Object Create(string path, Type type)
         {
             string name = Path.GetFileName(path);
-            if (type == typeof(TextAsset))
-            {
-                var file = FindFile(path, ".json", ".txt", ".bytes", "");
-                return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = name, bytes = File.ReadAllBytes(file) };
-            }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = Cloner.CreatePrefab(name, Cloner.FindType(typeof(MonoBehaviour), name));
@@ -65,14 +46,6 @@ namespace UnityEngine
             blank.name = name;
             return blank;
         }
-    }
-
-    public class TextAsset : Object
-    {
-        public string text { get; }
-        public byte[] bytes { get; internal set; }
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { this.text = text; }
     }
 
     public class ScriptableObject : Object
