@@ -159,9 +159,7 @@ namespace UnityEngine
                 return prefab.GetComponent(type);
             }
             if (type.IsAbstract || type == typeof(Object)) return null;
-            var blank = (Object)Activator.CreateInstance(type, true);
-            blank.name = stem;
-            return blank;
+            return Cloner.Blank(type, stem);
         }
 
         /// <summary>"Component" adds it; "Component.member=value" adds it if missing and sets the member.</summary>
@@ -205,12 +203,7 @@ namespace UnityEngine
                 return;
             }
             object value;
-            if (typeof(Object).IsAssignableFrom(memberType))
-            {
-                var asset = (Object)Activator.CreateInstance(memberType, true);
-                asset.name = text;
-                value = asset;
-            }
+            if (typeof(Object).IsAssignableFrom(memberType)) value = Cloner.Blank(memberType, text);
             else if (memberType.IsEnum) value = Enum.Parse(memberType, text, true);
             else value = Convert.ChangeType(text, memberType, CultureInfo.InvariantCulture);
             if (property != null) property.SetValue(component, value); else field.SetValue(component, value);

@@ -18,24 +18,20 @@ namespace UnityEngine
 
         private static readonly Dictionary<Type, Dictionary<string, Type>> _types = new Dictionary<Type, Dictionary<string, Type>>();
 
-        internal static Transform TransformOf(Object o)
-        {
-            if (o is GameObject go) return go.transform;
-            if (o is Component c) return c.transform;
-            return null;
-        }
-
         //---------------------------------------
         // Serialized fields
 
-        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        private static readonly Dictionary<Type, FieldInfo[]> _serializedFields = new Dictionary<Type, FieldInfo[]>();
+
+        internal static FieldInfo[] SerializedFields(Type type)
         {
+            if (_serializedFields.TryGetValue(type, out var cached)) return cached;
             var fields = new List<FieldInfo>();
             for (var t = type; t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
                 fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly
                                 && !f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false)));
-            return fields;
+            return _serializedFields[type] = fields.ToArray();
         }
 
         private static IEnumerable<FieldInfo> EngineFields(Type type)
@@ -63,13 +59,21 @@ namespace UnityEngine
         //---------------------------------------
         // Instantiate
 
+        /// <summary>A blank asset of the type, with the name.</summary>
+        internal static Object Blank(Type t, string name)
+        {
+            var asset = (Object)Activator.CreateInstance(t, true);
+            asset.name = name;
+            return asset;
+        }
+
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return CloneGameObject(go, parent);
             if (original is Component comp)
             {
-                var root = CloneGameObject(comp.gameObject, parent, out var map);
+                CloneGameObject(comp.gameObject, parent, out var map);
                 return (Object)map[comp];
             }
             var copy = (Object)Activator.CreateInstance(original.GetType(), true);
@@ -245,12 +249,7 @@ namespace UnityEngine
                 Fill(c, c, depth + 1, new List<Type>(chain) { t });
                 return c;
             }
-            if (typeof(Object).IsAssignableFrom(t))
-            {
-                var asset = (Object)Activator.CreateInstance(t, true);
-                asset.name = name;
-                return asset;
-            }
+            if (typeof(Object).IsAssignableFrom(t)) return Blank(t, name);
             var instance = Activator.CreateInstance(t);
             Fill(instance, owner, depth + 1, new List<Type>(chain) { t });
             return instance;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the host drives frames on a simulated clock; each frame runs
-// Start, Update, coroutines, invokes and LateUpdate for the live scripts. Not Unity's code.
+// Start, Update, delayed destroys, coroutines and LateUpdate for the live scripts. Not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        private class Scheduled { public float at; public Action action; public object owner; }
+        private class Scheduled { public float at; public Action action; }
 
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<Scheduled> _scheduled = new List<Scheduled>();
@@ -23,7 +23,7 @@ namespace UnityEngine
         /// <summary>Clears the scene: destroys every live object, stops coroutines, resets the clock.</summary>
         public static void Reset()
         {
-            foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
+            DestroyScene();
             Object.live.Clear();
             _coroutines.Clear();
             _scheduled.Clear();
@@ -31,6 +31,12 @@ namespace UnityEngine
             frameCount = 0;
             PlayerPrefs.DeleteAll();
             if (resetting != null) resetting();
+        }
+
+        /// <summary>Destroys every root object of the scene.</summary>
+        internal static void DestroyScene()
+        {
+            foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
         }
 
         private static List<Behaviour> _deferred;
@@ -95,11 +101,11 @@ namespace UnityEngine
         }
 
         //---------------------------------------
-        // Invoke and delayed calls
+        // Delayed calls
 
-        internal static void Schedule(float delay, Action action, object owner = null)
+        internal static void Schedule(float delay, Action action)
         {
-            _scheduled.Add(new Scheduled { at = Time.time + delay, action = action, owner = owner });
+            _scheduled.Add(new Scheduled { at = Time.time + delay, action = action });
         }
 
         private static void RunScheduled()
@@ -179,16 +185,13 @@ namespace UnityEngine
             _wait = wait;
             _frame = Host.frameCount;
             if (wait is WaitForSeconds w) _resumeAt = Time.time + w.seconds;
-            else if (wait is WaitForSecondsRealtime wr) _resumeAt = Time.realtimeSinceStartup + wr.waitTime;
         }
 
         internal bool IsWaiting()
         {
             switch (_wait)
             {
-                case null: return Host.frameCount == _frame;
                 case WaitForSeconds _: return Time.time < _resumeAt;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup < _resumeAt;
                 case Coroutine other: return !other.done;
                 case CustomYieldInstruction custom: return custom.keepWaiting;
                 case AsyncOperation op: return !op.isDone;

@@ -97,14 +97,7 @@ namespace UnityEngine
         {
             foreach (var c in components) AddComponent(c);
         }
-        internal GameObject(string name, bool asset)
-        {
-            this.name = name;
-            _asset = asset || Cloner.creatingAsset;
-            if (!_asset) live.Add(this);
-            _transform = new Transform();
-            AttachComponent(_transform, false);
-        }
+        internal GameObject(string name, bool asset) : this(name, asset, false) { }
         internal GameObject(string name, bool asset, bool rect)
         {
             this.name = name;
@@ -161,7 +154,6 @@ namespace UnityEngine
                 return rt;
             }
             var c = (Component)Activator.CreateInstance(type, true);
-            if (c is Transform t) { c = t; }
             if (!Cloner.creatingAsset) Cloner.CreateSerializedClasses(c);
             AttachComponent(c, true);
             return c;
@@ -173,11 +165,6 @@ namespace UnityEngine
             foreach (var c in components) if (type.IsInstanceOfType(c) && !c._destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (c.GetType().Name == type && !c._destroyed) return c;
-            return null;
-        }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c._destroyed).Cast<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return _transform.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _transform.GetComponentInChildren<T>(includeInactive); }
@@ -186,10 +173,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return _transform.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { foreach (var c in components.ToArray()) Messages.Send(c, methodName); }
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (var c in components.ToArray()) Messages.Send(c, methodName, value);
-        }
 
         public static GameObject Find(string name)
         {
@@ -285,7 +268,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new ArgumentNullException(nameof(routine));
-            if (!isActiveAndEnabled && !(gameObject != null && gameObject.activeInHierarchy))
+            if (gameObject == null || !gameObject.activeInHierarchy)
                 throw new InvalidOperationException("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
             return Host.StartCoroutine(this, routine);
         }
@@ -296,13 +279,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Host.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
-        public void StopCoroutine(string methodName) { Host.StopCoroutinesOf(this); }
         public void StopAllCoroutines() { Host.StopCoroutinesOf(this); }
-
-        public void Invoke(string methodName, float time)
-        {
-            Host.Schedule(time, () => { if (this) Messages.Send(this, methodName); }, this);
-        }
 
     }
 
@@ -347,10 +324,13 @@ namespace UnityEngine
             return result;
         }
 
+        private static readonly Dictionary<Type, int> _executionOrders = new Dictionary<Type, int>();
+
         internal static int ExecutionOrder(Type t)
         {
+            if (_executionOrders.TryGetValue(t, out var order)) return order;
             var attr = (DefaultExecutionOrder)Attribute.GetCustomAttribute(t, typeof(DefaultExecutionOrder), true);
-            return attr == null ? 0 : attr.order;
+            return _executionOrders[t] = attr == null ? 0 : attr.order;
         }
 
         internal static void Awaken(Component c)

@@ -42,9 +42,7 @@ namespace UnityEngine
                 return component;
             }
             if (type.IsAbstract || type == typeof(Object)) return null;
-            var blank = (Object)Activator.CreateInstance(type, true);
-            blank.name = name;
-            return blank;
+            return Cloner.Blank(type, name);
         }
     }
 

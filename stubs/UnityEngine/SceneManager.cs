@@ -2,7 +2,6 @@
 // current scene's objects and loads the named one (PlayerPrefs and the clock carry on). Not Unity's code.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
@@ -12,7 +11,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
-            foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
+            Host.DestroyScene();
             scenes[sceneName]();
         }
     }

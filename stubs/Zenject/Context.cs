@@ -66,14 +66,8 @@ namespace Zenject
 
         private DiContainer _container;
         private readonly List<ITickable> _tickables = new List<ITickable>();
-        private bool _initialized;
 
         public DiContainer Container { get { return _container; } }
-        public IEnumerable<MonoInstaller> Installers
-        {
-            get { return _monoInstallers; }
-            set { _monoInstallers = value.ToList(); }
-        }
 
         /// <summary>Scene contexts see every installer added before they awake.</summary>
         public void AddInstaller(MonoInstaller installer) { _monoInstallers.Add(installer); }
@@ -95,14 +89,12 @@ namespace Zenject
 
         private void Start()
         {
-            foreach (var initializable in _container.ResolveAllBound<IInitializable>().Distinct().ToList()) initializable.Initialize();
-            _tickables.AddRange(_container.ResolveAllBound<ITickable>().Distinct());
-            _initialized = true;
+            foreach (var initializable in _container.ResolveAll<IInitializable>().Distinct().ToList()) initializable.Initialize();
+            _tickables.AddRange(_container.ResolveAll<ITickable>().Distinct());
         }
 
         private void Update()
         {
-            if (!_initialized) return;
             foreach (var tickable in _tickables.ToArray()) tickable.Tick();
         }
     }

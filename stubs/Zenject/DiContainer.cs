@@ -38,7 +38,6 @@ namespace Zenject
         public object instance;
         public bool fromResolve;
         public Func<InjectContext, object> method;
-        public Type factoryValue;
     }
 
     public class DiContainer
@@ -76,12 +75,11 @@ namespace Zenject
         {
             var factoryBinding = Add(typeof(TFactory));
             factoryBinding.single = true;
-            factoryBinding.factoryValue = typeof(TValue);
             var valueBinding = new Binding { concrete = typeof(TValue) };
             factoryBinding.method = ctx =>
             {
                 var factory = (IFactory)Instantiate(typeof(TFactory));
-                factory.Setup(this, valueBinding.concrete ?? typeof(TValue));
+                factory.Setup(this, valueBinding.concrete);
                 return factory;
             };
             return new ConcreteIdBinderGeneric<TValue>(this, valueBinding, factoryBinding);
@@ -95,7 +93,6 @@ namespace Zenject
             return b;
         }
 
-        internal void Remove(Binding b) { _bindings.Remove(b); }
 
         //---------------------------------------
         // Resolving
@@ -180,7 +177,7 @@ namespace Zenject
             go.SetActive(false);
             var clone = UnityEngine.Object.Instantiate(go, parent);
             go.SetActive(wasActive);
-            foreach (var mb in clone.GetComponentsInChildren<UnityEngine.MonoBehaviour>(true)) Inject(mb);
+            InjectGameObject(clone);
             clone.SetActive(wasActive);
             return clone;
         }
@@ -238,11 +235,6 @@ namespace Zenject
         //---------------------------------------
         // Scene lifecycle
 
-        internal IEnumerable<T> ResolveAllBound<T>()
-        {
-            foreach (var b in _bindings.Where(b => b.contracts.Contains(typeof(T)) && b.id == null).ToList())
-                yield return (T)Provide(b, typeof(T));
-        }
 
     }
 
