@@ -79,7 +79,12 @@ namespace zaltanix.corebase
 
         public void SetSections(string json)
         {
-            foreach (var section in JObject.Parse(json).Properties())
+            SetSections(JObject.Parse(json));
+        }
+
+        public void SetSections(JObject sections)
+        {
+            foreach (var section in sections.Properties())
             {
                 FieldInfo field = GetType().GetField(section.Name);
                 if (field == null)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using zaltanix.resources;
 
 namespace zaltanix.corebase
@@ -19,7 +20,7 @@ namespace zaltanix.corebase
         ItemStaticModel GetItem(string id);
         InventoryStaticModel GetInventory(string id);
         void SetCrc(string section, string crc);
-        void SetSections(string json);
+        void SetSections(JObject sections);
         void Clear();
     }
 }

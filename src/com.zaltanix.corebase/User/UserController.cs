@@ -45,10 +45,10 @@ namespace zaltanix.corebase.user
         }
 
         /// <summary>Applies the player's part of a server answer.</summary>
-        public void Apply(string json)
+        public void Apply(JObject json)
         {
             _jsonSystem.PopulateObject(json, View.Model);
-            foreach (var resource in (JObject.Parse(json)["resources"] as JObject ?? new JObject()).Properties())
+            foreach (var resource in (json["resources"] as JObject ?? new JObject()).Properties())
                 Resource(resource.Name).Value = (int)resource.Value;
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 
 namespace zaltanix.json
 {
@@ -7,6 +8,7 @@ namespace zaltanix.json
         string SerializeObject(object value);
         T DeserializeObject<T>(string json);
         void PopulateObject(string json, object target);
+        void PopulateObject(JToken json, object target);
 
         /// <summary>Adds the entries of source missing in target and populates the existing ones with the non-null values of source.</summary>
         void PopulateDictionary<TKey, TValue>(Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source);

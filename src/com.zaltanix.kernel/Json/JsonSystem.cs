@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace zaltanix.json
 {
@@ -24,6 +25,15 @@ namespace zaltanix.json
         public void PopulateObject(string json, object target)
         {
             JsonConvert.PopulateObject(json, target);
+        }
+
+        /// <summary>As PopulateObject, from JSON already parsed.</summary>
+        public void PopulateObject(JToken json, object target)
+        {
+            using (JsonReader reader = json.CreateReader())
+            {
+                JsonSerializer.CreateDefault().Populate(reader, target);
+            }
         }
 
         public void PopulateDictionary<TKey, TValue>(Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source)

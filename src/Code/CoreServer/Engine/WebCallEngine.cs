@@ -53,7 +53,7 @@ namespace zaltanix.coreserver.engine
 
         public void Send(WebCall call)
         {
-            var body = JObject.Parse(_jsonSystem.SerializeObject(call));
+            var body = JObject.FromObject(call);
             body["session"] = _session;
             Post(call.GetType().Name, body.ToString(), reply => Apply(call, JObject.Parse(reply)), () => Finish(call, ErrorCodes.ConnectionError));
         }
@@ -100,10 +100,10 @@ namespace zaltanix.coreserver.engine
             {
                 var data = (JObject)answer["data"];
                 if (data["session"] != null) _session = (string)data["session"];
-                _jsonSystem.PopulateObject(data.ToString(), call);
-                if (answer["user"] != null) _userController.Apply(answer["user"].ToString());
-                if (answer["gameData"] != null) _gameData.SetSections(answer["gameData"].ToString());
-                _jsonSystem.PopulateObject(answer["dynamicData"].ToString(), _dynamicData);
+                _jsonSystem.PopulateObject(data, call);
+                if (answer["user"] != null) _userController.Apply((JObject)answer["user"]);
+                if (answer["gameData"] != null) _gameData.SetSections((JObject)answer["gameData"]);
+                _jsonSystem.PopulateObject(answer["dynamicData"], _dynamicData);
             }
             Finish(call, error);
         }
