@@ -26,6 +26,8 @@ namespace Zaltanix.Core.Game.Base.Events
         public void Tick()
         {
             _buildingSystem.UpdateTime();
+            if (_buildingsController.constructing.Count == 0)
+                return;
             List<Building> completed = _buildingsController.constructing.Values.Where(b => _buildingSystem.CheckBuildCompletion(b.Id)).ToList();
             foreach (Building building in completed)
             {

@@ -20,9 +20,7 @@ namespace zaltanix.gacha
                 onError(ErrorCodes.NotFound);
                 return;
             }
-            CallSpinLaunch call = _callFactory.Create<CallSpinLaunch>();
-            call.spin = spinId;
-            call.Call(spin => onPrizes(spin.prizes), spin => onError(spin.errorCode));
+            _callFactory.Send<CallSpinLaunch>(call => call.spin = spinId, spin => onPrizes(spin.prizes), spin => onError(spin.errorCode));
         }
     }
 }

@@ -36,6 +36,7 @@ namespace zaltanix.ui
             isVisible = false;
             SendAnimationEvents(false);
             if (gameObject.activeInHierarchy) _hiding = StartCoroutine(DeactivateAfterAnimation());
+            else gameObject.SetActive(false);
         }
 
         /// <summary>Hides the menu at once, with no out animation to wait for.</summary>

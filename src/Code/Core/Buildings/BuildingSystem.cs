@@ -107,14 +107,15 @@ namespace zaltanix.buildings
 
         public int FinishBuild(string buildingId, bool sendCall)
         {
-            int error = CheckFinish(buildingId);
+            Building building = _buildingWarehouse.Find(buildingId);
+            int error = CheckFinish(building);
             if (error != ErrorCodes.BuildingsNone)
                 return error;
             UpdateTime();
-            if (_time < _buildingWarehouse.Find(buildingId).Data.buildEndTime)
+            if (_time < building.Data.buildEndTime)
                 return ErrorCodes.BuildingsNotFinished;
 
-            EndBuilding(_buildingWarehouse.Find(buildingId));
+            EndBuilding(building);
             if (sendCall)
                 _callFactory.Send<CallFinishLevelUp>(call => { call.Id = buildingId; call.Time = Timestamp; });
             return ErrorCodes.BuildingsNone;
@@ -122,10 +123,10 @@ namespace zaltanix.buildings
 
         public int FinishBuildInstantly(string buildingId, bool sendCall)
         {
-            int error = CheckFinish(buildingId);
+            Building building = _buildingWarehouse.Find(buildingId);
+            int error = CheckFinish(building);
             if (error != ErrorCodes.BuildingsNone)
                 return error;
-            Building building = _buildingWarehouse.Find(buildingId);
             if (!HasGems(building.Template))
                 return ErrorCodes.BuildingsNotEnoughResources;
 
@@ -206,9 +207,8 @@ namespace zaltanix.buildings
             _buildingsController.constructing.Remove(building.Id);
         }
 
-        private int CheckFinish(string buildingId)
+        private int CheckFinish(Building building)
         {
-            Building building = _buildingWarehouse.Find(buildingId);
             if (building == null)
                 return ErrorCodes.BuildingsNotFound;
             return building.IsBuilding ? ErrorCodes.BuildingsNone : ErrorCodes.BuildingsNotBuilding;

@@ -25,8 +25,10 @@ namespace zaltanix.idlecats.Util
 
         public void RefreshInbox()
         {
+            if (_showing)
+                return;
             string id = _inBoxSystem.GetSortedMessagesIds().FirstOrDefault();
-            if (_showing || id == null)
+            if (id == null)
                 return;
 
             InBoxModel message = _inBoxSystem.GetMessage(id);

@@ -13,10 +13,7 @@ namespace Zaltanix.Core.Game.Base.Systems
 
         public void Claim(QuestGroup group, Quest quest, Action<CallQuestsClaim> onClaimed, Action<CallQuestsClaim> onError)
         {
-            CallQuestsClaim call = _callFactory.Create<CallQuestsClaim>();
-            call.group = group.Id;
-            call.quest = quest.Id;
-            call.Call(claimed =>
+            _callFactory.Send<CallQuestsClaim>(call => { call.group = group.Id; call.quest = quest.Id; }, claimed =>
             {
                 quest.IsCompleted = true;
                 onClaimed(claimed);

@@ -22,7 +22,7 @@ namespace zaltanix.idlecats
             PlayerPrefs.SetInt(LAST_SALE_KEY, (lastSaleIndex + 1) % saleTier.sales.Length);
             string id = saleTier.sales[lastSaleIndex];
             SaleStaticModel saleStaticModel = InjectionSystem.Zenject.Resolve<GameStaticModel>().GetSale(id);
-            int start = (int)new DateTimeOffset(startTime).ToUnixTimeSeconds();
+            int start = (int)startTime.ToTimestamp();
             var data = new SaleDynamicModel { id = id, in_app = saleStaticModel.in_app, start_time = start, end_time = start + saleStaticModel.duration };
             var sale = new Sale();
             sale.Init(data);
