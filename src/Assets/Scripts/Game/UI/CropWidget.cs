@@ -72,7 +72,7 @@ namespace zaltanix.idlecats
         {
             if (cropLevel >= maxLevel) return;
             double[] prices = _farmModel.staticModel.crop_prices[cropLevel + 1];
-            price = prices[Mathf.Min(_farmModel.dynamicModel.cropLevels.FindAll(l => l > cropLevel).Count, prices.Length - 1)];
+            price = prices[Mathf.Min(FarmModel.CountAtLeast(_farmModel.dynamicModel.cropLevels, cropLevel + 1), prices.Length - 1)];
             string unit;
             string text = price.ToShortUnit(out unit);
             upgradeButton.label.text = disabledUpgradeButton.label.text = string.IsNullOrEmpty(unit) ? text : text + " " + unit;
@@ -81,7 +81,7 @@ namespace zaltanix.idlecats
         public void RefreshButton()
         {
             bool completed = cropLevel >= maxLevel;
-            bool locked = cropLevel < 0 && index > _farmModel.dynamicModel.cropLevels.FindAll(l => l >= 0).Count;
+            bool locked = cropLevel < 0 && index > FarmModel.CountAtLeast(_farmModel.dynamicModel.cropLevels, 0);
             RefreshButtons(upgradeButton, disabledUpgradeButton, completedIconObject, lockedObject, completed, locked, _gameController.model.currentMoney >= price);
         }
 

@@ -99,7 +99,6 @@ namespace zaltanix.idlecats
             GameConfigStaticModel config = _gameStaticModel.GetGameConfig();
             SaveSystem.SaveData saved = _saveSystem.Load();
             model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
-            model.currentQuest = null;
             TaskInitWarehouses.InitQuestGroupsWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, (Zaltanix.Game.GameStaticModel)_gameStaticModel, _questsGroupsWarehouse);
             TaskInitWarehouses.InitSalesWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, _salesWarehouse);
             SetNewChallenge();
@@ -128,9 +127,10 @@ namespace zaltanix.idlecats
                 return;
             }
             float deltaTime = Time.deltaTime;
-            RefreshEarnings(deltaTime);
+            int now = _serverTimeController.GetServerTimestamp();
+            RefreshEarnings(deltaTime, now);
             model.AddMoney(model.moneyEarnings * deltaTime);
-            model.timestamp = _serverTimeController.GetServerTimestamp();
+            model.timestamp = now;
             _characterSystem.UpdateSystem(deltaTime);
             _droneSystem.UpdateSystem(deltaTime);
             RefreshMapFarms();
@@ -156,7 +156,7 @@ namespace zaltanix.idlecats
                     farmModel.cropPlantModes[i] = shown;
                     for (int j = 0; j < spots.Length; j++)
                     {
-                        if (spots[j].childCount == 0)
+                        if (j < shown && spots[j].childCount == 0)
                         {
                             GameObjectPool.instance.getObject("ob_planta_" + farmModel.staticModel.mesh_infix).transform.SetParent(spots[j], false);
                         }
@@ -175,10 +175,10 @@ namespace zaltanix.idlecats
         }
 
         /// <summary>The farms' earnings a second, raised by the infinity seeds and, while it lasts, the video power-up.</summary>
-        private void RefreshEarnings(float deltaTime)
+        private void RefreshEarnings(float deltaTime, int now)
         {
             model.baseMoneyEarnings = _farmSystem.UpdateSystem(deltaTime);
-            bool videoPowerUp = model.finishVideoPowerUpTimestamp > _serverTimeController.GetServerTimestamp();
+            bool videoPowerUp = model.finishVideoPowerUpTimestamp > now;
             model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus) * (videoPowerUp ? VIDEO_POWER_UP_MULTIPLIER : 1);
         }
 
@@ -188,7 +188,7 @@ namespace zaltanix.idlecats
             int now = _serverTimeController.GetServerTimestamp();
             if (model.timestamp > 0 && now > model.timestamp)
             {
-                RefreshEarnings(0);
+                RefreshEarnings(0, now);
                 model.AddMoney(model.moneyEarnings * Math.Min(now - model.timestamp, GetTotalSilosDuration()));
             }
             model.timestamp = now;

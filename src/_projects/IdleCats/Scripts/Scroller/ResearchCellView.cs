@@ -129,8 +129,15 @@ namespace zaltanix.idlecats
                 case ResearchPopup.eMode.X10:
                     return Mathf.Min(10, left);
                 case ResearchPopup.eMode.MAX:
+                    ResearchStaticModel staticModel = researchModel.staticModel;
                     int levels = 1;
-                    while (levels < left && GetPrice(levels + 1) <= _gameController.model.currentMoney) levels++;
+                    double total = GetPrice(1);
+                    while (levels < left)
+                    {
+                        total += staticModel.price * System.Math.Pow(staticModel.price_multiplier, researchModel.level + levels);
+                        if (total > _gameController.model.currentMoney) break;
+                        levels++;
+                    }
                     return levels;
                 default:
                     return 1;

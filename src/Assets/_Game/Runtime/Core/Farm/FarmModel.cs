@@ -90,7 +90,18 @@ namespace zaltanix.idlecats
 
         public int GetNumVehiclesAtLevel(int level)
         {
-            return dynamicModel.vehicleLevels.FindAll(l => l >= level).Count;
+            return CountAtLeast(dynamicModel.vehicleLevels, level);
+        }
+
+        /// <summary>How many of the levels are the level or above.</summary>
+        public static int CountAtLeast(List<int> levels, int level)
+        {
+            int count = 0;
+            foreach (int l in levels)
+            {
+                if (l >= level) count++;
+            }
+            return count;
         }
 
         public int GetMaxVehicles()

@@ -23,10 +23,6 @@ namespace zaltanix.idlecats
 
         public void Save()
         {
-            foreach (FarmModel farmModel in _farmSystem.modelManager.models)
-            {
-                farmModel.dynamicModel.researchLevels = farmModel.researches.Where(r => r.level > 0).ToDictionary(r => r.templateId, r => r.level);
-            }
             SaveData data = new SaveData { game = _gameController.model, farms = _farmSystem.modelManager.models.Select(f => f.dynamicModel).ToList() };
             PlayerPrefs.SetString(SAVE_KEY, _jsonSystem.SerializeObject(data));
             PlayerPrefs.Save();

@@ -20,6 +20,7 @@ namespace zaltanix.idlecats
         private DiContainer _zenject;
 
         private readonly Dictionary<DroneController, float> _waitTimes = new Dictionary<DroneController, float>();
+        private readonly List<DroneController> _drones = new List<DroneController>();
 
         public void Enable()
         {
@@ -30,13 +31,14 @@ namespace zaltanix.idlecats
                 DroneController drone = droneObject.GetComponent<DroneController>();
                 drone.Hide();
                 _waitTimes[drone] = droneModel.start_time;
+                _drones.Add(drone);
             }
         }
 
         /// <summary>A flying drone hides when its time runs out, unless its click is being handled; a hidden one waits to fly.</summary>
         public void UpdateSystem(float deltaTime)
         {
-            foreach (DroneController drone in new List<DroneController>(_waitTimes.Keys))
+            foreach (DroneController drone in _drones)
             {
                 if (drone.gameObject.activeSelf)
                 {
