@@ -20,8 +20,6 @@ namespace DG.Tweening
         internal bool autoKill = true;
         internal Sequence owner;
         internal TweenCallback onComplete;
-        internal int loops = 1;
-        internal Ease ease;
 
         /// <summary>Runs what is left of the tween at once; then, once complete, its OnComplete (once).</summary>
         internal abstract void RunToEnd();
@@ -119,8 +117,8 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { return t; }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween { return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
 
         /// <summary>Runs the callback when the tween completes: at once if it is already complete.</summary>

@@ -5,22 +5,11 @@ using System.Collections.Generic;
 
 namespace UniRx
 {
-    public interface IReadOnlyReactiveProperty<T> : IObservable<T>
-    {
-        T Value { get; }
-    }
-
-    public interface IReactiveProperty<T> : IReadOnlyReactiveProperty<T>
-    {
-        new T Value { get; set; }
-    }
-
     [Serializable]
-    public class ReactiveProperty<T> : IReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IObservable<T>
     {
         private readonly List<IObserver<T>> _observers = new List<IObserver<T>>();
         private T _value;
-        private bool _disposed;
 
         public ReactiveProperty() { }
         public ReactiveProperty(T initialValue) { _value = initialValue; }
@@ -39,28 +28,14 @@ namespace UniRx
         public void SetValueAndForceNotify(T value)
         {
             _value = value;
-            if (_disposed) return;
             foreach (var o in _observers.ToArray()) o.OnNext(value);
         }
 
         public IDisposable Subscribe(IObserver<T> observer)
         {
-            if (_disposed)
-            {
-                observer.OnCompleted();
-                return new Subscription(null, null);
-            }
             _observers.Add(observer);
             observer.OnNext(_value);
             return new Subscription(_observers, observer);
-        }
-
-        public void Dispose()
-        {
-            if (_disposed) return;
-            _disposed = true;
-            foreach (var o in _observers.ToArray()) o.OnCompleted();
-            _observers.Clear();
         }
 
         public override string ToString() { return _value == null ? "(null)" : _value.ToString(); }

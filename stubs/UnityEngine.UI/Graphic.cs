@@ -22,11 +22,9 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         private float _fillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
         /// <summary>Clamped to [0, 1], as Unity does.</summary>
         public float fillAmount { get { return _fillAmount; } set { _fillAmount = Mathf.Clamp01(value); } }
 
