@@ -11,7 +11,6 @@ using Xunit;
 using Zaltanix.Core.Analytics;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.coreserver.calls.user;
 using zaltanix.game;
 using zaltanix.game.ui;
 using zaltanix.gameeditor;
@@ -90,10 +89,7 @@ namespace IdleCats.Tests
         [Fact]
         public void AppLaunchSetsTheUserIdAndSendsTheFirstSessionOfTheDay()
         {
-            var container = Scene();
-            bool registered = false;
-            container.Resolve<CallUserRegister>().Call(c => registered = true, c => { });
-            Host.RunUntil(() => registered, 5f);
+            var container = SystemsTests.LoggedIn();
             var userController = container.Resolve<UserController>();
             userController.AddResourceAmount("gold", 5);
             container.Instantiate<TaskTrackAppLaunch>().Run();

@@ -149,8 +149,6 @@ namespace IdleCats.Tests
             {
                 var player = container.Resolve<Zaltanix.Game.GameDynamicModel>("localplayer");
                 player.questGroups["CHALLENGES"] = new Zaltanix.Core.Game.Base.Model.Quests.QuestGroupDynamicModel { quests = new[] { "CHALLENGE_1", "CHALLENGE_2" } };
-                Zaltanix.Core.Game.Base.Utils.TaskInitWarehouses.InitQuestGroupsWarehouse(player, container.Resolve<Zaltanix.Game.GameStaticModel>(),
-                    container.Resolve<Zaltanix.Frameworks.Quests.Warehouses.QuestsGroupsWarehouse>());
             });
             var model = c.Resolve<GameController>().model;
             var farms = c.Resolve<FarmSystem>();

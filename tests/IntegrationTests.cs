@@ -11,11 +11,6 @@ namespace IdleCats.Tests
     [Collection("Scene")]
     public class IntegrationTests
     {
-        // Tests that cannot run yet because a later issue's part is missing (this list ends empty).
-        private static readonly HashSet<string> Waiting = new HashSet<string>
-        {
-        };
-
         // What a test's own run does at the stand-ins before it starts (a purchase the test makes is paid at the store).
         private static readonly Dictionary<string, Action> Setup = new Dictionary<string, Action>
         {
@@ -25,7 +20,7 @@ namespace IdleCats.Tests
         public static IEnumerable<object[]> Tests()
         {
             return Example.Scene.Game.GetTypes()
-                .Where(t => t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false) && !Waiting.Contains(t.Name))
+                .Where(t => t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false))
                 .OrderBy(t => t.Name).Select(t => new object[] { t.Name });
         }
 
@@ -33,12 +28,17 @@ namespace IdleCats.Tests
         [MemberData(nameof(Tests))]
         public void Runs(string name)
         {
-            var type = Example.Scene.Game.GetTypes().First(t => t.Name == name && t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false));
+            Run(Example.Scene.Game.GetTypes().First(t => t.Name == name && t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false)));
+        }
+
+        /// <summary>Runs a test script in a fresh scene with its own installers until it reports or its Timeout passes.</summary>
+        internal static void Run(Type type)
+        {
+            string name = type.Name;
             var timeout = (IntegrationTest.TimeoutAttribute)Attribute.GetCustomAttribute(type, typeof(IntegrationTest.TimeoutAttribute));
             var ownInstallers = Example.Scene.Game.GetTypes()
                 .Where(t => typeof(Zenject.MonoInstaller).IsAssignableFrom(t) && Example.Scene.IsTestType(t) && t.Namespace == type.Namespace);
 
-            IntegrationTest.Reset();
             Example.Scene.Build(ownInstallers, () => new GameObject(name).AddComponent(type));
             if (Setup.ContainsKey(name)) Setup[name]();
             Host.RunUntil(() => IntegrationTest.result != IntegrationTest.eResult.None, timeout != null ? timeout.timeout : 5f);

@@ -15,9 +15,7 @@ namespace IdleCats.Tests
     {
         private static DiContainer Start()
         {
-            var container = GameTests.Start();
-            Host.Frames(1);
-            return container;
+            return GameTests.Start();
         }
 
         private static MainMenu Menu

@@ -55,7 +55,6 @@ namespace IdleCats.Tests
             var localSale = new Sale();
             localSale.Init(player.GetSale("CATS_SALE_1"));
             _container.Resolve<IWarehouse<ISale>>().RegisterAndResolve("CATS_SALE_1", localSale);
-            Click("MainMenu", "Show");
             Assert.True(IsActive("MainMenu.saleButtonWidgets[0]"));
             Click("MainMenu.saleButtonWidgets[0]", "OnButtonClick");
             Assert.Equal("+ 300 gems", Text("SalePopup.gemsLabel"));
@@ -79,7 +78,6 @@ namespace IdleCats.Tests
         [Fact]
         public void TheShopShowsStorePricesRefusesAnUnpaidPurchaseAndGivesPaidGems()
         {
-            Click("MainMenu", "Show");
             Click("MainMenu", "OnShopButtonClick");
             Assert.Equal("500", Text("ShopPopup.shopWidgets[1].amountLabel"));
             Assert.Equal("$ 4.99", Text("ShopPopup.shopWidgets[1].priceLabel"));
@@ -96,7 +94,6 @@ namespace IdleCats.Tests
         [Fact]
         public void TheDailyRewardShowsTheDaysAndGrantsTodaysRewardOnce()
         {
-            Click("MainMenu", "Show");
             Click("DailyRewardPopup", "Show");
             Assert.Equal("20", Text("DailyRewardPopup.rewardWidgets[2].amountLabel"));
             Assert.Equal("DAILY_1", Text("DailyRewardPopup.dayLabel"));
@@ -118,7 +115,6 @@ namespace IdleCats.Tests
         [Fact]
         public void ACompletedChallengeIsClaimedAndListedAsCompleted()
         {
-            Click("MainMenu", "Show");
             FarmModel farm = _container.Resolve<FarmSystem>().GetModel(0);
             farm.dynamicModel.level = 1;
             farm.maxPlants = 100;

@@ -37,7 +37,7 @@ namespace IdleCats.Tests
         }
 
         /// <summary>A scene whose player has registered on the server stand-in (the static data came with the answer).</summary>
-        private static DiContainer LoggedIn()
+        internal static DiContainer LoggedIn()
         {
             DiContainer container = Scene();
             bool done = false;
@@ -206,17 +206,13 @@ namespace IdleCats.Tests
         [InlineData("TestCallCreate")]
         public void UnmarkedTestScriptPasses(string name)
         {
-            IntegrationTest.Reset();
-            Example.Scene.Build(Enumerable.Empty<Type>(), () => new GameObject(name).AddComponent(Example.Scene.Game.GetType(name)));
-            Host.RunUntil(() => IntegrationTest.result != IntegrationTest.eResult.None, 30f);
-            Assert.True(IntegrationTest.result == IntegrationTest.eResult.Passed, string.Join("; ", IntegrationTest.failures));
+            IntegrationTests.Run(Example.Scene.Game.GetType(name));
         }
 
         /// <summary>The character scripts only log in (their checks are empty): they do so without failing.</summary>
         [Fact]
         public void CharacterTestScriptsLogIn()
         {
-            IntegrationTest.Reset();
             Example.Scene.Build(Enumerable.Empty<Type>(), () =>
             {
                 new GameObject("CallCharacterTest").AddComponent(Example.Scene.Game.GetType("CallCharacterTest"));

@@ -12,6 +12,8 @@ public static class IntegrationTest
     public static eResult result { get; private set; }
     public static readonly List<string> failures = new List<string>();
 
+    static IntegrationTest() { Host.resetting += Reset; }
+
     public static void Reset()
     {
         result = eResult.None;
