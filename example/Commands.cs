@@ -58,7 +58,7 @@ namespace Example
 
         private static object FindRoot(string name)
         {
-            var all = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Concat(LiveInactive());
+            var all = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Concat(LiveInactive()).ToArray();
             return (object)all.FirstOrDefault(b => b.GetType().Name == name)
                    ?? all.Select(b => b.gameObject).FirstOrDefault(g => g.name == name || g.name == name + "(Clone)")
                    ?? Menu(name);
@@ -75,7 +75,7 @@ namespace Example
 
         private static System.Collections.Generic.IEnumerable<MonoBehaviour> LiveInactive()
         {
-            return UnityEngine.Object.FindObjectsOfType<Transform>().SelectMany(t => t.GetComponentsInChildren<MonoBehaviour>(true));
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).SelectMany(t => t.GetComponentsInChildren<MonoBehaviour>(true));
         }
 
         private static object Member(object target, string name)
