@@ -7,8 +7,6 @@ using UnityEngine;
 
 namespace Example
 {
-    /// <summary>The typed lines: `frames N`, `click PATH METHOD`, `show PATH`. PATH is a scene object's or
-    /// MonoBehaviour type's or menu's name followed by fields and indexes, e.g. MainMenu.plantBarWidgets[1].button.</summary>
     public static class Commands
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -64,7 +62,6 @@ namespace Example
                    ?? Menu(name);
         }
 
-        /// <summary>A menu not opened yet, as the game's MenuProvider gives it by name.</summary>
         private static object Menu(string name)
         {
             var type = Scene.Game.GetTypes().FirstOrDefault(t => t.Name == name && typeof(zaltanix.ui.BasicMenu).IsAssignableFrom(t));
@@ -131,7 +128,6 @@ namespace Example
             return "clicked " + Describe(target) + "." + method;
         }
 
-        /// <summary>A typed value, or the object at a PATH (a farm: GameController.farmSystem.modelManager.models[0]).</summary>
         private static object Argument(string arg, Type type)
         {
             return typeof(IConvertible).IsAssignableFrom(type) ? Convert.ChangeType(arg, type) : Resolve(arg);
@@ -164,7 +160,6 @@ namespace Example
             return sb.ToString();
         }
 
-        /// <summary>A component's shown value: a label's text, a slider's value, an image's fill or sprite.</summary>
         private static string Value(Component comp)
         {
             foreach (var name in new[] { "text", "value", "fillAmount", "isOn" })

@@ -5,8 +5,6 @@ using zaltanix.idlecats;
 
 namespace Example
 {
-    /// <summary>MainMenu's prefab and the UI colours as the editor sets them: each farm's crop and vehicle full warnings
-    /// know the farm's index; the colour library holds the main menu's colours.</summary>
     public static class MainMenuLayout
     {
         public static void Build()

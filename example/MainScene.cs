@@ -7,8 +7,6 @@ using zaltanix.localpushnotification;
 
 namespace Example
 {
-    /// <summary>The main scene's objects as the editor lays them out: the map with its farms, the game controller,
-    /// the input module, the pool with the characters', vehicles' and drones' prefabs, the UI effects' and flying resources' prefabs, a stat widget a stat.</summary>
     public static class MainScene
     {
         public const int FARMS = 3;

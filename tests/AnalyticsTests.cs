@@ -20,7 +20,6 @@ using Zenject;
 
 namespace IdleCats.Tests
 {
-    /// <summary>Analytics, local notifications and the in-game editor registration.</summary>
     [Collection("Scene")]
     public class AnalyticsTests
     {

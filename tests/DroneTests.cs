@@ -8,11 +8,9 @@ using static Example.Commands;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The drones over the farms in the main scene, caught by the example's typed lines.</summary>
     [Collection("Scene")]
     public class DroneTests
     {
-        /// <summary>The drone once it flies, within the seconds given.</summary>
         private static DroneController Flying(string id, float seconds)
         {
             DroneController drone = null;

@@ -5,7 +5,6 @@ using Zaltanix.Core.Game.Utils.ExtensionMethods;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The number and time formats the menus show, and the colour library.</summary>
     public class FormatTests
     {
         private static string Short(double value) { string unit; return value.ToShortUnit(out unit) + unit; }

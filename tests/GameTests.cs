@@ -8,7 +8,6 @@ using Zenject;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The game's start and idle loop in the main scene as the example builds it.</summary>
     [Collection("Scene")]
     public class GameTests
     {

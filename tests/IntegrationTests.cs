@@ -6,8 +6,6 @@ using Xunit;
 
 namespace IdleCats.Tests
 {
-    /// <summary>Runs the first commit's integration tests (classes marked [IntegrationTest.DynamicTest]),
-    /// each in a fresh scene with the game's installers, until it reports pass or fail or its Timeout passes.</summary>
     [Collection("Scene")]
     public class IntegrationTests
     {
@@ -31,7 +29,6 @@ namespace IdleCats.Tests
             Run(Example.Scene.Game.GetTypes().First(t => t.Name == name && t.IsDefined(typeof(IntegrationTest.DynamicTestAttribute), false)));
         }
 
-        /// <summary>Runs a test script in a fresh scene with its own installers until it reports or its Timeout passes.</summary>
         internal static void Run(Type type)
         {
             string name = type.Name;

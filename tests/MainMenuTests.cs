@@ -9,7 +9,6 @@ using Zenject;
 
 namespace IdleCats.Tests
 {
-    /// <summary>MainMenu in the main scene as the example builds it: its labels and widgets, its buttons, offerwall and sign-in.</summary>
     [Collection("Scene")]
     public class MainMenuTests
     {

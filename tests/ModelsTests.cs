@@ -8,13 +8,11 @@ using Zenject;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The static and dynamic models as the game's installers bind them, and the game's static data file.</summary>
     [Collection("Scene")]
     public class ModelsTests
     {
         private static DiContainer Scene() { return Example.Scene.Build(new System.Type[0], null).Container; }
 
-        /// <summary>The static data file in sections as the server sends them: each with a crc.</summary>
         private static string Sections(string crc)
         {
             var file = JObject.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "StreamingAssets", "static_data.json")));

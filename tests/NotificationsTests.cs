@@ -9,7 +9,6 @@ using zaltanix.idlecats;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The main scene's local notifications, scheduled on pause from the running game's farms.</summary>
     [Collection("Scene")]
     public class NotificationsTests
     {

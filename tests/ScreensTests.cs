@@ -7,7 +7,6 @@ using static Example.Commands;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The farm screens, opened and clicked by the example's typed lines in the main scene.</summary>
     [Collection("Scene")]
     public class ScreensTests
     {

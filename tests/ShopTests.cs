@@ -15,7 +15,6 @@ using static Example.Commands;
 
 namespace IdleCats.Tests
 {
-    /// <summary>Sales, shop, settings, daily rewards and challenges, run by the example's typed lines in the main scene.</summary>
     [Collection("Scene")]
     public class ShopTests
     {

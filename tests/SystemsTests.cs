@@ -25,7 +25,6 @@ using Zenject;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The framework's game systems: installers, authentication, items, buildings, characters, inbox...</summary>
     [Collection("Scene")]
     public class SystemsTests
     {
@@ -36,7 +35,6 @@ namespace IdleCats.Tests
             return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
         }
 
-        /// <summary>A scene whose player has registered on the server stand-in (the static data came with the answer).</summary>
         internal static DiContainer LoggedIn()
         {
             DiContainer container = Scene();
@@ -200,7 +198,6 @@ namespace IdleCats.Tests
             Assert.Equal(0, container.Resolve<CoreInBoxSystem>().GetMessageCount());
         }
 
-        /// <summary>Runs a first-commit test script that has no DynamicTest mark as the integration-test runner does.</summary>
         [Theory]
         [InlineData("TestInventory")]
         [InlineData("TestCallCreate")]
@@ -209,7 +206,6 @@ namespace IdleCats.Tests
             IntegrationTests.Run(Example.Scene.Game.GetType(name));
         }
 
-        /// <summary>The character scripts only log in (their checks are empty): they do so without failing.</summary>
         [Fact]
         public void CharacterTestScriptsLogIn()
         {

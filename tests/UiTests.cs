@@ -11,7 +11,6 @@ using Zenject;
 
 namespace IdleCats.Tests
 {
-    /// <summary>The menus of zaltanix.ui opened by name through MenuProvider in the game's scene.</summary>
     [Collection("Scene")]
     public class UiTests
     {

@@ -2,7 +2,7 @@ namespace Zaltanix.Kernel
 {
     public interface ITimeProvider
     {
-        /// <summary>The current time in seconds, with their fraction.</summary>
+        // Seconds, with their fraction.
         double GetTime();
     }
 }

@@ -10,10 +10,8 @@ namespace AdNetwork
     {
         static Offerwall() { Host.resetting += () => { available = true; shown.Clear(); }; }
 
-        /// <summary>Whether the network has an offerwall to show; a test may set none.</summary>
         public static bool available = true;
 
-        /// <summary>Placements shown, the last at the end.</summary>
         public static readonly List<string> shown = new List<string>();
 
         public static bool IsAvailable() { return available; }

@@ -10,7 +10,6 @@ namespace StandIns
 {
     internal static class SentLog
     {
-        /// <summary>Adds "method arg1 arg2 ..." to the list and prints it after the plug-in's name.</summary>
         internal static void Add(List<string> sent, string plugin, string method, params object[] args)
         {
             var line = method + (args.Length == 0 ? "" : " " + string.Join(" ", args.Select(Format)));

@@ -8,7 +8,6 @@ public static class AppsFlyer
 {
     static AppsFlyer() { Host.resetting += () => sent.Clear(); }
 
-    /// <summary>One line per call received, in order.</summary>
     public static readonly List<string> sent = new List<string>();
 
     public static void setIsDebug(bool shouldEnable) { SentLog.Add(sent, "AppsFlyer", "setIsDebug", shouldEnable); }

@@ -21,10 +21,8 @@ namespace DG.Tweening
         internal Sequence owner;
         internal TweenCallback onComplete;
 
-        /// <summary>Runs what is left of the tween at once; then, once complete, its OnComplete (once).</summary>
         internal abstract void RunToEnd();
 
-        /// <summary>Back to the beginning, nothing run.</summary>
         internal virtual void ResetToStart()
         {
             complete = false;
@@ -37,7 +35,6 @@ namespace DG.Tweening
             RunToEnd();
         }
 
-        /// <summary>A tween inside a sequence completes only while the sequence runs it.</summary>
         internal void NotifyComplete()
         {
             if (!complete || completeNotified || owner != null && !owner.running) return;
@@ -46,7 +43,6 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>A tween of one value, set to its end value when it runs.</summary>
     public class Tweener : Tween
     {
         private readonly System.Action _applyEnd;
@@ -66,7 +62,6 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>Steps run in the order they were added.</summary>
     public sealed class Sequence : Tween
     {
         private readonly List<object> _steps = new List<object>();
@@ -121,7 +116,6 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops) where T : Tween { return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
 
-        /// <summary>Runs the callback when the tween completes: at once if it is already complete.</summary>
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
@@ -140,8 +134,6 @@ namespace DG.Tweening
     {
         public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
 
-        /// <summary>Plays a paused tween: what is left of it, or all of it again if it completed and
-        /// does not auto-kill.</summary>
         public static T Play<T>(this T t) where T : Tween
         {
             if (t.playing) return t;
@@ -151,7 +143,6 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Runs the tween again from its beginning.</summary>
         public static void Restart(this Tween t)
         {
             t.playing = true;

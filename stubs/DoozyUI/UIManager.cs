@@ -18,7 +18,6 @@ namespace DoozyUI
 
         static UIManager() { Host.resetting += () => notifications.Clear(); }
 
-        /// <summary>Every notification shown, in order.</summary>
         public static readonly List<Notification> notifications = new List<Notification>();
 
         public static void ShowNotification(string notificationName, float lifetime, bool addToNotificationQueue, string title, string message)

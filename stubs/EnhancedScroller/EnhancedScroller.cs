@@ -9,7 +9,6 @@ using UnityEngine;
 
 namespace EnhancedUI
 {
-    /// <summary>A plain growable list.</summary>
     [Serializable]
     public class SmallList<T>
     {
@@ -41,7 +40,6 @@ namespace EnhancedUI.EnhancedScroller
         IEnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex);
     }
 
-    /// <summary>A cell: a component (MonoBehaviour) of the cell's GameObject.</summary>
     public interface IEnhancedScrollerCellView
     {
         string cellIdentifier { get; set; }
@@ -67,17 +65,12 @@ namespace EnhancedUI.EnhancedScroller
         public IEnhancedScrollerDelegate Delegate { get; set; }
         public SmallList<IEnhancedScrollerCellView> activeCellViews { get { return _activeCellViews; } }
 
-        /// <summary>The viewport's length along the scroll axis (a 1920-high portrait screen by default).</summary>
         public float ScrollRectSize { get; set; } = 1920f;
 
-        /// <summary>Where the visible part starts, from the start of the first cell.</summary>
         public float ScrollPosition { get; private set; }
 
-        /// <summary>ScrollPosition from 0 (the start) to 1 (the end).</summary>
         public float NormalizedScrollPosition { get; private set; }
 
-        /// <summary>Recycles the active cells, then creates the visible ones at the given position
-        /// (0 the start, 1 the end).</summary>
         public void ReloadData(float scrollPositionFactor = 0f)
         {
             if (Delegate == null) throw new InvalidOperationException("EnhancedScroller.ReloadData: no Delegate set");
@@ -107,7 +100,6 @@ namespace EnhancedUI.EnhancedScroller
             }
         }
 
-        /// <summary>A recycled cell made from this prefab, or a new instance of it under the scroller.</summary>
         public IEnhancedScrollerCellView GetCellView(IEnhancedScrollerCellView cellPrefab)
         {
             var prefab = (Component)cellPrefab;

@@ -10,7 +10,6 @@ namespace Fabric.Answers
     {
         static Answers() { Host.resetting += () => sent.Clear(); }
 
-        /// <summary>One line per call received, in order.</summary>
         public static readonly List<string> sent = new List<string>();
 
         public static void LogCustom(string eventName, Dictionary<string, object> customAttributes = null)

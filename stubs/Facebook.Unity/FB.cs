@@ -13,7 +13,6 @@ namespace Facebook.Unity
     {
         static FB() { Host.resetting += () => { IsInitialized = false; sent.Clear(); }; }
 
-        /// <summary>One line per call received, in order.</summary>
         public static readonly List<string> sent = new List<string>();
 
         public static bool IsInitialized { get; private set; }

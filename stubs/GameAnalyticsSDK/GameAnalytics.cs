@@ -24,7 +24,6 @@ namespace GameAnalyticsSDK
 
         static GameAnalytics() { Host.resetting += () => { sent.Clear(); _settings = null; }; }
 
-        /// <summary>One line per call received, in order.</summary>
         public static readonly List<string> sent = new List<string>();
 
         public static Settings SettingsGA

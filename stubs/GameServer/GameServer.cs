@@ -43,7 +43,6 @@ namespace GameServer
         private static readonly Random _random = new Random();
         private static readonly Dictionary<string, string> _links = new Dictionary<string, string>();
 
-        /// <summary>Starts the server once, on a free loopback port, with the static data file at the path; returns its URL.</summary>
         public static string Start(string staticDataPath)
         {
             lock (Players)
@@ -114,13 +113,11 @@ namespace GameServer
         //---------------------------------------
         // Helpers for the calls
 
-        /// <summary>The entry of a section of the static data file, or null.</summary>
         public static JObject Static(string section, string id)
         {
             return id == null ? null : StaticData[section]?[id] as JObject;
         }
 
-        /// <summary>The gems that buy the units of the resource.</summary>
         private static int GemsFor(JObject resource, int units)
         {
             return (int)Math.Ceiling(units / (double)(int)resource["units_per_gem"]);
@@ -132,7 +129,6 @@ namespace GameServer
             return player.resources.TryGetValue(resource, out amount) ? amount : 0;
         }
 
-        /// <summary>Adds (or takes, when negative) the amounts; takes nothing and fails when one is short.</summary>
         private static int Change(Player player, params (string resource, int amount)[] changes)
         {
             if (changes.Any(c => c.resource != null && Amount(player, c.resource) + c.amount < 0)) return NotEnoughResources;
@@ -140,7 +136,6 @@ namespace GameServer
             return None;
         }
 
-        /// <summary>Sets an entry of the player's dynamic data and puts it in the answer, if any.</summary>
         private static void SetDynamic(Player player, JObject answer, string section, string id, JObject value)
         {
             foreach (var target in new[] { player.dynamicData, answer?["dynamicData"] as JObject })
@@ -164,7 +159,6 @@ namespace GameServer
                 .Select(p => new JProperty(p.Name, new JObject { ["crc"] = _crcs[p.Name], ["data"] = p.Value.DeepClone() })));
         }
 
-        /// <summary>Grants the in-app for a paid purchase of it at the store, which it takes.</summary>
         private static int Grant(Player player, string inApp, JObject answer)
         {
             var model = Static("inApps", inApp);
@@ -176,7 +170,6 @@ namespace GameServer
             return Change(player, ((string)model["resource1"], (int)model["amount1"]), ((string)model["resource2"], (int?)model["amount2"] ?? 0));
         }
 
-        /// <summary>A new player is offered the first sale of each sale tier, from now for its duration.</summary>
         private static void GiveStartingSales(Player player)
         {
             long now = Now;
@@ -188,7 +181,6 @@ namespace GameServer
             }
         }
 
-        /// <summary>Rolls a prize of the gacha by the prizes' weights and gives it: a resource, a booster item or research cards.</summary>
         private static JObject Spin(Player player, JObject answer, string spin)
         {
             var prizes = Static("gachaSpins", spin)?["prizes"] as JArray;
@@ -204,7 +196,6 @@ namespace GameServer
             return prize;
         }
 
-        /// <summary>Cards of a premium research: each raises its level by one.</summary>
         private static void AddCards(Player player, JObject answer, string research, int amount)
         {
             SetDynamic(player, answer, "premiumResearches", research, new JObject { ["level"] = ((int?)Dynamic(player, "premiumResearches", research)?["level"] ?? 0) + amount });

@@ -12,7 +12,6 @@ namespace GameServer
 
         static Store() { UnityEngine.Host.resetting += Clear; }
 
-        /// <summary>Marks one purchase of the in-app paid; returns its transaction id.</summary>
         public static string MarkPaid(string inApp)
         {
             lock (_paid)
@@ -24,17 +23,14 @@ namespace GameServer
             }
         }
 
-        /// <summary>The transaction id of a paid purchase of the in-app that the server has not granted yet, or null.</summary>
         public static string PaidPurchase(string inApp) { return Paid(inApp, false); }
 
-        /// <summary>The store's listing of a product: its price in dollars, from the pseudo-price of the static data's in-app.</summary>
         public static float? Price(string sku)
         {
             var inApp = ((Newtonsoft.Json.Linq.JObject)Server.StaticData["inApps"]).Properties().FirstOrDefault(p => (string)p.Value["sku"] == sku);
             return inApp == null ? (float?)null : (float)inApp.Value["pseudoprice"];
         }
 
-        /// <summary>Takes a paid purchase of the in-app: its transaction id, or null when none was paid.</summary>
         public static string TakePaid(string inApp) { return Paid(inApp, true); }
 
         private static string Paid(string inApp, bool take)

@@ -17,8 +17,6 @@ namespace GameServer
             return id == null ? null : player.dynamicData[section]?[id] as JObject;
         }
 
-        /// <summary>Each inventory of the static data, its id its template's, holding one of each item its "items" names;
-        /// a welcome message in the inbox with the loot of the configuration; every quest group with its quests.</summary>
         private static void GiveStartingItems(Player player)
         {
             foreach (var inventory in ((JObject)StaticData["inventories"]).Properties())
@@ -47,7 +45,6 @@ namespace GameServer
             return inventory["slots"].Children<JObject>().FirstOrDefault(s => (string)s["position"] == position);
         }
 
-        /// <summary>Stores what the building made since its last production, boosted while the boost lasts, up to its capacity.</summary>
         private static void Produce(JObject building, int time)
         {
             var template = Static("buildings", (string)building["templateId"]);
@@ -63,7 +60,6 @@ namespace GameServer
 
         private delegate int BuildingHandler(Player player, JObject building, JObject template, int time);
 
-        /// <summary>A call on an existing building: applies it and answers the building.</summary>
         private static void AddBuildingCall(string name, BuildingHandler handler)
         {
             _calls[name] = (p, q, a) =>

@@ -14,7 +14,6 @@ namespace UniRx
         public ReactiveProperty() { }
         public ReactiveProperty(T initialValue) { _value = initialValue; }
 
-        /// <summary>Setting a different value notifies the subscribers.</summary>
         public T Value
         {
             get { return _value; }

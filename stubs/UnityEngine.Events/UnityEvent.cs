@@ -8,7 +8,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>Listeners added at run time; an instantiated copy starts with none, as in Unity.</summary>
+    // An instantiated copy starts with no listeners, as in Unity.
     [Serializable]
     public abstract class UnityEventBase
     {

@@ -11,7 +11,6 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        /// <summary>Hosts served from local folders: http://host/a/b reads folder/a/b (the host sets them).</summary>
         public static readonly Dictionary<string, string> localHosts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         private UnityWebRequestAsyncOperation _operation;
@@ -61,7 +60,6 @@ namespace UnityEngine.Networking
             return null;
         }
 
-        /// <summary>The local file a URL names: file:// URLs, and http(s) URLs of a host in localHosts.</summary>
         private static string LocalFile(string url)
         {
             if (string.IsNullOrEmpty(url)) return null;
@@ -77,7 +75,6 @@ namespace UnityEngine.Networking
 
     public abstract class DownloadHandler : IDisposable
     {
-        /// <summary>Takes the downloaded data; returns an error message, or null.</summary>
         internal abstract string Receive(string name, byte[] bytes);
 
         public virtual void Dispose() { }
@@ -90,7 +87,6 @@ namespace UnityEngine.Networking
         internal uint crc { get; }
         internal Hash128 hash { get; }
 
-        /// <summary>The bundle read from the data, null when it could not be loaded.</summary>
         public AssetBundle assetBundle { get; private set; }
 
         internal override string Receive(string name, byte[] bytes)

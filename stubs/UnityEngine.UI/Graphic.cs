@@ -25,10 +25,8 @@ namespace UnityEngine.UI
         private float _fillAmount = 1f;
 
         public Sprite sprite { get; set; }
-        /// <summary>Clamped to [0, 1], as Unity does.</summary>
         public float fillAmount { get { return _fillAmount; } set { _fillAmount = Mathf.Clamp01(value); } }
 
-        /// <summary>Sizes the rect to the sprite's own size.</summary>
         public void SetNativeSize()
         {
             var rt = rectTransform;

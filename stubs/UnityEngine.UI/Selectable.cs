@@ -23,7 +23,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        /// <summary>Clamped to [0, 1]; a change calls onValueChanged.</summary>
         public float value { get { return _value; } set { Set(value); } }
 
         private void Set(float input)

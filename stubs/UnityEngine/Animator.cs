@@ -12,11 +12,8 @@ namespace UnityEngine
         private float _baseNormalizedTime;
         private float _baseTime;
 
-        /// <summary>Every trigger set, in order.</summary>
         public readonly List<string> triggers = new List<string>();
-        /// <summary>Every state played, in order.</summary>
         public readonly List<string> statesPlayed = new List<string>();
-        /// <summary>Length in seconds of every state (the stand-in has no clips).</summary>
         public float stateLength = 1f;
 
         public float speed
@@ -37,7 +34,6 @@ namespace UnityEngine
             _baseTime = Time.time;
         }
 
-        /// <summary>Advances the current state by deltaTime seconds at the animator's speed.</summary>
         public void Update(float deltaTime) { _baseNormalizedTime += deltaTime * _speed / stateLength; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

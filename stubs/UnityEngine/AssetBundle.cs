@@ -41,7 +41,6 @@ namespace UnityEngine
             Host.resetting += () => { foreach (var b in _loaded.ToArray()) b.Unload(true); };
         }
 
-        /// <summary>The declared crc, 0 when the file declares none.</summary>
         internal uint crc { get; private set; }
 
         public static AssetBundle LoadFromFile(string path, uint crc)
@@ -57,8 +56,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        /// <summary>Parses and registers a bundle; null with the error when the data is no bundle,
-        /// the crc differs or a bundle of that name is already loaded.</summary>
         internal static AssetBundle Load(string fileName, byte[] data, uint crc, out string error)
         {
             error = null;
@@ -120,7 +117,6 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>Unloads the bundle; with true, the assets loaded from it are destroyed too.</summary>
         public void Unload(bool unloadAllLoadedObjects)
         {
             _loaded.Remove(this);
@@ -162,7 +158,6 @@ namespace UnityEngine
             return Cloner.Blank(type, stem);
         }
 
-        /// <summary>"Component" adds it; "Component.member=value" adds it if missing and sets the member.</summary>
         private static void Apply(GameObject prefab, string spec)
         {
             int eq = spec.IndexOf('=');
@@ -210,7 +205,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A 128-bit hash, written as 32 hex digits.</summary>
     public struct Hash128 : IEquatable<Hash128>
     {
         private readonly ulong _high, _low;
@@ -219,7 +213,6 @@ namespace UnityEngine
 
         public bool isValid { get { return _high != 0 || _low != 0; } }
 
-        /// <summary>Reads up to 32 hex digits (padded with zeros); anything else gives the invalid hash.</summary>
         public static Hash128 Parse(string hashString)
         {
             var hex = (hashString ?? "").Trim().ToLowerInvariant();
@@ -240,7 +233,6 @@ namespace UnityEngine
         public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 
-    /// <summary>The bundle cache: bundles downloaded with a hash are kept by name and hash until cleared.</summary>
     public static class Caching
     {
         private static readonly Dictionary<string, byte[]> _cache = new Dictionary<string, byte[]>();

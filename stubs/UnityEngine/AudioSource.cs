@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         static AudioSource() { Host.resetting += () => played.Clear(); }
 
-        /// <summary>Every clip played, in order.</summary>
         public static readonly List<AudioClip> played = new List<AudioClip>();
 
         public void PlayOneShot(AudioClip clip)

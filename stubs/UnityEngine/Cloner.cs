@@ -49,7 +49,7 @@ namespace UnityEngine
                    && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
-        /// <summary>Unity's serializer gives a new component an instance of each serialized [Serializable] class field.</summary>
+        // Unity's serializer gives a new component an instance of each serialized [Serializable] class field.
         internal static void CreateSerializedClasses(Component c)
         {
             foreach (var f in SerializedFields(c.GetType()))
@@ -59,7 +59,6 @@ namespace UnityEngine
         //---------------------------------------
         // Instantiate
 
-        /// <summary>A blank asset of the type, with the name.</summary>
         internal static Object Blank(Type t, string name)
         {
             var asset = (Object)Activator.CreateInstance(t, true);
@@ -181,7 +180,6 @@ namespace UnityEngine
             return type;
         }
 
-        /// <summary>A placeholder prefab: a GameObject asset carrying the named MonoBehaviour, its references filled.</summary>
         internal static GameObject CreatePrefab(string name, Type componentType)
         {
             bool previous = creatingAsset;

@@ -30,7 +30,6 @@ namespace UnityEngine
         public static bool isPlaying = true;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
 
-        /// <summary>URLs opened, in order (the host prints them).</summary>
         public static readonly List<string> openedUrls = new List<string>();
 
         public static void OpenURL(string url)

@@ -17,10 +17,8 @@ namespace UnityEngine
         public static float frameTime = 1f / 30f;
         public static int frameCount { get; private set; }
 
-        /// <summary>Stand-ins with state of their own (plug-ins' records, loaded bundles...) clear it on Reset.</summary>
         internal static event Action resetting;
 
-        /// <summary>Clears the scene: destroys every live object, stops coroutines, resets the clock.</summary>
         public static void Reset()
         {
             DestroyScene();
@@ -33,7 +31,6 @@ namespace UnityEngine
             if (resetting != null) resetting();
         }
 
-        /// <summary>Destroys every root object of the scene.</summary>
         internal static void DestroyScene()
         {
             foreach (var o in Object.live.OfType<GameObject>().Where(g => g.transform.parent == null).ToArray()) Object.Destroy(o);
@@ -41,8 +38,7 @@ namespace UnityEngine
 
         private static List<Behaviour> _deferred;
 
-        /// <summary>Loads a scene as Unity does: the objects that build makes are awoken only once all exist,
-        /// in script execution order (so a SceneContext injects them before their Awake).</summary>
+        // As in Unity, the objects build makes awake only once all exist, in script execution order (a SceneContext injects them first).
         public static void LoadScene(Action build)
         {
             _deferred = new List<Behaviour>();
@@ -65,14 +61,12 @@ namespace UnityEngine
 
         public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
-        /// <summary>The device pauses or resumes the application: OnApplicationPause goes to every active script.</summary>
         public static void Pause(bool paused)
         {
             foreach (var b in Object.live.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled && !b.IsAsset).ToArray())
                 Messages.Send(b, "OnApplicationPause", paused);
         }
 
-        /// <summary>Runs frames until the condition holds or the simulated seconds pass; true when it held.</summary>
         public static bool RunUntil(Func<bool> condition, float seconds)
         {
             float end = Time.time + seconds;

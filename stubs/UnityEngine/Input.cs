@@ -12,7 +12,7 @@ namespace UnityEngine
 
         static Input() { Host.resetting += () => _downFrame.Clear(); }
 
-        /// <summary>The host presses the key (Android's back button is Escape) for the next frame.</summary>
+        // Android's back button is Escape.
         public static void PressKey(KeyCode key) { _downFrame[key] = Host.frameCount + 1; }
 
         public static bool GetKeyDown(KeyCode key)

@@ -186,9 +186,7 @@ namespace UnityEngine
         private static System.Random _random = new System.Random();
 
         public static float value { get { return (float)_random.NextDouble(); } }
-        /// <summary>Unity's int Range: the maximum is exclusive (min when max &lt;= min).</summary>
         public static int Range(int min, int max) { return max <= min ? min : _random.Next(min, max); }
-        /// <summary>Unity's float Range: both ends inclusive.</summary>
         public static float Range(float min, float max) { return min + (float)_random.NextDouble() * (max - min); }
         public static Vector2 insideUnitCircle
         {

@@ -10,7 +10,6 @@ namespace UnityEngine
 
         static RenderTexture() { Host.resetting += () => liveTemporaries = 0; }
 
-        /// <summary>Temporaries got and not yet released.</summary>
         public static int liveTemporaries { get; private set; }
 
         public RenderTexture(int width, int height, int depth)
@@ -54,7 +53,6 @@ namespace UnityEngine
 
         static Graphics() { Host.resetting += () => blits.Clear(); }
 
-        /// <summary>Every blit, in order.</summary>
         public static readonly List<BlitRecord> blits = new List<BlitRecord>();
 
         public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, null); }

@@ -8,7 +8,6 @@ public static class IntegrationTest
 {
     public enum eResult { None, Passed, Failed }
 
-    /// <summary>The first result the running test reported; the runner resets it for each test.</summary>
     public static eResult result { get; private set; }
     public static readonly List<string> failures = new List<string>();
 

@@ -69,7 +69,6 @@ namespace Zenject
 
         public DiContainer Container { get { return _container; } }
 
-        /// <summary>Scene contexts see every installer added before they awake.</summary>
         public void AddInstaller(MonoInstaller installer) { _monoInstallers.Add(installer); }
 
         private void Awake()
@@ -99,7 +98,6 @@ namespace Zenject
         }
     }
 
-    /// <summary>Binds components of the scene to the container of the context.</summary>
     public class ZenjectBinding : MonoBehaviour
     {
         [SerializeField] private Component[] _components = new Component[0];

@@ -1,6 +1,5 @@
 namespace zaltanix
 {
-    /// <summary>The error codes of the calls to the game's server (0: none; the server answers the others).</summary>
     public static class ErrorCodes
     {
         public const int None = 0;

@@ -11,7 +11,6 @@ namespace Zaltanix.Core.Game.Base.Events
         public Building building;
     }
 
-    /// <summary>Each frame brings the buildings' clock up to date and tells the constructions that have come to an end.</summary>
     public class BuildingsEventsDispatcher : IInitializable, ITickable
     {
         [Inject] private BuildingSystem _buildingSystem;

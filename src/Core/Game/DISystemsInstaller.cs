@@ -11,7 +11,6 @@ using Zenject;
 
 namespace Zaltanix.Game.Installers
 {
-    /// <summary>Binds the warehouses of the framework's systems the systems no first-commit installer binds, GameSettings, and the game's model types as the models.</summary>
     public class DISystemsInstaller : MonoInstaller
     {
         public override void InstallBindings()

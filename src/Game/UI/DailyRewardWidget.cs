@@ -8,7 +8,7 @@ namespace zaltanix.idlecats
 	using Zaltanix.Core.Game.Utils.ExtensionMethods;
 	using Zenject;
 
-	/// <summary>A day of the daily rewards: its reward, and whether it is claimed (a day the group no longer lists was claimed).</summary>
+	// A day the group no longer lists was claimed.
 	public class DailyRewardWidget : MonoBehaviour
 	{
 		public TextMeshProUGUI dayLabel;

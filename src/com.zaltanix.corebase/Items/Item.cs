@@ -2,7 +2,6 @@ using Zaltanix.Core.Game.Base.Warehouses;
 
 namespace zaltanix.corebase
 {
-    /// <summary>An item of the player: its template and its state on the server.</summary>
     public class Item
     {
         public ItemStaticModel Template { get; private set; }
@@ -19,7 +18,6 @@ namespace zaltanix.corebase
         }
     }
 
-    /// <summary>An inventory of the player: slots by position, each holding an item of the item warehouse.</summary>
     public class Inventory
     {
         private IWarehouse<Item> _itemWarehouse;

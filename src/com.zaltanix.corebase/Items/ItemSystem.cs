@@ -8,8 +8,6 @@ using Zenject;
 
 namespace zaltanix.corebase
 {
-    /// <summary>Moves, swaps, removes, improves and crafts the player's items: checks each action, applies what it
-    /// can at once and sends its call; the server's answer then confirms the state.</summary>
     public class ItemSystem
     {
         [Inject] private DiContainer _container;
@@ -109,7 +107,6 @@ namespace zaltanix.corebase
             return ErrorCodes.ItemsNone;
         }
 
-        /// <summary>Crafts the quantity of an item into the first free slot of the inventory; the server names the new item.</summary>
         public int CraftItem(string templateId, Inventory inventory, Action<CallCraftItem> onCrafted, int quantity)
         {
             ItemStaticModel template = _gameStaticModel.GetItem(templateId);

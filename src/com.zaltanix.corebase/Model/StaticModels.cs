@@ -66,7 +66,6 @@ namespace zaltanix.corebase
             this.crc = crc;
         }
 
-        /// <summary>The bundle's file: its name in the folder of url.</summary>
         [JsonIgnore] public string URL { get { return url.TrimEnd('/') + "/" + name; } }
         [JsonIgnore] public UnityEngine.Hash128 HASH { get { return UnityEngine.Hash128.Parse(hash); } }
         [JsonIgnore] public uint CRC { get { return uint.Parse(crc, System.Globalization.CultureInfo.InvariantCulture); } }

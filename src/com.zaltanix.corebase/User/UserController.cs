@@ -7,7 +7,6 @@ using Zenject;
 
 namespace zaltanix.corebase.user
 {
-    /// <summary>Reads and changes the local player's resources, tells the subscribers of a resource its new amounts.</summary>
     public class UserController
     {
         [Inject(Id = "localUserView")] public UserView View { get; private set; }
@@ -24,7 +23,6 @@ namespace zaltanix.corebase.user
 
         public void AddResourceAmount(string resource, int amount) { Resource(resource).Value += amount; }
 
-        /// <summary>Calls back with the amount of the resource now and each time it changes.</summary>
         public IDisposable SubscribeLocal(string resource, Action<int> onChange)
         {
             var subscription = Resource(resource).Subscribe(onChange);
@@ -44,7 +42,6 @@ namespace zaltanix.corebase.user
             _subscriptions.Clear();
         }
 
-        /// <summary>Applies the player's part of a server answer.</summary>
         public void Apply(JObject json)
         {
             _jsonSystem.PopulateObject(json, View.Model);

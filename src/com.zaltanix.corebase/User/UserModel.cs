@@ -4,7 +4,6 @@ using UniRx;
 
 namespace zaltanix.corebase.user
 {
-    /// <summary>The player as the game's server knows it (filled from the answers) plus the session flags of the client.</summary>
     public class UserModel
     {
         public string id_user;

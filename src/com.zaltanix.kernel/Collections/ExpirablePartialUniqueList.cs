@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace Zaltanix.Kernel.Collections
 {
-    /// <summary>Unique items known only partially until updated; each expires a fixed time after it was added or last updated.
-    /// Asking about a missing item throws.</summary>
     public class ExpirablePartialUniqueList<T>
     {
         private class Entry
@@ -57,7 +55,6 @@ namespace Zaltanix.Kernel.Collections
             return (float)Math.Max(0d, _entries[item].updatedAt + _expirationTime - _timeProvider.GetTime());
         }
 
-        /// <summary>The item's full data has just come: it is complete and its expiration starts again.</summary>
         public void SetAsUpdated(T item)
         {
             Entry entry = _entries[item];

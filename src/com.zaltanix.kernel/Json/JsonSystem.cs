@@ -27,7 +27,6 @@ namespace zaltanix.json
             JsonConvert.PopulateObject(json, target);
         }
 
-        /// <summary>As PopulateObject, from JSON already parsed.</summary>
         public void PopulateObject(JToken json, object target)
         {
             using (JsonReader reader = json.CreateReader())

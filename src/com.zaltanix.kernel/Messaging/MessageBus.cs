@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Zaltanix.Messaging
 {
-    /// <summary>The game's bus: one for the scene, so it is also the global bus its clients subscribe to.</summary>
+    // One bus for the scene, so it is also the global bus.
     public class MessageBus : IMessageBusGlobalSubscriber
     {
         private readonly Dictionary<Type, List<Action<IMessageBusEvent>>> _handlers = new Dictionary<Type, List<Action<IMessageBusEvent>>>();

@@ -7,7 +7,6 @@ using Zenject;
 
 namespace zaltanix.gacha
 {
-    /// <summary>Spins the gachas of the static data on the server, which draws the prizes.</summary>
     public class GachaSpinSystem
     {
         [Inject] private GameStaticModel _gameStaticModel;

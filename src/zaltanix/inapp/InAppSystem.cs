@@ -7,7 +7,6 @@ using Zenject;
 
 namespace zaltanix.inapp
 {
-    /// <summary>Buys the shop's in-apps: the call's result is 1 when granted, 2 when the purchase failed.</summary>
     public class InAppSystem
     {
         public const int ResultGranted = 1;

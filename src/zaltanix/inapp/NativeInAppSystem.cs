@@ -7,7 +7,6 @@ using Zenject;
 
 namespace zaltanix.inapp
 {
-    /// <summary>A product as the store lists it.</summary>
     public class NativeInApp
     {
         public string sku;
@@ -16,7 +15,6 @@ namespace zaltanix.inapp
         public string currencySymbol;
     }
 
-    /// <summary>The device's store: the products' prices and the purchases, which the server grants once the store has them paid.</summary>
     public class NativeInAppSystem
     {
         [Inject] private GameStaticModel _gameStaticModel;
@@ -24,7 +22,6 @@ namespace zaltanix.inapp
         public bool areNativeInAppsLoaded { get; private set; }
         public readonly Dictionary<string, NativeInApp> nativeInApps = new Dictionary<string, NativeInApp>();
 
-        /// <summary>Asks the store for the prices of the static data's in-apps.</summary>
         public void LoadNativeInApps()
         {
             foreach (string id in _gameStaticModel.InApps)
@@ -37,7 +34,6 @@ namespace zaltanix.inapp
             areNativeInAppsLoaded = true;
         }
 
-        /// <summary>Buys the in-app at the store, then makes the call that claims it; an unpaid purchase fails with InAppNotPaid.</summary>
         public void Purchase<T>(string inApp, T call, Action<T> onSuccess, Action<T> onError) where T : WebCall<T>
         {
             if (Store.PaidPurchase(inApp) == null)

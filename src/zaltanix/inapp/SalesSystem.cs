@@ -7,7 +7,6 @@ using Zenject;
 
 namespace zaltanix.inapp
 {
-    /// <summary>Buys the player's sales: each is the in-app of its sale.</summary>
     public class SalesSystem
     {
         [Inject] private NativeInAppSystem _nativeInAppSystem;

@@ -2,7 +2,6 @@ using System;
 
 namespace zaltanix.taskmanager
 {
-    /// <summary>A step of work that starts in DoStart and reports its end through Complete.</summary>
     public abstract class Task
     {
         private Action _onComplete;
@@ -28,7 +27,6 @@ namespace zaltanix.taskmanager
             }
         }
 
-        /// <summary>A task that runs this one and, once it completes, the next action.</summary>
         public Task Then(Action next)
         {
             return new ThenTask(this, next);

@@ -4,8 +4,6 @@ using Zenject;
 
 namespace zaltanix.ui
 {
-    /// <summary>A menu opened by name through MenuProvider. Showing and hiding it plays its in and out
-    /// animations, whose events send OnInAnimationStart and OnOutAnimationStart to its scripts.</summary>
     public class BasicMenu : MonoBehaviour
     {
         private const float ANIMATION_TIME = 0.25f;
@@ -29,7 +27,6 @@ namespace zaltanix.ui
             SendAnimationEvents(true);
         }
 
-        /// <summary>Plays the out animation; the menu is deactivated when it ends.</summary>
         public void Hide()
         {
             if (!isVisible) return;
@@ -39,7 +36,6 @@ namespace zaltanix.ui
             else gameObject.SetActive(false);
         }
 
-        /// <summary>Hides the menu at once, with no out animation to wait for.</summary>
         public void HideNow()
         {
             StopHiding();
@@ -73,10 +69,8 @@ namespace zaltanix.ui
         //---------------------------------------
         // Focus and buttons
 
-        /// <summary>The menu is on top again (the popup over it closed).</summary>
         public virtual void GetFocus() { }
 
-        /// <summary>A popup opened over the menu.</summary>
         public virtual void LoseFocus() { }
 
         public virtual void OnNativeBackButtonClick()

@@ -2,19 +2,16 @@ using System.Collections.Generic;
 
 namespace zaltanix.ui
 {
-    /// <summary>Knows the main menu shown and the popups open over it, the last on top.</summary>
     public class MenuController
     {
         private BasicMenu _mainMenu;
         private readonly List<PopupMenu> _popups = new List<PopupMenu>();
 
-        /// <summary>The menu the focus and the native back button go to.</summary>
         public BasicMenu topMenu
         {
             get { return _popups.Count > 0 ? _popups[_popups.Count - 1] : _mainMenu; }
         }
 
-        /// <summary>Shows the menu in place of the main menu shown, which hides (with its animation or at once).</summary>
         public void ShowMainMenu(BasicMenu menu, bool animate)
         {
             if (_mainMenu != null && _mainMenu != menu)

@@ -5,7 +5,6 @@ using Zenject;
 
 namespace zaltanix.ui
 {
-    /// <summary>Gives the menus by name: each is made once from its prefab, injected, and starts hidden.</summary>
     public class MenuProvider
     {
         private readonly DiContainer _container;

@@ -5,7 +5,6 @@ using zaltanix.ui.events;
 
 namespace zaltanix.ui
 {
-    /// <summary>Sends the device's back button to the menu on top, and asks for the quit dialog.</summary>
     public class NativeBackButtonController : ITickable
     {
         private static IMessageBus _messageBus;

@@ -1,6 +1,5 @@
 namespace zaltanix.ui
 {
-    /// <summary>A menu over the others: while it shows it takes the focus and the native back button.</summary>
     public class PopupMenu : BasicMenu
     {
         protected override void SendAnimationEvents(bool show)

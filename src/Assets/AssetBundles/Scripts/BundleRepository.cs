@@ -12,13 +12,10 @@ namespace Zaltanix.Core.Game.Bundles
         public string url;
         public Hash128 hash;
         public uint crc;
-        /// <summary>Runs the download's coroutine.</summary>
         public MonoBehaviour monoB;
-        /// <summary>Called with the error when the bundle cannot be had.</summary>
         public Action<string> taskOnError;
     }
 
-    /// <summary>One asset bundle, downloaded (or taken from the cache by its hash) when its repository initializes.</summary>
     public class BundleRepository
     {
         private readonly RepositoryConfig _config;

@@ -15,7 +15,6 @@ public class TestSerializeJson : MonoBehaviour
 		IntegrationTest.Pass();
 	}
 
-	/// <summary>The model that TestDeserializeJson reads from its text.</summary>
 	public static TestJsonModel CreateModel()
 	{
 		TestJsonModel model = new TestJsonModel { value1 = 1, value2 = "hola que tal", value3 = 3.5f, internalDictionary = new Dictionary<int, TestJsonModel.TestJsonModelInternal>() };

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace zaltanix.buildings
 {
-    /// <summary>A building of the player: its template and its state, kept in step with the server.</summary>
     public class Building
     {
         public BuildingStaticModel Template { get; private set; }
@@ -20,7 +19,6 @@ namespace zaltanix.buildings
         }
     }
 
-    /// <summary>The buildings under construction whose completion is still to be told.</summary>
     public class BuildingsController
     {
         public readonly Dictionary<string, Building> constructing = new Dictionary<string, Building>();

@@ -10,8 +10,6 @@ using Zenject;
 
 namespace zaltanix.buildings
 {
-    /// <summary>Builds, levels up, boosts and collects the player's buildings: checks each action, applies it at once
-    /// and sends its call when asked to; the server's answer then confirms the state.</summary>
     public class BuildingSystem
     {
         [Inject] private DiContainer _container;
@@ -157,7 +155,6 @@ namespace zaltanix.buildings
             return ErrorCodes.BuildingsNone;
         }
 
-        /// <summary>Takes the resources the building has stored into the player's; returns how many.</summary>
         public int CollectResources(string buildingId)
         {
             Building building = _buildingWarehouse.Find(buildingId);
@@ -175,7 +172,6 @@ namespace zaltanix.buildings
             return amount;
         }
 
-        /// <summary>The gems that buy this amount of a resource.</summary>
         public int GetPremiumForResource(string resource, int amount)
         {
             ResourceStaticModel model = _gameStaticModel.GetResource(resource);
@@ -219,7 +215,6 @@ namespace zaltanix.buildings
             return _userController.GetResourceAmount("gems") >= template.instant_price;
         }
 
-        /// <summary>Stores what the building made since its last production, boosted while the boost lasts, up to its capacity.</summary>
         private void Produce(Building building)
         {
             BuildingDynamicModel data = building.Data;

@@ -5,7 +5,6 @@ namespace zaltanix.coreserver.calls
         public string voice;
     }
 
-    /// <summary>Claims an in-app bought at the store: the server grants it once the store has it paid.</summary>
     public class CallClaimInapp : WebCall<CallClaimInapp>
     {
         public string inApp;

@@ -5,7 +5,6 @@ using Zenject;
 
 namespace zaltanix.coreserver.calls
 {
-    /// <summary>The geo-IP answer; the country code is ND when the address is not located.</summary>
     public class GeoData
     {
         public string geoplugin_countryCode = "ND";

@@ -9,7 +9,6 @@ namespace zaltanix.coreserver.calls.quests
         public List<GachaPrizesModel> gacha;
     }
 
-    /// <summary>Claims the reward of a quest of a group; a gacha reward comes back in questGachaReward.</summary>
     public class CallQuestsClaim : WebCall<CallQuestsClaim>
     {
         public string group;
@@ -46,7 +45,6 @@ namespace Zaltanix.Core.Game.Server.Calls.InApp.Sales
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Tells the server a drone was caught; prizeGems is the gems prize it grants.</summary>
     public class CallDroneKill : WebCall<CallDroneKill>
     {
         public int prizeGems;

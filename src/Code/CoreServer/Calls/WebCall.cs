@@ -6,7 +6,6 @@ using Zenject;
 
 namespace zaltanix.coreserver.calls
 {
-    /// <summary>A call to the game's server: its public fields go as the request, the answer's data fills them back.</summary>
     public abstract class WebCall
     {
         [JsonIgnore] public int errorCode;
@@ -36,7 +35,6 @@ namespace zaltanix.coreserver.calls
             if (callback != null) callback((T)this);
         }
 
-        /// <summary>Runs once the answer is applied, before the success callback.</summary>
         protected virtual void OnSucceeded() { }
     }
 }

@@ -5,7 +5,6 @@ using Zaltanix.Kernel;
 
 namespace zaltanix.coreserver.controllers
 {
-    /// <summary>The server's clock: the reference time that the server sent (the device's until then), advanced by the engine's clock.</summary>
     public class ServerTimeController : ITimeProvider
     {
         private int _serverReferenceTime;

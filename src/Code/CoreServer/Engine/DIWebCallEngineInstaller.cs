@@ -5,7 +5,6 @@ using Zenject;
 
 namespace zaltanix.coreserver.engine
 {
-    /// <summary>Binds the web call engine, the calls (the friends' ones are DIFriendSystemInstaller's) and the local user.</summary>
     public class DIWebCallEngineInstaller : MonoInstaller
     {
         public override void InstallBindings()

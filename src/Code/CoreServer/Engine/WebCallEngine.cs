@@ -15,7 +15,6 @@ using Zenject;
 
 namespace zaltanix.coreserver.engine
 {
-    /// <summary>Posts each call as JSON over HTTP to the server URL of GameSettings; answers are handled each frame.</summary>
     public class WebCallEngine : IWebCallEngine, ITickable
     {
         public const int MaxTries = 3;
@@ -58,8 +57,7 @@ namespace zaltanix.coreserver.engine
             Post(call.GetType().Name, body.ToString(), reply => Apply(call, JObject.Parse(reply)), () => Finish(call, ErrorCodes.ConnectionError));
         }
 
-        /// <summary>Sends the requests one at a time, in order, so that the server applies them as the client did, and calls
-        /// back the answered ones; while one is pending the frame waits for it, up to a real-time limit.</summary>
+        // One request at a time, in order, so that the server applies them as the client did.
         public void Tick()
         {
             while (_requests.Count > 0 && Task.WaitAny(new Task[] { _requests[0].task }, RealTimeLimitMs) == 0)

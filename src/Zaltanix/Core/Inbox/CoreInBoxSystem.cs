@@ -9,7 +9,6 @@ using Zenject;
 
 namespace Zaltanix.Core.Game.Base.Systems
 {
-    /// <summary>The player's inbox: the messages not expired yet, and their claim.</summary>
     public class CoreInBoxSystem
     {
         [Inject(Id = "localplayer")] private GameDynamicModel _gameDynamicModel;
@@ -31,7 +30,6 @@ namespace Zaltanix.Core.Game.Base.Systems
             return Messages().Select(message => message.id).ToList();
         }
 
-        /// <summary>The messages' ids, the first to expire first.</summary>
         public List<string> GetSortedMessagesIds()
         {
             return Messages().OrderBy(message => message.expiration).Select(message => message.id).ToList();

@@ -7,7 +7,6 @@ using Zaltanix.Core.Game.Base.Systems;
 
 namespace zaltanix.idlecats.Util
 {
-    /// <summary>Shows the inbox's messages one after another, the first to expire first; accepting one claims its loot.</summary>
     public class InBoxChecker
     {
         private readonly CoreInBoxSystem _inBoxSystem;

@@ -4,7 +4,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The shop: a widget for each in-app that no sale sells, cheapest first; a purchase closes it.</summary>
     public class ShopPopup : IdleCatsBasicPopup
     {
         public ShopWidget[] shopWidgets;
@@ -15,7 +14,6 @@ namespace zaltanix.idlecats
         [Inject]
         private NativeInAppSystem _nativeInAppSystem;
 
-        /// <summary>The store's prices are asked for the first time the shop opens.</summary>
         public void OnInAnimationStart()
         {
             if (!_nativeInAppSystem.areNativeInAppsLoaded)

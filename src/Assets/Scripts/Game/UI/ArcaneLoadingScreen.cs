@@ -5,7 +5,6 @@ namespace zaltanix.idlecats
 	using zaltanix.ui;
 	using Zaltanix.Core.Game.Utils.ExtensionMethods;
 
-	/// <summary>Shown when ancient seeds are won: counts them up from the amount before to the new one, then hides.</summary>
 	public class ArcaneLoadingScreen : PopupMenu
 	{
 		public const float DURATION = 10;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>How full a capacity is (crops' plants, vehicles' fruits), as a bar's fill.</summary>
     public class CapacityBar : MonoBehaviour
     {
         public Image fill;
@@ -13,7 +12,7 @@ namespace zaltanix.idlecats
             gameObject.SetActive(true);
         }
 
-        /// <summary>The used share, 0 to 1; an empty capacity shows full.</summary>
+        // An empty capacity (0 of 0) shows full.
         public void SetValue(float value)
         {
             fill.fillAmount = float.IsNaN(value) ? 1f : value;

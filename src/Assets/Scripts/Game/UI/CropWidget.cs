@@ -7,8 +7,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A crop of CropPopup: its level and capacity, and the price to build or upgrade it. The next crop to build
-    /// follows the built ones, the others show locked; a price depends on how many crops have the next level already.</summary>
     public class CropWidget : MonoBehaviour
     {
         public delegate void OnCropWidgetClick(CropWidget cropWidget);
@@ -85,7 +83,6 @@ namespace zaltanix.idlecats
             RefreshButtons(upgradeButton, disabledUpgradeButton, completedIconObject, lockedObject, completed, locked, _gameController.model.currentMoney >= price);
         }
 
-        /// <summary>The buy button when it can be paid, else the disabled one; none when complete or locked.</summary>
         public static void RefreshButtons(BasicButton upgrade, BasicButton disabled, GameObject completedIcon, GameObject lockedIcon, bool completed, bool locked, bool affordable)
         {
             completedIcon.SetActive(completed);

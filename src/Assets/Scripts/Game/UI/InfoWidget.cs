@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A popup's info bubble: pops in on Show, shrinks away on Hide.</summary>
     public class InfoWidget : MonoBehaviour
     {
         private const float ANIMATION_TIME = 0.2f;

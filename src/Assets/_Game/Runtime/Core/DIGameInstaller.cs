@@ -6,7 +6,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Binds the game's systems and the main scene's objects; in the main scene, its notifications.</summary>
     public class DIGameInstaller : MonoInstaller<DIGameInstaller>
     {
         public override void InstallBindings()

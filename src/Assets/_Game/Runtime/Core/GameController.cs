@@ -19,7 +19,6 @@ using zaltanix.inapp;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The game's start (login, models, farms, map, characters, main menu) and its idle loop.</summary>
     public class GameController : MonoBehaviour
     {
         private const int TUTORIAL_DONE = 100000;
@@ -56,7 +55,6 @@ namespace zaltanix.idlecats
         //---------------------------------------
         // Start
 
-        /// <summary>Logs in as the player this device played with, else registers a new one.</summary>
         private void Start()
         {
             _userModel.id_user = PlayerPrefs.GetString(USER_KEY, string.Empty);
@@ -75,7 +73,6 @@ namespace zaltanix.idlecats
             call.Call(reply => OnLogin(), reply => ShowLoginFail());
         }
 
-        /// <summary>The player is told the login failed and tries again on accepting.</summary>
         private void ShowLoginFail()
         {
             LoginFailPopup popup = _menuProvider.GetMenuNow<LoginFailPopup>("LoginFailPopup");
@@ -93,7 +90,6 @@ namespace zaltanix.idlecats
             StartGame();
         }
 
-        /// <summary>Fills the game's model from the saved game (a new one if none), builds the farms, the map and the characters.</summary>
         public void StartGame()
         {
             GameConfigStaticModel config = _gameStaticModel.GetGameConfig();
@@ -137,7 +133,6 @@ namespace zaltanix.idlecats
             RefreshChallenge();
         }
 
-        /// <summary>The map shows each farm's full warnings, and on each crop as many plants as the crops are full.</summary>
         private void RefreshMapFarms()
         {
             foreach (FarmModel farmModel in _farmSystem.modelManager.models)
@@ -174,7 +169,6 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>The farms' earnings a second, raised by the infinity seeds and, while it lasts, the video power-up.</summary>
         private void RefreshEarnings(float deltaTime, int now)
         {
             model.baseMoneyEarnings = _farmSystem.UpdateSystem(deltaTime);
@@ -182,7 +176,7 @@ namespace zaltanix.idlecats
             model.moneyEarnings = model.baseMoneyEarnings * (1 + model.infinitySeeds * model.infinitySeedBonus) * (videoPowerUp ? VIDEO_POWER_UP_MULTIPLIER : 1);
         }
 
-        /// <summary>The silos keep what the farms earn while the game is closed, up to their total duration.</summary>
+        // The silos keep what the farms earn while the game is closed, up to their total duration.
         private void EarnOffline()
         {
             int now = _serverTimeController.GetServerTimestamp();
@@ -207,7 +201,6 @@ namespace zaltanix.idlecats
             return model.tutorialProgress.Values.Any(progress => progress >= 0 && progress < TUTORIAL_DONE);
         }
 
-        /// <summary>The premium researches at the levels the player's cards give.</summary>
         public void RefreshPremiumResearches()
         {
             model.premiumResearches.Clear();
@@ -238,7 +231,6 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>After an evolution the farm's vehicles start over, and so does the transport capacity counted.</summary>
         public void ResetQuestProgress()
         {
             foreach (LocalQuestModel quest in GetLocalQuests(LocalQuestModel.eType.TRANSPORT_CAPACITY))
@@ -247,14 +239,12 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>A farm's evolution achievement has a tier for each evolution; each evolution counts a step.</summary>
         public void RefreshAchievementProgress(LocalQuestModel.eType type)
         {
             FarmModel farmModel = _farmSystem.GetModel(type - LocalQuestModel.eType.TOMATO_EVOLUTION);
             _badgesDispatcher.IncrementAchievement(type.ToString(), 1, farmModel.staticModel.fruit_values.Length - 1);
         }
 
-        /// <summary>The player's first challenge neither completed nor waiting to be claimed becomes the current one.</summary>
         public void SetNewChallenge()
         {
             QuestGroup challenges = _questsGroupsWarehouse.Find(CHALLENGES);
@@ -268,7 +258,6 @@ namespace zaltanix.idlecats
             return new[] { model.currentLocalQuest, model.currentLocalChallenge }.Where(quest => quest != null && quest.type == type).ToArray();
         }
 
-        /// <summary>The current challenge is done when each farm it names is at the evolution it names, with its plants.</summary>
         private void RefreshChallenge()
         {
             Quest challenge = model.currentChallenge;
@@ -289,7 +278,6 @@ namespace zaltanix.idlecats
             SetNewChallenge();
         }
 
-        /// <summary>After an evolution: the loading screen shows the new fruit while the farm's map and characters start over.</summary>
         public void ShowEvolutionLoading(FarmModel farmModel)
         {
             EvolutionLoadingScreen screen = _menuProvider.GetMenuNow<EvolutionLoadingScreen>("EvolutionLoadingScreen");
@@ -305,7 +293,6 @@ namespace zaltanix.idlecats
             _mapSystem.RefreshMapFarm(farmModel);
         }
 
-        /// <summary>After ancient seeds are won: the loading screen counts them from the amount before to the new one.</summary>
         public void ShowArcaneLoading(int addition, int previousAmount)
         {
             ArcaneLoadingScreen screen = _menuProvider.GetMenuNow<ArcaneLoadingScreen>("ArcaneLoadingScreen");

@@ -3,7 +3,6 @@ using Zaltanix.Core.Game.Utils.ExtensionMethods;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Shows the money a bird dropped for a while.</summary>
     public class BirdGiftWidget : TimedWidget
     {
         public TextMeshProUGUI moneyLabel;

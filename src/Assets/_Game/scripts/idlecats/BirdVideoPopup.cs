@@ -7,7 +7,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Offers a video for the gift (gold or gems) a bird brought.</summary>
     public class BirdVideoPopup : IdleCatsBasicPopup
     {
         public enum eGiftType

@@ -8,7 +8,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A notice over the main menu, for a while: a challenge is completed (with its tier's emblem) or new ones are available.</summary>
     public class ChallengeNotificationMenu : BasicMenu
     {
         [Inject]

@@ -2,7 +2,6 @@ using UnityEngine.Events;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Warns that a farm's crop or vehicles are full; its click calls back with itself. typeIndex is the farm's index.</summary>
     public class FullWarningWidget : ShownWidget
     {
         public int typeIndex;

@@ -4,14 +4,12 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The game's sounds, played by clip name unless their category is muted.</summary>
     public class MusicSystem
     {
         [Inject] private AudioSystem _audioSystem;
 
         private readonly AudioSource _uiSource = new GameObject("MusicSystem").AddComponent<AudioSource>();
 
-        /// <summary>Plays the UI sound given, or the default one when none is given.</summary>
         public void PlayUISound(string defaultSound, string sound = null)
         {
             if (!_audioSystem.IsMute(AudioSystem.ECategory.EFFECT))

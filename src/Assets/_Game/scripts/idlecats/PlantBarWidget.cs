@@ -5,7 +5,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A farm's bar in the main menu: its fruit's button, its plants and the effect telling an evolution can be bought.</summary>
     public class PlantBarWidget : ShownWidget
     {
         [Inject]

@@ -2,7 +2,6 @@ using TMPro;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A short message beside the quest button, shown for a while.</summary>
     public class QuestInfoWidget : TimedWidget
     {
         public TextMeshProUGUI infoLabel;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A widget that hides by itself showTime seconds after it shows.</summary>
     public class TimedWidget : ShownWidget
     {
         public float showTime = 3f;

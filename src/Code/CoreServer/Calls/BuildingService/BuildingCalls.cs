@@ -1,6 +1,5 @@
 namespace zaltanix.coreserver.calls.buildingservice
 {
-    /// <summary>A call on a building of the player at a time; the answer names the building.</summary>
     public abstract class BuildingCall<T> : WebCall<T> where T : BuildingCall<T>
     {
         public string Id;

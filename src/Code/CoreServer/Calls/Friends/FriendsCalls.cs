@@ -2,7 +2,6 @@ using Zenject;
 
 namespace zaltanix.coreserver.calls.friends
 {
-    /// <summary>A call on another player, the friend.</summary>
     public abstract class FriendCall<T> : WebCall<T> where T : FriendCall<T>
     {
         public string id_friend;

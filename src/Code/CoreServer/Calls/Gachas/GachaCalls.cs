@@ -6,7 +6,6 @@ namespace zaltanix.coreserver.calls.gachas
 {
     public enum GachaType { RESOURCE, BOOSTER, RESEARCH }
 
-    /// <summary>A prize of a gacha: json names the resource, booster or research won.</summary>
     public class GachaPrizesModel
     {
         public GachaType Type;

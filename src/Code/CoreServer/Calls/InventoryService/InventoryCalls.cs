@@ -28,7 +28,6 @@ namespace zaltanix.coreserver.calls.inventoryService
 
 namespace zaltanix.coreserver.calls.item
 {
-    /// <summary>Crafts the quantity of an item into the inventory; the answer names the new item.</summary>
     public class CallCraftItem : WebCall<CallCraftItem>
     {
         public string TemplateId;

@@ -5,7 +5,6 @@ using Zenject;
 
 namespace zaltanix.coreserver.calls.user
 {
-    /// <summary>A call that logs the player in: it sends the CRCs of the static data the client holds and gets back a session.</summary>
     public abstract class LoginCall<T> : WebCall<T> where T : LoginCall<T>
     {
         public string session;
@@ -39,14 +38,12 @@ namespace zaltanix.coreserver.calls.user
         public string token;
     }
 
-    /// <summary>Fills the warehouse of a resource up to a percentage of its capacity, paid in gems.</summary>
     public class CallUserFillWarehouse : WebCall<CallUserFillWarehouse>
     {
         public string resource;
         public float percentage;
     }
 
-    /// <summary>Buys an amount of a resource with gems.</summary>
     public class CallUserConvertResource : WebCall<CallUserConvertResource>
     {
         public string resource;
@@ -55,7 +52,6 @@ namespace zaltanix.coreserver.calls.user
         public class Factory : Factory<CallUserConvertResource> { }
     }
 
-    /// <summary>Fails with SocialNetworkLinkDoesNotExist when no player is linked to the social network id.</summary>
     public class CallCheckLink : WebCall<CallCheckLink>
     {
         public string id;

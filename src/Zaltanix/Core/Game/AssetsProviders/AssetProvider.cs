@@ -13,8 +13,6 @@ namespace Zaltanix.Core.Game.AssetsProviders
         void UnloadResource(string name);
     }
 
-    /// <summary>Resources by name: from the bundle that PlayerPrefs names for the asset when the static data registers that bundle
-    /// (a local file), else from Resources. Loaded resources and bundles are kept until unloaded or disposed.</summary>
     public class AssetProvider : IAssetProvider, IDisposable
     {
         [Inject]
@@ -52,7 +50,6 @@ namespace Zaltanix.Core.Game.AssetsProviders
             return resource;
         }
 
-        /// <summary>Forgets the resource: the next request loads it again.</summary>
         public void UnloadResource(string name)
         {
             _resources.Remove(name.ToLowerInvariant());

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Zaltanix.Core.Game.Audio
 {
-    /// <summary>The sound categories the player can mute; a muted category stays muted across starts.</summary>
     public class AudioSystem
     {
         public enum ECategory

@@ -1,6 +1,5 @@
 namespace zaltanix.idlecats
 {
-    /// <summary>The progress the client keeps of a quest whose goal it counts itself.</summary>
     public class LocalQuestModel
     {
         public enum eType

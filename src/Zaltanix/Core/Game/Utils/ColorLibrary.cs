@@ -8,7 +8,6 @@ namespace Zaltanix.Core.Game.Utils
         Color GetAssociatedColor(string key);
     }
 
-    /// <summary>The game's named UI colours, set in the editor.</summary>
     public class ColorLibrary : ScriptableObject, IColorLibrary
     {
         [Serializable]
@@ -20,7 +19,6 @@ namespace Zaltanix.Core.Game.Utils
 
         public Entry[] entries = new Entry[0];
 
-        /// <summary>The colour of the entry with the key; white, with a warning, when there is none.</summary>
         public Color GetAssociatedColor(string key)
         {
             Entry entry = Array.Find(entries, e => e != null && e.key == key);

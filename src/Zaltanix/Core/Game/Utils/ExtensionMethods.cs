@@ -17,20 +17,16 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             return ((double)value).ToDotSeparated(format);
         }
 
-        /// <summary>The two largest units from the first one that is not zero, zeros left out: "1h 5m", "45s".</summary>
         public static string ToShortReadableTime(this int seconds)
         {
             return NumberFormat.ReadableTime(seconds, 2, TIME_UNIT.SECS, TIME_UNIT.DAYS, false);
         }
 
-        /// <summary>As ToShortReadableTime with the units' names ("2 Hours") and the given units.</summary>
         public static string ToLongReadableTime(this int seconds, int units, TIME_UNIT smallest, TIME_UNIT largest)
         {
             return NumberFormat.ReadableTime(seconds, units, smallest, largest, true);
         }
 
-        /// <summary>Two digits a unit from the largest to the smallest, the largest taking all above it: "05:09", "26:00:00".
-        /// The two units bound it in either order.</summary>
         public static string ToCronometer(this int seconds, TIME_UNIT smallest = TIME_UNIT.SECS, TIME_UNIT largest = TIME_UNIT.MINS)
         {
             TIME_UNIT from = smallest < largest ? smallest : largest, to = smallest < largest ? largest : smallest;
@@ -38,8 +34,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
         }
     }
 
-    /// <summary>Numbers in units of a thousand (K, M, B, T, then aa, ab ... zz): whole and dot-separated below the first unit,
-    /// with up to two decimals in a unit unless NoDecimals; a value rounding up to 1000 of a unit passes to the next.</summary>
     public static class DoubleExtensions
     {
         public static string ToDotSeparated(this double value, string format = "#,0.##")
@@ -47,7 +41,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             return value.ToString(format, NumberFormat.dotSeparated);
         }
 
-        /// <summary>Units from a thousand.</summary>
         public static string ToShortUnit(this double value, out string unit)
         {
             return NumberFormat.InUnits(value, 1, 2, out unit);
@@ -58,7 +51,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             return NumberFormat.InUnits(value, 1, 0, out unit);
         }
 
-        /// <summary>Units from a million.</summary>
         public static string ToLongUnit(this double value, out string unit)
         {
             return NumberFormat.InUnits(value, 2, 2, out unit);
@@ -94,7 +86,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
 
     public static class DateTimeExtensions
     {
-        /// <summary>Unix time in seconds.</summary>
         public static long ToTimestamp(this DateTime date)
         {
             return new DateTimeOffset(date.ToUniversalTime()).ToUnixTimeSeconds();
@@ -111,7 +102,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
 
     public static class StringExtensions
     {
-        /// <summary>Lower-case words joined by dashes: "TutorialStep 2" and "tutorial_step:2" give "tutorial-step-2".</summary>
         public static string ToDashSeparated(this string value)
         {
             return Regex.Replace(Regex.Replace(value, "([a-z0-9])([A-Z])", "$1-$2"), "[^A-Za-z0-9]+", "-").Trim('-').ToLowerInvariant();
@@ -146,7 +136,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             return scaled.ToString("0.##", CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The amounts of each unit from largest down to smallest; the largest takes all above it, what is below the smallest is dropped.</summary>
         public static int[] SplitTime(int seconds, TIME_UNIT smallest, TIME_UNIT largest)
         {
             int[] amounts = new int[largest - smallest + 1];

@@ -7,8 +7,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A research of the farm: its level and the price of the levels the popup's mode buys (1, 10 or as many
-    /// as the money pays). Locked while the farm has fewer research levels than its tier requires.</summary>
     public class ResearchCellView : MonoBehaviour, IEnhancedScrollerCellView
     {
         public delegate void OnResearchCellViewClick(ResearchCellView researchCellView);
@@ -88,7 +86,6 @@ namespace zaltanix.idlecats
             RefreshButton();
         }
 
-        /// <summary>Prices again when the level or the levels to buy changed; false when nothing changed.</summary>
         public bool RefreshPrice()
         {
             if (_pricedLevel == researchModel.level && levelsToBuy == GetLevelsToBuy()) return false;
@@ -120,7 +117,6 @@ namespace zaltanix.idlecats
             if (_clickCallback != null) _clickCallback(this);
         }
 
-        /// <summary>The levels the mode buys, up to the last level; in MAX mode as many as the money pays, at least one.</summary>
         protected virtual int GetLevelsToBuy()
         {
             int left = Mathf.Max(1, researchModel.staticModel.max_level - researchModel.level);
@@ -144,7 +140,6 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>Each level costs the research's price times its multiplier to the power of the level.</summary>
         private double GetPrice(int levels)
         {
             ResearchStaticModel staticModel = researchModel.staticModel;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A button with a check mark, shown while it is selected.</summary>
     public class CheckboxButton : BasicButton
     {
         public GameObject checkmark;

@@ -5,7 +5,6 @@ using zaltanix.ui;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A won resource (gold, gems, a booster) flying from where it was won to its counter, then back to the pool.</summary>
     public class FlyingResourceWidget : MonoBehaviour
     {
         public Vector3 destination;
@@ -17,7 +16,6 @@ namespace zaltanix.idlecats
             transform.DOMove(destination, flightTime).OnComplete(Arrive);
         }
 
-        /// <summary>On arrival the main menu's counter, locked while the resource was won, shows the new amount.</summary>
         private void Arrive()
         {
             MainMenu mainMenu = InjectionSystem.Zenject.Resolve<MenuProvider>().GetMenuNow<MainMenu>("MainMenu");

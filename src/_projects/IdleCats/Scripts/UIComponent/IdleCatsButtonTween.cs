@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A button's press feedback: its frame shrinks and darkens while pressed.</summary>
     public class IdleCatsButtonTween : MonoBehaviour
     {
         private const float TWEEN_DURATION = 0.1f;

@@ -3,7 +3,6 @@ using UnityEngine.Events;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A button of a row (plants, tabs) known by its index: its click calls back with itself.</summary>
     public class RadioButton : BasicButton
     {
         private UnityAction<RadioButton> _callback;

@@ -6,7 +6,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A farm's tab on the farm popups: its frame takes the farm's colour, its icon the farm's fruit.</summary>
     public class TabButton : RadioButton
     {
         public Image frame;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A pooled UI effect: back in the WidgetPool once its particles stop.</summary>
     public class UIPooledParticle : MonoBehaviour
     {
         public ParticleSystem effect;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Pooled UI widgets and effects (flying resources, particles) by prefab name.</summary>
     public class WidgetPool : MonoBehaviour
     {
         private static WidgetPool _instance;
@@ -19,7 +18,6 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>An active widget from the pool, made from its prefab when none is free; onTop draws it over the others.</summary>
         public GameObject getObject(string name, bool onTop = false)
         {
             Stack<GameObject> free;

@@ -7,7 +7,6 @@ namespace zaltanix.core.model.character
         TCharacter Create(TStaticModel staticModel, TDynamicModel dynamicModel);
     }
 
-    /// <summary>A character of the player: its template and its state on the server.</summary>
     public class Character
     {
         public CharacterStaticModel Template { get; private set; }

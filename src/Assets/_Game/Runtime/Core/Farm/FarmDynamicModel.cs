@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A farm's saved state.</summary>
     public class FarmDynamicModel
     {
         public string templateId;

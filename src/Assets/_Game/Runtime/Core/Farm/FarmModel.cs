@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A built farm: its static and saved data and the rates worked out from them (plants and fruits per minute).</summary>
     public class FarmModel : IModelType
     {
         public enum eWarningMode
@@ -72,7 +71,6 @@ namespace zaltanix.idlecats
             return fruitsMultiplier;
         }
 
-        /// <summary>Fruits sold since the farm was built.</summary>
         public double GetFruitsProduced()
         {
             return dynamicModel.fruitsSold;
@@ -93,7 +91,6 @@ namespace zaltanix.idlecats
             return CountAtLeast(dynamicModel.vehicleLevels, level);
         }
 
-        /// <summary>How many of the levels are the level or above.</summary>
         public static int CountAtLeast(List<int> levels, int level)
         {
             int count = 0;

@@ -4,8 +4,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The farms' economy: crops grow plants up to their capacity, plants give fruits, vehicles ship
-    /// them up to their capacity, shipped fruits sell at the fruit's value. Rates are per minute.</summary>
     public class FarmSystem
     {
         [Inject] private GameController _gameController;
@@ -45,7 +43,6 @@ namespace zaltanix.idlecats
             return farmModel;
         }
 
-        /// <summary>Evolution: the farm starts over with its new fruit.</summary>
         public void ResetFarm(FarmModel farmModel)
         {
             StartFarm(farmModel.dynamicModel);
@@ -107,7 +104,6 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>Advances the farms by deltaTime seconds; returns the money earned per second.</summary>
         public double UpdateSystem(float deltaTime)
         {
             double earnings = 0;
@@ -125,7 +121,6 @@ namespace zaltanix.idlecats
             return earnings;
         }
 
-        /// <summary>The money a second the farms earn, at least the configured minimum (drone prizes rest on it).</summary>
         public double GetMoneyEarningsWithMinimum()
         {
             return Math.Max(_gameController.model.moneyEarnings, _gameStaticModel.GetGameConfig().min_money_earnings);
@@ -134,7 +129,6 @@ namespace zaltanix.idlecats
         //---------------------------------------
         // Private Methods
 
-        /// <summary>Every rate of the farm, each type of research refreshing its own.</summary>
         private void RefreshAll(FarmModel farmModel)
         {
             foreach (ResearchStaticModel.eResearchType type in Enum.GetValues(typeof(ResearchStaticModel.eResearchType)))
@@ -151,7 +145,7 @@ namespace zaltanix.idlecats
             dynamicModel.researchLevels.Clear();
         }
 
-        /// <summary>The values of the levels built (a level below 0 is not built).</summary>
+        // A level below 0 is not built.
         private static double SumByLevel(List<int> levels, double[] values)
         {
             double sum = 0;
@@ -162,7 +156,6 @@ namespace zaltanix.idlecats
             return sum;
         }
 
-        /// <summary>The sum of the farm's and the premium researches of a type, each its value a level.</summary>
         private float GetResearchValue(FarmModel farmModel, ResearchStaticModel.eResearchType type)
         {
             float value = 0;

@@ -27,7 +27,6 @@ namespace zaltanix.idlecats
             return level * staticModel.value;
         }
 
-        /// <summary>What a level adds, as descriptions show it: farmers as a count, the rest as a percentage.</summary>
         public string GetDescriptionValue()
         {
             return type == ResearchStaticModel.eResearchType.FARMERS ? staticModel.value.ToString() : (staticModel.value * 100).ToString("0.#") + "%";

@@ -6,7 +6,6 @@ namespace zaltanix.idlecats
     {
         public const string MAIN_SCENE = "Main";
 
-        /// <summary>Starts the game over: the main scene loads again and logs in anew.</summary>
         public void Restart()
         {
             SceneManager.LoadScene(MAIN_SCENE);

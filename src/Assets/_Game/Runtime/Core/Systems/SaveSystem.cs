@@ -6,7 +6,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Keeps the game's progress on the device: the game's model and its farms.</summary>
     public class SaveSystem
     {
         private const string SAVE_KEY = "idlecats_save";

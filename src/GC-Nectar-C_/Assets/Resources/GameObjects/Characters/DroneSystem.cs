@@ -4,8 +4,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The drones: each drone of the static data flies over a built farm's laboratory for a while, first at its
-    /// start time, then again after a random wait between its minimum and maximum.</summary>
     public class DroneSystem
     {
         private const float FLIGHT_DURATION = 20;
@@ -35,7 +33,6 @@ namespace zaltanix.idlecats
             }
         }
 
-        /// <summary>A flying drone hides when its time runs out, unless its click is being handled; a hidden one waits to fly.</summary>
         public void UpdateSystem(float deltaTime)
         {
             foreach (DroneController drone in _drones)

@@ -6,7 +6,6 @@ using Zenject;
 
 namespace Zaltanix.Core.Game.Base.Systems
 {
-    /// <summary>Claims the rewards of the player's quests on the server.</summary>
     public class QuestsSystem
     {
         [Inject] private CallFactory _callFactory;

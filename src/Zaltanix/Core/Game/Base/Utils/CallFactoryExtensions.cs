@@ -4,7 +4,6 @@ namespace zaltanix.coreserver.calls
 {
     public static class CallFactoryExtensions
     {
-        /// <summary>Creates a call, fills its request and sends it; a failure is also told by the engine's SyncErrorEvent.</summary>
         public static void Send<T>(this CallFactory callFactory, Action<T> fill, Action<T> onSuccess = null, Action<T> onError = null) where T : WebCall<T>
         {
             T call = callFactory.Create<T>();

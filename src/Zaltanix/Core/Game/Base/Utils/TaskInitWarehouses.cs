@@ -9,7 +9,6 @@ using Zaltanix.Core.Game.Base.Model.Sales;
 
 namespace Zaltanix.Core.Game.Base.Utils
 {
-    /// <summary>Fills the warehouses from the player's models once they are loaded.</summary>
     public static class TaskInitWarehouses
     {
         public static void InitCharacterWarehouse(IGameDynamicModel gameDynamicModel, IGameStaticModel gameStaticModel, IWarehouse<Character> characterWarehouse,
@@ -34,7 +33,6 @@ namespace Zaltanix.Core.Game.Base.Utils
             salesWarehouse.ResolvePending();
         }
 
-        /// <summary>A quest the server keeps no state of is its template's, not completed.</summary>
         public static void InitQuestGroupsWarehouse(GameDynamicModel gameDynamicModel, GameStaticModel gameStaticModel, QuestsGroupsWarehouse questsGroupsWarehouse)
         {
             foreach (var entry in gameDynamicModel.questGroups)

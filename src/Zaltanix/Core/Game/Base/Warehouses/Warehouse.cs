@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace Zaltanix.Core.Game.Base.Warehouses
 {
-    /// <summary>An item that links to other items (of its warehouse or others) once the whole batch it came with is registered.</summary>
     public interface IResolvable
     {
         void Resolve();
@@ -17,7 +16,6 @@ namespace Zaltanix.Core.Game.Base.Warehouses
         void ResolvePending();
     }
 
-    /// <summary>Items by id. Registered items are found at once and resolved when the pending ones are.</summary>
     public class Warehouse<T> : IWarehouse<T>
     {
         private readonly Dictionary<string, T> _items = new Dictionary<string, T>();

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 namespace zaltanix.idlecats
 {
-	/// <summary>A fruit a challenge asks for: the plants needed and the progress; disabled while its farm is at another evolution.</summary>
 	public class ChallengeFruitWidget : MonoBehaviour
 	{
 		public Image icon;

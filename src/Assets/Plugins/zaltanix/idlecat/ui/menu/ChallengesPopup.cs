@@ -1,6 +1,5 @@
 namespace zaltanix.idlecats
 {
-	/// <summary>The challenges menu: lists the CHALLENGES group; after a claim it lists the group again.</summary>
 	public class ChallengesPopup : IdleCatsBasicPopup
 	{
 		public ChallengesScroller challengesScroller;

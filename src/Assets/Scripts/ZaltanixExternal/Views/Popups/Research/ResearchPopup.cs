@@ -4,8 +4,6 @@ using Zenject;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>A farm's researches by tier. The mode tabs choose how many levels a purchase buys; a purchase applies
-    /// the research's effect to the farm. The popup remembers where each farm's list was.</summary>
     public class ResearchPopup : IdleCatsBasicPopup
     {
         public enum eMode
@@ -33,7 +31,6 @@ namespace zaltanix.idlecats
         private FarmModel _farmModel;
         private int _lastFarmIndex;
 
-        /// <summary>The farm to show; none shows the last one shown.</summary>
         public void SetFarmModel(FarmModel farmModel)
         {
             _farmModel = farmModel;
@@ -115,7 +112,6 @@ namespace zaltanix.idlecats
         //---------------------------------------
         // Buttons
 
-        /// <summary>Buys the cell's levels: the money is spent, the farm's research goes up and its effect applies.</summary>
         public void OnResearchCellViewClick(ResearchCellView researchCellView)
         {
             GameModel gameModel = _gameController.model;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Scrolls the texture of a pattern image once started, as long as it is active.</summary>
     public class ScrollingEffectMgr : MonoBehaviour
     {
         public Image pattern;

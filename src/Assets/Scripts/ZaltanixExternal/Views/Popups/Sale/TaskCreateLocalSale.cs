@@ -6,7 +6,6 @@ using zaltanix.injection;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The local sale: the sales of a tier offered one after another, the next one created when one is bought.</summary>
     public static class TaskCreateLocalSale
     {
         private const string LAST_SALE_KEY = "localSaleIndex";
@@ -16,7 +15,6 @@ namespace zaltanix.idlecats
             get { return PlayerPrefs.GetInt(LAST_SALE_KEY); }
         }
 
-        /// <summary>Offers the tier's next sale from the start time, for its duration.</summary>
         public static void SetNewSale(SaleTierStaticModel saleTier, DateTime startTime)
         {
             PlayerPrefs.SetInt(LAST_SALE_KEY, (lastSaleIndex + 1) % saleTier.sales.Length);

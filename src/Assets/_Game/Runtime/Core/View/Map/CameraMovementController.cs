@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>Moves the map's camera by dragging while enabled; menus over the map disable it.</summary>
     public class CameraMovementController : MonoBehaviour
     {
         public CameraZoom cameraZoom;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace zaltanix.idlecats
 {
-    /// <summary>The map's objects by prefab name: the scene's prefabs, else Resources; unloaded objects wait here for reuse.</summary>
     public class GameObjectPool : MonoBehaviour
     {
         public static GameObjectPool instance;

@@ -1,6 +1,5 @@
 namespace Zaltanix.Core.Game.Base.Model.Inbox
 {
-    /// <summary>A message of the player's inbox: its loot is granted when claimed, until it expires.</summary>
     public class InBoxModel
     {
         public string id;

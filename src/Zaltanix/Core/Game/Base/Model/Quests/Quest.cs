@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace Zaltanix.Core.Game.Base.Model.Quests
 {
-    /// <summary>A quest of the player: its template and its state on the server.</summary>
     public class Quest
     {
         public string Id { get; private set; }
@@ -20,7 +19,6 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
         }
     }
 
-    /// <summary>A group of quests (daily rewards, challenges): the quests the server lists in it now, by id.</summary>
     public class QuestGroup
     {
         private readonly Dictionary<string, Quest> _quests = new Dictionary<string, Quest>();

@@ -6,7 +6,6 @@ namespace Zaltanix.Core.Game.Base.Model.Sales
         SaleDynamicModel Data { get; }
     }
 
-    /// <summary>A sale offered to the player, until its end time.</summary>
     public class Sale : ISale
     {
         public string Id { get { return Data.id; } }
