@@ -33,6 +33,9 @@ namespace Example
             var map = Object.Instantiate(Resources.Load<MapController>("MapController"));
             map.farms = map.farms.Take(FARMS).ToArray();
             foreach (var farm in map.farms) farm.crops = farm.crops.Take(CROPS).ToArray();
+            // Each crop's transform holds the map prefab's 3 fixed children before the crop's model.
+            foreach (var crop in map.farms.SelectMany(farm => farm.crops))
+                for (int i = 0; i < 3; i++) new GameObject("crop_base_" + i).transform.SetParent(crop.cropTransform, false);
             var game = new GameObject("GameController").AddComponent<GameController>();
             game.mapController = map;
             MainMenuLayout.Build();

@@ -46,20 +46,20 @@ namespace IdleCats.Tests
                 analytics.SendEvent(new DesignEvent("Tap", new Dictionary<string, string> { { "farm", "1" } }, new List<string> { "Map" }, 2));
                 analytics.SendEvent(new ResourceEvent(ResourceEvent.EType.SINK, "Shop", "Crop", 5, "gold"));
                 analytics.SendEvent(error);
-                analytics.SendEvent(new BusinessEvent("GEMS", "GEMS PACK&10", 1.99f, "1.99 EUR", "EUR", "receipt", "sig", "shop"));
+                analytics.SendEvent(new BusinessEvent("GEMS", "GEMS PACK&10", 4.99f, "4.99 EUR", "EUR", "receipt", "sig", "shop"));
             });
 
             Assert.Contains("#Analytics#[Design -> Map/Tap]\nfarm:1\n2", printed.Replace("\r", ""));
             Assert.Contains("#Analytics#[Resource -> -5 gold in Crop (Shop)", printed);
-            Assert.Contains("#Analytics#[Business -> Purchased GEMS PACK&10 (GEMS) for 1.99 EUR", printed);
+            Assert.Contains("#Analytics#[Business -> Purchased GEMS PACK&10 (GEMS) for 4.99 EUR", printed);
             Assert.Equal(8191, error.Message.Length);
             Assert.Equal(new[] { "NewDesignEvent Map:Tap 2", "NewResourceEvent Sink gold 5 Shop Crop",
-                                 "NewErrorEvent Critical " + error.Message, "NewBusinessEventGooglePlay EUR 199 GEMS GEMSPACKAnd10 shop receipt sig" }, GameAnalytics.sent);
+                                 "NewErrorEvent Critical " + error.Message, "NewBusinessEventGooglePlay EUR 499 GEMS GEMSPACKAnd10 shop receipt sig" }, GameAnalytics.sent);
             Assert.Equal(new[] { "LogCustom resource {flow=SINK, type=gold, amount=5, item type=Shop, item id=Crop}",
                                  "LogCustom Error {severity=CRITICAL, message=" + error.Message + "}",
-                                 "LogPurchase 1.99 EUR True GEMS PACK&10 GEMS GEMS PACK&10 null" }, Answers.sent);
-            Assert.Equal("LogPurchase 1.99 EUR {fb_num_items=1, fb_content_type=GEMS, fb_content_id=GEMS PACK&10, fb_currency=EUR}", FB.sent.Last());
-            Assert.Equal(new[] { "trackRichEvent tap {farm=1}", "trackRichEvent af_purchase {af_content_type=GEMS, af_content_id=GEMS PACK&10, af_currency=EUR, af_quantity=1, af_revenue=1.99}" }, AppsFlyer.sent);
+                                 "LogPurchase 4.99 EUR True GEMS PACK&10 GEMS GEMS PACK&10 null" }, Answers.sent);
+            Assert.Equal("LogPurchase 4.99 EUR {fb_num_items=1, fb_content_type=GEMS, fb_content_id=GEMS PACK&10, fb_currency=EUR}", FB.sent.Last());
+            Assert.Equal(new[] { "trackRichEvent tap {farm=1}", "trackRichEvent af_purchase {af_content_type=GEMS, af_content_id=GEMS PACK&10, af_currency=EUR, af_quantity=1, af_revenue=4.99}" }, AppsFlyer.sent);
         }
 
         [Fact]

@@ -45,6 +45,23 @@ namespace IdleCats.Tests
         }
 
         [Fact]
+        public void TheGoldDronesCashGiftIsCollectedOnAccepting()
+        {
+            var c = GameTests.Start();
+            GameModel model = c.Resolve<GameController>().model;
+            c.Resolve<GameStaticModel>().GetDrone("GOLD").cash_probability = 101;
+            Flying("GOLD", 121);
+            Run("click Drone_GOLD.DroneController OnDroneClick");
+            Run("frames 40");
+            var popup = (BirdVideoPopup)Resolve("BirdVideoPopup");
+            Assert.True(popup.isVisible);
+            double money = model.currentMoney, minPrize = 300 * c.Resolve<FarmSystem>().GetMoneyEarningsWithMinimum();
+            Run("click BirdVideoPopup OnAcceptButtonClick");
+            Assert.True(model.currentMoney > money + minPrize);
+            Assert.False(popup.isVisible);
+        }
+
+        [Fact]
         public void AnUncaughtDroneFliesAwayAfterItsTimeAndComesBackAfterItsWait()
         {
             GameTests.Start();

@@ -11,8 +11,8 @@ namespace IdleCats.Tests
         private static string Long(double value) { string unit; return value.ToLongUnit(out unit) + "|" + unit; }
 
         [Theory]
-        [InlineData(999d, "999", "999|")]
-        [InlineData(1000d, "1K", "1.000|")]
+        [InlineData(0.174d, "0.17", "0.17|")]
+        [InlineData(1000.4d, "1K", "1.000|")]
         [InlineData(1234567d, "1.23M", "1.23|M")]
         [InlineData(6e93, "6ba", "6|ba")]
         public void UnitsStartAtAThousandShortAndAMillionLongAndGoOnInLetterPairs(double value, string shortText, string longText)
@@ -22,7 +22,7 @@ namespace IdleCats.Tests
         }
 
         [Theory]
-        [InlineData(999.6d, "1K")]
+        [InlineData(999.996d, "1K")]
         [InlineData(999995d, "1M")]
         [InlineData(1235d, "1.24K")]
         public void RoundingUpTo1000PassesToTheNextUnit(double value, string text)
@@ -34,6 +34,7 @@ namespace IdleCats.Tests
         public void NoDecimalsRoundsAndRatesTakeTheirSuffix()
         {
             string unit;
+            Assert.Equal("13", 12.5d.ToShortNoDecimalsInUnit(out unit));
             Assert.Equal("2", 1500d.ToShortNoDecimalsInUnit(out unit));
             Assert.Equal("K", unit);
             Assert.Equal("12.5", 12500d.ToPerSecondUnit(out unit));

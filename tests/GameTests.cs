@@ -44,6 +44,7 @@ namespace IdleCats.Tests
             settings.SERVER_URL = "http://127.0.0.1:1/";
             var popup = c.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<LoginFailPopup>("LoginFailPopup");
             Assert.True(Host.RunUntil(() => popup.isVisible, 10));
+            Assert.Same(popup, c.Resolve<zaltanix.ui.MenuController>().topMenu);
             settings.SERVER_URL = url;
             popup.OnAcceptButtonClick();
             Assert.True(Host.RunUntil(() => c.Resolve<GameController>().isEnabled, 10));
@@ -76,8 +77,8 @@ namespace IdleCats.Tests
             var map = c.Resolve<GameController>().mapController;
             var farm = c.Resolve<FarmSystem>().GetModel(0);
             System.Func<Transform, string> shown = t => t.gameObject.activeInHierarchy ? string.Join(",", t.Cast<Transform>().Where(x => x.gameObject.activeSelf).Select(x => x.name)) : "hidden";
-            Assert.Equal("ob_cultivo_carrot_1", shown(map.farms[0].crops[0].cropTransform));
-            Assert.Equal("ob_cultivo_carrot_0", shown(map.farms[0].crops[1].cropTransform));
+            Assert.Equal("crop_base_0,crop_base_1,crop_base_2,ob_cultivo_carrot_1", shown(map.farms[0].crops[0].cropTransform));
+            Assert.Equal("crop_base_0,crop_base_1,crop_base_2,ob_cultivo_carrot_0", shown(map.farms[0].crops[1].cropTransform));
             Assert.Equal("ob_almacen,vehiculo_1", shown(map.farms[0].vehicleTransforms[0]));
             Assert.Equal("hidden", shown(map.farms[0].vehicleTransforms[1]));
             Assert.Equal("ob_laboratorio_carrot_1", shown(map.farms[0].laboratoryTransform));
@@ -95,9 +96,8 @@ namespace IdleCats.Tests
             Assert.All(characters, x => Assert.True(x.animator.statesPlayed.Count > played[characters.IndexOf(x)]));
         }
 
-        private static DiContainer SaveAndRestart(DiContainer c)
+        internal static DiContainer Restart(DiContainer c)
         {
-            Host.Pause(true);
             c.Resolve<RestartManager>().Restart();
             var again = Object.FindObjectOfType<SceneContext>().Container;
             Assert.True(Host.RunUntil(() => again.Resolve<GameController>().isEnabled, 10));
@@ -112,10 +112,12 @@ namespace IdleCats.Tests
             farms.GetModel(0).dynamicModel.level = 1;
             farms.ResetFarm(farms.GetModel(0));
             farms.GetModel(0).dynamicModel.cropLevels.Add(2);
+            Host.Pause(true);
+            Assert.Equal(1, c.Resolve<SaveSystem>().Load().farms[0].level);
             c.Resolve<GameController>().model.currentMoney = 5000;
             int players = GameServer.Server.Players.Count;
 
-            var again = SaveAndRestart(c);
+            var again = Restart(c);
             Assert.Equal(players, GameServer.Server.Players.Count);
             Assert.InRange(again.Resolve<GameController>().model.currentMoney, 5000, 5001);
             var farm = again.Resolve<FarmSystem>().GetModel(0);
@@ -135,8 +137,9 @@ namespace IdleCats.Tests
             Assert.Equal(2 * 3600 * 1.5f, c.Resolve<GameController>().GetTotalSilosDuration());
             double money = model.currentMoney, earnings = model.moneyEarnings;
             model.timestamp -= 10 * 3600;
+            Host.Pause(true);
 
-            var again = SaveAndRestart(c);
+            var again = Restart(c);
             Assert.Contains(LocalNotifications.DeviceNotifications.scheduled, n => n.data == "SILOS" && n.delaySeconds == 10800);
             Assert.Equal(money + earnings * 10800, again.Resolve<GameController>().model.currentMoney, 1);
         }
@@ -159,6 +162,9 @@ namespace IdleCats.Tests
             Host.Frames(30 * 60);
             Assert.Equal("CHALLENGE_1", model.currentLocalChallenges[0].id);
             Assert.Equal("CHALLENGE_2", model.currentLocalChallenge.id);
+            var menus = c.Resolve<zaltanix.ui.MenuProvider>();
+            Assert.Equal("icon_completed_mission", menus.GetMenuNow<MainMenu>("MainMenu").questButton.icon.sprite.name);
+            Assert.Equal("UI_CHALLENGE_NOTIFICATION_COMPLETED", menus.GetMenuNow<ChallengeNotificationMenu>("ChallengeNotificationMenu").descriptionLabel.text);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace IdleCats.Tests
             Assert.Equal(("100", "2.5"), (menu.gemsLabel.text, menu.moneyLabel.text));
             menu.UnlockGems();
             menu.UnlockMoney();
-            Assert.Equal(("105", "7"), (menu.gemsLabel.text, menu.moneyLabel.text));
+            Assert.Equal(("105", "7.01"), (menu.gemsLabel.text, menu.moneyLabel.text));
         }
     
         [Fact]

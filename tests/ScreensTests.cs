@@ -105,6 +105,7 @@ namespace IdleCats.Tests
             Run("click CropPopup.cropWidgets[0] OnUpgradeButtonClick");
             Assert.Equal(30, model.currentMoney);
             Assert.Equal(new[] { 1, 0 }, farm.dynamicModel.cropLevels);
+            Assert.Equal("ob_cultivo_carrot_2", Get<Transform>("GameController.mapController.farms[0].crops[0].cropTransform").Cast<Transform>().Skip(3).Single().name);
             Assert.Equal("70", Get<TMPro.TextMeshProUGUI>("CropPopup.maxCapacityLabel").text);
 
             Run("frames 1");

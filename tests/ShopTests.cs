@@ -72,6 +72,11 @@ namespace IdleCats.Tests
             Assert.Null(player.GetSale("CATS_SALE_1"));
             Assert.InRange(player.GetSale("CATS_SALE_2").start_time - _container.Resolve<ServerTimeController>().GetServerTimestamp(), 86399, 86400);
             Assert.False(IsActive("MainMenu.saleButtonWidgets[0]"));
+
+            int start = player.GetSale("CATS_SALE_2").start_time;
+            var again = GameTests.Restart(_container);
+            Assert.Equal(start, again.Resolve<GameDynamicModel>("localplayer").GetSale("CATS_SALE_2").start_time);
+            Assert.NotNull(again.Resolve<IWarehouse<ISale>>().Find("CATS_SALE_2"));
         }
 
         [Fact]
@@ -88,6 +93,20 @@ namespace IdleCats.Tests
             Click("ShopPopup.shopWidgets[1]", "OnButtonClick");
             Assert.Equal(600, Gems);
             Assert.Equal("600", Text("MainMenu.gemsLabel"));
+        }
+
+        [Fact]
+        public void TheDailyRewardShowsAtTheDaysFirstSessionWhileADayIsLeftToClaim()
+        {
+            Assert.True(IsActive("DailyRewardPopup"));
+            var again = GameTests.Restart(_container);
+            Assert.False(IsActive("DailyRewardPopup"));
+
+            var player = GameServer.Server.Players.Single(p => p.id_user == PlayerPrefs.GetString("id_user"));
+            player.lastLogin = player.lastLogin.AddDays(-1);
+            player.dynamicData["questGroups"]["DAILY_QUEST"]["quests"] = new Newtonsoft.Json.Linq.JArray();
+            GameTests.Restart(again);
+            Assert.False(IsActive("DailyRewardPopup"));
         }
 
         [Fact]

@@ -47,8 +47,9 @@ namespace GameServer
         {
             lock (Players)
             {
-                _clockStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 if (_listener != null) return Url;
+                StartClock();
+                UnityEngine.Host.resetting += StartClock;
                 StaticData = JObject.Parse(File.ReadAllText(staticDataPath));
                 _crcs = StaticData.Properties().ToDictionary(p => p.Name, p => Crc(p.Value));
                 var probe = new TcpListener(IPAddress.Loopback, 0);

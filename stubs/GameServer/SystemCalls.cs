@@ -11,6 +11,8 @@ namespace GameServer
         // The server's clock runs with the host's simulated one, from the real time the scene was built.
         private static long _clockStart;
         private static long Now { get { return _clockStart + (long)UnityEngine.Time.realtimeSinceStartup; } }
+        // The clock starts over with a fresh scene's host, whose realtime starts over (not when the scene loads again).
+        private static void StartClock() { _clockStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
         private static JObject Dynamic(Player player, string section, string id)
         {

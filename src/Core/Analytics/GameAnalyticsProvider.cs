@@ -88,7 +88,7 @@ namespace zaltanix.idlecats.Analytics
 
         private bool SendBusinessEvent(BusinessEvent businessEvent)
         {
-            int price = Mathf.FloorToInt(businessEvent.Price * 100f); //Changed to the floor to avoid cents miss match
+            int price = Mathf.RoundToInt(businessEvent.Price * 100f); //Rounded to avoid cents miss match
             var itemId = businessEvent.ItemId.Replace(" ", string.Empty);
             itemId = itemId.Replace("&", "And");
 

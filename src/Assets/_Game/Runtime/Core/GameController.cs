@@ -78,7 +78,7 @@ namespace zaltanix.idlecats
             LoginFailPopup popup = _menuProvider.GetMenuNow<LoginFailPopup>("LoginFailPopup");
             popup.SetDescriptionText(Language.Get("UI_LOGIN_FAIL_DESCRIPTION"));
             popup.SetAcceptButtonCallback(Start);
-            popup.Show();
+            _menuController.ShowMainMenu(popup, false);
         }
 
         private void OnLogin()
@@ -97,6 +97,7 @@ namespace zaltanix.idlecats
             model = saved != null ? saved.game : new GameModel { currentMoney = config.start_money, silos = new SilosModel { silos = config.start_silos } };
             TaskInitWarehouses.InitQuestGroupsWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, (Zaltanix.Game.GameStaticModel)_gameStaticModel, _questsGroupsWarehouse);
             TaskInitWarehouses.InitSalesWarehouse((Zaltanix.Game.GameDynamicModel)_gameDynamicModel, _salesWarehouse);
+            TaskCreateLocalSale.RegisterSale(_gameStaticModel.GetSaleTier(TaskCreateLocalSale.LOCAL_SALE_TIER));
             SetNewChallenge();
             RefreshPremiumResearches();
             _farmSystem.modelManager.Clear();
@@ -114,6 +115,11 @@ namespace zaltanix.idlecats
             EarnOffline();
             isEnabled = true;
             _menuController.ShowMainMenu(_menuProvider.GetMenuNow<MainMenu>("MainMenu"), false);
+            QuestGroup dailyRewards = _questsGroupsWarehouse.Find(DailyRewardPopup.dailyRewardsID);
+            if (_userModel.isfirstSessionOfDay && dailyRewards != null && dailyRewards.Data.quests.Length > 0)
+            {
+                _menuProvider.GetMenuNow<DailyRewardPopup>("DailyRewardPopup").Show();
+            }
         }
 
         private void Update()
@@ -276,6 +282,7 @@ namespace zaltanix.idlecats
             }
             model.currentLocalChallenges[challenge.Template.group_id] = model.currentLocalChallenge;
             SetNewChallenge();
+            _menuProvider.GetMenuNow<MainMenu>("MainMenu").RefreshQuestButton();
         }
 
         public void ShowEvolutionLoading(FarmModel farmModel)

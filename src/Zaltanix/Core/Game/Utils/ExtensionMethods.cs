@@ -111,6 +111,7 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
     internal static class NumberFormat
     {
         public static readonly NumberFormatInfo dotSeparated = new NumberFormatInfo { NumberGroupSeparator = ".", NumberDecimalSeparator = "," };
+        private static readonly NumberFormatInfo _dotDecimals = new NumberFormatInfo { NumberGroupSeparator = ".", NumberDecimalSeparator = "." };
 
         private static readonly string[] _units = { "", "K", "M", "B", "T" };
         private static readonly int[] _unitSeconds = { 1, 60, 3600, 86400 };
@@ -119,11 +120,12 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
 
         public static string InUnits(double value, int firstUnit, int decimals, out string unit)
         {
-            double whole = Math.Round(value, MidpointRounding.AwayFromZero);
-            if (Math.Abs(whole) < Math.Pow(1000, firstUnit))
+            // Below the first unit the decimals show while no thousands separator does ("12.5", "2.990").
+            double rounded = Math.Round(value, Math.Abs(value) < 1000 ? decimals : 0, MidpointRounding.AwayFromZero);
+            if (Math.Abs(rounded) < Math.Pow(1000, firstUnit))
             {
                 unit = "";
-                return whole.ToString("#,0", dotSeparated);
+                return rounded.ToString("#,0.##", _dotDecimals);
             }
             int index = Math.Max(firstUnit, (int)Math.Floor(Math.Log(Math.Abs(value), 1000)));
             double scaled = Math.Round(value / Math.Pow(1000, index), decimals, MidpointRounding.AwayFromZero);

@@ -1,4 +1,5 @@
 using UnityEngine.SceneManagement;
+using Zenject;
 
 namespace zaltanix.idlecats
 {
@@ -6,8 +7,11 @@ namespace zaltanix.idlecats
     {
         public const string MAIN_SCENE = "Main";
 
+        [Inject] private SaveSystem _saveSystem;
+
         public void Restart()
         {
+            _saveSystem.Save();
             SceneManager.LoadScene(MAIN_SCENE);
         }
     }

@@ -8,7 +8,9 @@ namespace zaltanix.idlecats
 {
     public static class TaskCreateLocalSale
     {
+        public const string LOCAL_SALE_TIER = "CATS_SALE_TIER_2";
         private const string LAST_SALE_KEY = "localSaleIndex";
+        private const string LAST_SALE_START_KEY = "localSaleStart";
 
         public static int lastSaleIndex
         {
@@ -18,9 +20,20 @@ namespace zaltanix.idlecats
         public static void SetNewSale(SaleTierStaticModel saleTier, DateTime startTime)
         {
             PlayerPrefs.SetInt(LAST_SALE_KEY, (lastSaleIndex + 1) % saleTier.sales.Length);
+            PlayerPrefs.SetInt(LAST_SALE_START_KEY, (int)startTime.ToTimestamp());
+            RegisterSale(saleTier);
+        }
+
+        // The sale created last is offered again when the game starts.
+        public static void RegisterSale(SaleTierStaticModel saleTier)
+        {
+            int start = PlayerPrefs.GetInt(LAST_SALE_START_KEY);
+            if (saleTier == null || start == 0)
+            {
+                return;
+            }
             string id = saleTier.sales[lastSaleIndex];
             SaleStaticModel saleStaticModel = InjectionSystem.Zenject.Resolve<GameStaticModel>().GetSale(id);
-            int start = (int)startTime.ToTimestamp();
             var data = new SaleDynamicModel { id = id, in_app = saleStaticModel.in_app, start_time = start, end_time = start + saleStaticModel.duration };
             var sale = new Sale();
             sale.Init(data);
