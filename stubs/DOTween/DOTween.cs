@@ -131,8 +131,6 @@ namespace DG.Tweening
         }
 
         public static Sequence Append(this Sequence s, Tween t) { s.AddStep(t); return s; }
-        public static Sequence Join(this Sequence s, Tween t) { s.AddStep(t); return s; }
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.AddStep(t); return s; }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.AddStep(callback); return s; }
     }
 

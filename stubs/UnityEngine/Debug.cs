@@ -11,15 +11,11 @@ namespace UnityEngine
         public static bool enabled = true;
 
         public static void Log(object message) { if (enabled) Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { if (enabled) Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (enabled) Console.WriteLine("Error: " + message); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage { English = 10, Spanish = 34, Unknown = 42 }
 
     public static class Application
     {
@@ -27,8 +23,6 @@ namespace UnityEngine
         public static string dataPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Assets");
         public static RuntimePlatform platform = RuntimePlatform.LinuxEditor;
         public static bool isEditor = true;
-        public static bool isPlaying = true;
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
 
         /// <summary>URLs opened, in order (the host prints them).</summary>
         public static readonly List<string> openedUrls = new List<string>();

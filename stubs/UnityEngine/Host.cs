@@ -129,10 +129,6 @@ namespace UnityEngine
         }
 
         internal static void StopCoroutine(Coroutine c) { c.done = true; _coroutines.Remove(c); }
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in _coroutines.Where(c => c.owner == owner && c.stack.Contains(routine)).ToArray()) StopCoroutine(c);
-        }
         internal static void StopCoroutinesOf(MonoBehaviour owner)
         {
             foreach (var c in _coroutines.Where(c => c.owner == owner).ToArray()) StopCoroutine(c);
@@ -214,18 +210,9 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime;
-        private readonly float _until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < _until; } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public static class Time
@@ -234,7 +221,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale = 1f;
-        public static int frameCount { get { return Host.frameCount; } }
 
         internal static void Advance(float dt)
         {

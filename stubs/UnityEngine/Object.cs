@@ -166,20 +166,10 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c._destroyed).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return _transform.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _transform.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return _transform.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _transform.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _transform.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { foreach (var c in components.ToArray()) Messages.Send(c, methodName); }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var o in live.ToArray())
-                if (o is GameObject go && go.name == name && go.IsFindable) return go;
-            return null;
-        }
 
         internal override void DestroyNow()
         {
@@ -202,19 +192,13 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject == null ? null : _gameObject.transform; } }
         public override string name { get { return _gameObject == null ? base.name : _gameObject.name; } set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
         internal override bool IsAsset { get { return _gameObject != null && _gameObject.IsAsset; } }
         internal override bool IsFindable { get { return !_destroyed && _gameObject != null && _gameObject.IsFindable; } }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 
         internal void DestroyComponent(bool wasActive)
@@ -278,7 +262,6 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, new object[0]));
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Host.StopCoroutine(routine); }
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { Host.StopCoroutinesOf(this); }
 
     }

@@ -17,7 +17,6 @@ namespace UnityEngine
         internal List<Transform> Children { get { return _children; } }
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
-        public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return _children.Count; } }
 
         public Vector3 position
@@ -37,9 +36,6 @@ namespace UnityEngine
             get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
             set { localRotation = value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -118,7 +114,7 @@ namespace UnityEngine
                 foreach (var d in c.SelfAndDescendants(includeInactive)) yield return d;
         }
 
-        internal new T GetComponentInChildren<T>(bool includeInactive = false)
+        internal T GetComponentInChildren<T>(bool includeInactive = false)
         {
             foreach (var t in SelfAndDescendants(includeInactive))
             {
@@ -131,15 +127,6 @@ namespace UnityEngine
         {
             return SelfAndDescendants(includeInactive).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
         }
-        internal new T GetComponentInParent<T>()
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                var c = t.gameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
     }
 
     public class RectTransform : Transform
@@ -148,8 +135,5 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
 }

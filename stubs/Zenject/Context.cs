@@ -43,19 +43,6 @@ namespace Zenject
         public virtual TValue Create() { return (TValue)_container.Instantiate(_valueType); }
     }
 
-    public class Factory<TParam1, TValue> : IFactory
-    {
-        private DiContainer _container;
-        private Type _valueType = typeof(TValue);
-
-        [Inject]
-        private void Construct(DiContainer container) { _container = container; }
-
-        void IFactory.Setup(DiContainer container, Type valueType) { _container = container; _valueType = valueType; }
-
-        public virtual TValue Create(TParam1 param1) { return (TValue)_container.Instantiate(_valueType, new object[] { param1 }); }
-    }
-
     //---------------------------------------
     // Contexts
 
