@@ -148,7 +148,7 @@ namespace UnityEngine
                 if (c.done) return;
                 if (!moved) { c.stack.Pop(); continue; }
                 var current = top.Current;
-                if (current is IEnumerator nested && !(current is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
+                if (current is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.SetWait(current);
                 return;
             }
@@ -183,7 +183,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time < _resumeAt;
                 case Coroutine other: return !other.done;
-                case CustomYieldInstruction custom: return custom.keepWaiting;
                 case AsyncOperation op: return !op.isDone;
                 default: return Host.frameCount == _frame;
             }
@@ -194,14 +193,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
     }
 
     public class AsyncOperation : YieldInstruction
