@@ -130,6 +130,7 @@ namespace Example
 
         private static object Argument(string arg, Type type)
         {
+            if (type.IsEnum) return Enum.Parse(type, arg);
             return typeof(IConvertible).IsAssignableFrom(type) ? Convert.ChangeType(arg, type) : Resolve(arg);
         }
 

@@ -45,7 +45,10 @@ namespace Example
                     context.AddInstaller((MonoInstaller)UnityEngine.Object.Instantiate(Resources.Load(type.Name, type)));
                 if (build != null) build();
             });
-            context.Container.Resolve<zaltanix.corebase.GameSettings>().SERVER_URL = ServerUrl;
+            var settings = context.Container.Resolve<zaltanix.corebase.GameSettings>();
+            settings.SERVER_URL = ServerUrl;
+            // A frame here takes no real time: it waits for the server's answer, up to the web call's time limit.
+            settings.SERVER_WAIT_MS = 10000;
             return context;
         }
 

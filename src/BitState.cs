@@ -42,16 +42,16 @@ namespace zaltanix.idlecats
 
             BitArray oldArray = new BitArray(active.Value);
 
-            active.Value = new BitArray(newCount);
+            BitArray newArray = new BitArray(newCount);
 
-            int unchangedBits = Mathf.Min(oldCount, Count);
+            int unchangedBits = Mathf.Min(oldCount, newCount);
 
             for(int i = 0; i < unchangedBits; ++i)
             {
-                active.Value.Set(i, oldArray.Get(i));
+                newArray.Set(i, oldArray.Get(i));
             }
 
-            active.SetValueAndForceNotify(active.Value);
+            active.SetValueAndForceNotify(newArray);
         }
 
         public void SetActiveDirect(int act, bool on)

@@ -55,9 +55,10 @@ namespace IdleCats.Tests
             Assert.Equal(8191, error.Message.Length);
             Assert.Equal(new[] { "NewDesignEvent Map:Tap 2", "NewResourceEvent Sink gold 5 Shop Crop",
                                  "NewErrorEvent Critical " + error.Message, "NewBusinessEventGooglePlay EUR 499 GEMS GEMSPACKAnd10 shop receipt sig" }, GameAnalytics.sent);
-            Assert.Equal(new[] { "LogCustom resource {flow=SINK, type=gold, amount=5, item type=Shop, item id=Crop}",
+            Assert.Equal(new[] { "LogCustom Tap {farm=1, value=2}", "LogCustom resource {flow=SINK, type=gold, amount=5, item type=Shop, item id=Crop}",
                                  "LogCustom Error {severity=CRITICAL, message=" + error.Message + "}",
                                  "LogPurchase 4.99 EUR True GEMS PACK&10 GEMS GEMS PACK&10 null" }, Answers.sent);
+            Assert.Contains("LogAppEvent Tap 2 {farm=1}", FB.sent);
             Assert.Equal("LogPurchase 4.99 EUR {fb_num_items=1, fb_content_type=GEMS, fb_content_id=GEMS PACK&10, fb_currency=EUR}", FB.sent.Last());
             Assert.Equal(new[] { "trackRichEvent tap {farm=1}", "trackRichEvent af_purchase {af_content_type=GEMS, af_content_id=GEMS PACK&10, af_currency=EUR, af_quantity=1, af_revenue=4.99}" }, AppsFlyer.sent);
         }

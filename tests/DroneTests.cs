@@ -59,6 +59,9 @@ namespace IdleCats.Tests
             Run("click BirdVideoPopup OnAcceptButtonClick");
             Assert.True(model.currentMoney > money + minPrize);
             Assert.False(popup.isVisible);
+
+            Run("click BirdVideoPopup SetGift GEMS 5");
+            Assert.Equal("5", popup.amountLabel.text);
         }
 
         [Fact]

@@ -94,6 +94,10 @@ namespace IdleCats.Tests
             var played = characters.Select(x => x.animator.statesPlayed.Count).ToArray();
             Host.Frames(30 * 20);
             Assert.All(characters, x => Assert.True(x.animator.statesPlayed.Count > played[characters.IndexOf(x)]));
+
+            c.Resolve<MapSystem>().ClearMap();
+            c.Resolve<MapSystem>().RefreshMap();
+            Assert.Equal("ob_silo", shown(map.silos.siloTransforms[0]));
         }
 
         internal static DiContainer Restart(DiContainer c)
@@ -124,6 +128,9 @@ namespace IdleCats.Tests
             Assert.Equal(1, farm.dynamicModel.level);
             Assert.Equal(new[] { 0, 2 }, farm.dynamicModel.cropLevels);
             Assert.Equal(4, farm.fruitValue);
+            var inbox = again.Resolve<zaltanix.ui.MenuProvider>().GetMenuNow<LabelPopup>("LabelPopup");
+            Assert.True(inbox.isVisible);
+            Assert.Equal("INBOX_WELCOME", inbox.title.text);
         }
 
         [Fact]

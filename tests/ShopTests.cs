@@ -130,8 +130,10 @@ namespace IdleCats.Tests
             Assert.False(IsActive("DailyRewardPopup"));
         }
 
-        [Fact]
-        public void ACompletedChallengeIsClaimedAndListedAsCompleted()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ACompletedChallengeIsClaimedAndListedAsCompleted(bool closedBeforeTheAnswer)
         {
             FarmModel farm = _container.Resolve<FarmSystem>().GetModel(0);
             farm.dynamicModel.level = 1;
@@ -143,7 +145,13 @@ namespace IdleCats.Tests
             Assert.True(IsActive(CELL + ".claimButton"));
             Assert.False(IsActive("ChallengesPopup.challengesScroller.enhancedScroller.activeCellViews[1].claimButton"));
 
-            Click(CELL, "OnClaimButtonClick");
+            if (closedBeforeTheAnswer)
+            {
+                Run("click " + CELL + " OnClaimButtonClick");
+                Click("ChallengesPopup", "HideNow");
+                Click("ChallengesPopup", "Show");
+            }
+            else Click(CELL, "OnClaimButtonClick");
             Assert.Equal("110", Text("MainMenu.gemsLabel"));
             Assert.IsType<CompletedChallengeWidget>(Resolve(CELL));
             Assert.Equal("CHALLENGE_1", Text(CELL + ".nameLabel"));

@@ -55,5 +55,24 @@ namespace IdleCats.Tests
             Assert.Equal(ErrorCodes.ConnectionError, echo.errorCode);
             Assert.Equal(WebCallEngine.MaxTries, connections);
         }
+
+        [Fact]
+        public void AFrameOfTheGameDoesNotWaitForAPendingAnswer()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            var container = Scene();
+            var settings = container.Resolve<GameSettings>();
+            settings.SERVER_URL = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/";
+            settings.SERVER_WAIT_MS = new GameSettings().SERVER_WAIT_MS;
+            bool finished = false;
+            container.Resolve<CallEcho>().Call(c => finished = true, c => finished = true);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Host.Frames(3);
+
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 2000);
+            Assert.False(finished);
+            silent.Stop();
+        }
     }
 }

@@ -280,7 +280,7 @@ namespace zaltanix.idlecats
 
         public void OnUpgradeButtonClick()
         {
-            if((_refreshButtonHoldCoroutine != null && _holdTimeLeft <= 0f) || _hasExitButton)
+            if(_holdTimeLeft < 0f || _hasExitButton)
                 return;
 
             StopRefreshButtonHold();

@@ -150,6 +150,9 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // Kills the target's running tweens and tells how many: none here, as each reached its end when made.
+        public static int DOKill(this Component target, bool complete = false) { return 0; }
+
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return new Tweener(() =>

@@ -44,7 +44,7 @@ public class CallCharacterTest : MonoBehaviour
         {
 
             var callSession = (CallUserRegister)callObject;
-            if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callSession.session))
+            if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callSession.session))
             {
                 IntegrationTest.Fail();
             }

@@ -41,7 +41,7 @@ public class TestCallCreate : MonoBehaviour
         {
 
             var callSession = (CallUserRegister)callObject;
-            if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(callSession.session))
+            if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(callSession.session))
             {
                 IntegrationTest.Fail();
             }

@@ -64,10 +64,10 @@ namespace Zaltanix.Tests.ExpirablePartialList
 			_expirablePartialUniqueList.SetAsUpdated(1);
 			IntegrationTest.Assert(!_expirablePartialUniqueList.IsExpired(1), "Should not be expired just after updating.");
 
-			IntegrationTest.Pass();
-
 			yield return new WaitForSeconds(2.2f);
 			IntegrationTest.Assert(_expirablePartialUniqueList.IsExpired(1), "Should have expired");
+
+			IntegrationTest.Pass();
 
 			yield return null;
 		}

@@ -213,6 +213,7 @@ public class TestItem : MonoBehaviour
 	{
 		Inventory inventoryModel = _inventoryWarehouse.Find("CRAFTING");
 		ItemStaticModel itemModel = _gameStaticModel.GetItem("ITEM_CRAFTING_2");
+		int itemsBefore = inventoryModel.Data.Count();
 		int error = _itemSystem.CraftItem(itemModel.id, inventoryModel, null, 1);
 		
 		if(error != ErrorCodes.ItemsNone)
@@ -224,6 +225,11 @@ public class TestItem : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 
 		Item newItem = inventoryModel.GetItemBySlotPosition(0);
+
+		if(inventoryModel.Data.Count() != itemsBefore + 1)
+		{
+			Fail("TestCraftItem no crafted item in the inventory");
+		}
 	}
 
 	private void Fail(string text)

@@ -60,7 +60,7 @@ namespace zaltanix.coreserver.engine
         // One request at a time, in order, so that the server applies them as the client did.
         public void Tick()
         {
-            while (_requests.Count > 0 && Task.WaitAny(new Task[] { _requests[0].task }, RealTimeLimitMs) == 0)
+            while (_requests.Count > 0 && Task.WaitAny(new Task[] { _requests[0].task }, _settings.SERVER_WAIT_MS) == 0)
             {
                 Request request = _requests[0];
                 bool answered = request.task.Status == TaskStatus.RanToCompletion;

@@ -36,7 +36,7 @@ public class TestInventory : MonoBehaviour
 		callRegister.device = "EDITOR TEST DEVICE";
 		callRegister.Call(callObject => {
             CallUserRegister response = callObject as CallUserRegister;
-            if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(response.session)) {
+            if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(response.session)) {
                 IntegrationTest.Fail();
             } else {
                 DoSwapTest();
@@ -184,6 +184,8 @@ public class TestInventory : MonoBehaviour
 
             if (removedSlot == Slot.NullSlot && count - 1 == count2) {
                 IntegrationTest.Pass();
+            } else {
+                IntegrationTest.Fail();
             }
         }, callObject => {
             IntegrationTest.Fail();

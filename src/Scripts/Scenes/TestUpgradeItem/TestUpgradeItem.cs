@@ -42,7 +42,7 @@ public class TestUpgradeItem : MonoBehaviour
 		callRegister.device = "EDITOR TEST DEVICE";
 		callRegister.Call(callObject => {
             CallUserRegister response = callObject as CallUserRegister;
-            if (!player.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(response.session)) {
+            if (!player.GetNick().StartsWith("guest") || string.IsNullOrEmpty(response.session)) {
                 IntegrationTest.Fail();
             } else {
                 DoUpgradeTest();

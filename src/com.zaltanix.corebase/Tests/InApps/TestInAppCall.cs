@@ -43,7 +43,7 @@ public class TestInAppCall : MonoBehaviour {
 
 		callRegister.Call(callObject => {
 			var callResult = (CallUserRegister)callObject;
-			if( (!userController.GetNick().StartsWith("guest")) && (!string.IsNullOrEmpty(callResult.session)) ) {
+			if( (!userController.GetNick().StartsWith("guest")) || (string.IsNullOrEmpty(callResult.session)) ) {
 				
 				IntegrationTest.Fail();
 			}

@@ -42,7 +42,7 @@ public class TestInGameCall : MonoBehaviour {
 
 		callRegister.Call(callObject => {
 			var callResult = (CallUserRegister)callObject;
-			if( (!userController.GetNick().StartsWith("guest")) && (!string.IsNullOrEmpty(callResult.session)) ) {
+			if( (!userController.GetNick().StartsWith("guest")) || (string.IsNullOrEmpty(callResult.session)) ) {
 				
 				IntegrationTest.Fail();
 			}
@@ -59,13 +59,14 @@ public class TestInGameCall : MonoBehaviour {
 		int startGems = userController.GetResourceAmount("gems");
 		int startGold = userController.GetResourceAmount("gold");
 
-        userController.SubscribeLocal("gems", newValue => {
+        var subscription = userController.SubscribeLocal("gems", newValue => {
             Debug.Log("GEMAS CAMBIADAS A "+newValue);
         });
 
 		callInGame.inGame = "test_ingame";
 
 		callInGame.Call(callData => {
+			userController.UnSubscribeLocal(subscription);
 			if(userController.GetResourceAmount("gems") == startGems - 5 &&
 			userController.GetResourceAmount("gold") == startGold + 10000) {
 				IntegrationTest.Pass();
@@ -74,6 +75,7 @@ public class TestInGameCall : MonoBehaviour {
 				IntegrationTest.Fail("No se han actualizado las gemas y el oro");
 			}
 		}, callData => {
+			userController.UnSubscribeLocal(subscription);
 			IntegrationTest.Fail("Error en la llamada de InGame. ErrorCode="+callData.errorCode);
 		});
 	}

@@ -47,7 +47,7 @@ public class TestProgressCall : MonoBehaviour {
 
 		callRegister.Call(callObject => {
 			var callResult = (CallUserRegister)callObject;
-			if( (!userController.GetNick().StartsWith("guest")) && (!string.IsNullOrEmpty(callResult.session)) ) {
+			if( (!userController.GetNick().StartsWith("guest")) || (string.IsNullOrEmpty(callResult.session)) ) {
 				
 				IntegrationTest.Fail();
 			}

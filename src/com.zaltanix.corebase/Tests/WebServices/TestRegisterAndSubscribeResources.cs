@@ -36,7 +36,7 @@ public class TestRegisterAndSubscribeResources : MonoBehaviour {
 
 		callRegister.Call(callObject => {
 			var callResult = (CallUserRegister)callObject;
-			if( (!userController.GetNick().StartsWith("guest")) && (!string.IsNullOrEmpty(callResult.session)) ) {
+			if( (!userController.GetNick().StartsWith("guest")) || (string.IsNullOrEmpty(callResult.session)) ) {
 				
 				IntegrationTest.Fail();
 			}

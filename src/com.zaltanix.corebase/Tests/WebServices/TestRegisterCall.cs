@@ -38,7 +38,7 @@ public class TestRegisterCall : MonoBehaviour {
 
 		callRegister.Call(callObject => {
 			var callResult = (CallUserRegister)callObject;
-			if( (!userController.GetNick().StartsWith("guest")) && (!string.IsNullOrEmpty(callResult.session)) ) {
+			if( (!userController.GetNick().StartsWith("guest")) || (string.IsNullOrEmpty(callResult.session)) ) {
 				
 				IntegrationTest.Fail();
 			}

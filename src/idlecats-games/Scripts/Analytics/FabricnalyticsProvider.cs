@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Zaltanix.Core.Analytics;
 using Fabric.Answers;
 using UnityEngine;
@@ -142,7 +143,7 @@ namespace zaltanix.idlecats.Analytics
         private bool SendDesignEvent(DesignEvent designEvent)
         {
             var eventName = designEvent.Name;
-            var dic = designEvent.Parameters as Dictionary<string, object>;
+            var dic = (designEvent.Parameters ?? new Dictionary<string, string>()).ToDictionary(p => p.Key, p => (object)p.Value);
 
             if (dic == null)
             {

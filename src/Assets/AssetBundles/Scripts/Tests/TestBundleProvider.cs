@@ -53,12 +53,14 @@ namespace Zaltanix.Assets.Tests.Bundles
             var bundle = ((DownloadHandlerAssetBundle)request.downloadHandler).assetBundle;
             LoadNames(assetsDB, bundle, demoModel1);
             bundle.Unload(true);
+            request.Dispose();
             TestBundleModel demoModel2 = new TestBundleModel("demobundle2-android", "file:///" + Application.dataPath + "/Bundles/Build/Android/", "59237829249dde59242c8d490272419f", "2707450591");
             request = UnityWebRequestAssetBundle.GetAssetBundle(demoModel2.URL, demoModel2.HASH, demoModel2.CRC);
             yield return request.Send();
             bundle = ((DownloadHandlerAssetBundle)request.downloadHandler).assetBundle;
             LoadNames(assetsDB, bundle, demoModel2);
             bundle.Unload(true);
+            request.Dispose();
             ((Zaltanix.Game.GameStaticModel)gameModel).bundles = assetsDB;
             DoTest();
         }

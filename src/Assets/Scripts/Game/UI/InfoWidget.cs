@@ -9,6 +9,7 @@ namespace zaltanix.idlecats
 
         public void Show()
         {
+            transform.DOKill();
             gameObject.SetActive(true);
             transform.localScale = Vector3.zero;
             transform.DOScale(1f, ANIMATION_TIME);

@@ -140,6 +140,7 @@ namespace zaltanix.idlecats {
 		private CoreInBoxSystem _inBoxSystem;
 
 		private Util.InBoxChecker _inboxChecker;
+		private System.IDisposable _gemsSubscription;
 		
 		// Methods
 		public void EnableUI() {
@@ -203,7 +204,9 @@ namespace zaltanix.idlecats {
 					_tapBonusWidgetColorPurple = _colorLibrary.GetAssociatedColor("tapBonusWidgetColorPurple");
 					
 				}
+			}
 
+			if (_inboxChecker == null) {
 				_inboxChecker = new Util.InBoxChecker(_inBoxSystem, _gameDynamicModel, _menuProvider,
 					_callInBoxClaimFactory, _analyticsProvider);
 				
@@ -213,7 +216,7 @@ namespace zaltanix.idlecats {
 			
 			_challengesGroup = _questsGroupsWarehouse.Find("CHALLENGES");
 			
-			_userController.SubscribeLocal("gems", delegate(int gems) {
+			_gemsSubscription = _userController.SubscribeLocal("gems", delegate(int gems) {
 				if (!_lockGems && gemsLabel != null) {
 					gemsLabel.text = gems.ToDotSeparated("N0");
 				}
@@ -270,6 +273,7 @@ namespace zaltanix.idlecats {
 
 		public void OnOutAnimationStart() {
 			_challengesGroup = null;
+			_userController.UnSubscribeLocal(_gemsSubscription);
 			
 			_lockMoney = false;
 			_lockGems = false;

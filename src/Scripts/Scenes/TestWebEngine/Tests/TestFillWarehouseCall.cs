@@ -50,7 +50,7 @@ public class TestFillWarehouseCall : MonoBehaviour
         callRegister.Call(callObject =>
         {
             CallUserRegister response = callObject as CallUserRegister;
-            if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(response.session))
+            if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(response.session))
             {
                 IntegrationTest.Fail();
             }

@@ -48,7 +48,7 @@ public class TestGameDataUpdateOnlyChanged : MonoBehaviour
         callRegister.Call(callObject =>
         {
             CallUserRegister response = callObject as CallUserRegister;
-            if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(response.session))
+            if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(response.session))
             {
                 IntegrationTest.Fail();
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Zaltanix.Core.Analytics;
 using zaltanix.corebase;
 using zaltanix.resources;
@@ -97,8 +98,7 @@ namespace zaltanix.idlecats.Analytics
         {
             var name = designEvent.Name;
             var value = designEvent.Value;
-            if(!(designEvent.Parameters is Dictionary<string, object> parameters))
-                return false;
+            var parameters = (designEvent.Parameters ?? new Dictionary<string, string>()).ToDictionary(p => p.Key, p => (object)p.Value);
 
             FB.LogAppEvent(name, value, parameters);
             return true;

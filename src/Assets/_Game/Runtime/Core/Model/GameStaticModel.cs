@@ -87,7 +87,9 @@ public class GameStaticModel : GameStaticModel<InAppStaticModel, InGameStaticMod
 
         public GameConfigStaticModel GetGameConfig()
         {
-            return gameConfig["default"];
+            GameConfigStaticModel gameConfigModel;
+            gameConfig.TryGetValue("default", out gameConfigModel);
+            return gameConfigModel;
         }
 
         public DroneStaticModel GetDrone(string templateId)

@@ -55,7 +55,7 @@ public class TestBuyResourceWithPremium : MonoBehaviour
         callRegister.device = "EDITOR TEST DEVICE";
         callRegister.Call(callObject => {
             CallUserRegister response = callObject as CallUserRegister;
-            if (!userController.GetNick().StartsWith("guest") && !string.IsNullOrEmpty(response.session)) {
+            if (!userController.GetNick().StartsWith("guest") || string.IsNullOrEmpty(response.session)) {
                 IntegrationTest.Fail();                
             }
             else {

@@ -305,10 +305,13 @@ namespace zaltanix.idlecats
 			else if (_rewardType == eRewardType.GOLD)
 				_mainMenu.LockMoney();
 
-			_questsSystem.Claim(questGroup, questModel, OnClaimedOk, OnClaimedFail);
+			QuestStaticModel claimedModel = questStaticModel;
+			MainMenu mainMenu = _mainMenu;
+			_questsSystem.Claim(questGroup, questModel, call => OnClaimedOk(call, claimedModel, mainMenu), OnClaimedFail);
 		}
 
-		private void OnClaimedOk(CallQuestsClaim call)
+		// The claimed quest and menu are kept from the click: the widget may be disabled, and cleared, before the answer.
+		private void OnClaimedOk(CallQuestsClaim call, QuestStaticModel questStaticModel, MainMenu mainMenu)
 		{
 			_isClaiming = false;
 
@@ -362,7 +365,7 @@ namespace zaltanix.idlecats
 			_gameController.SetNewChallenge();
 
 			//Hacer refresh al boton de abrir nueva quest
-			_mainMenu.RefreshNewQuestButton();
+			mainMenu.RefreshNewQuestButton();
 
 			if (_claimCallback != null)
 				_claimCallback();

@@ -36,7 +36,7 @@ namespace zaltanix.idlecats
             MapSilosModel mapSilosModel = mapController.silos;
 
             int silosLength = mapSilosModel.siloTransforms.Length;
-            for (int i = 9; i < silosLength; i++)
+            for (int i = 0; i < silosLength; i++)
             {
                 Transform siloTransform = mapSilosModel.siloTransforms[i];
                 UnloadAllChildren(siloTransform, 0);
