@@ -48,7 +48,7 @@ namespace Example
             var settings = context.Container.Resolve<zaltanix.corebase.GameSettings>();
             settings.SERVER_URL = ServerUrl;
             // A frame here takes no real time: it waits for the server's answer, up to the web call's time limit.
-            settings.SERVER_WAIT_MS = 10000;
+            settings.SERVER_WAIT_MS = zaltanix.coreserver.engine.WebCallEngine.RealTimeLimitMs;
             return context;
         }
 

@@ -18,7 +18,7 @@ namespace zaltanix.coreserver.engine
     public class WebCallEngine : IWebCallEngine, ITickable
     {
         public const int MaxTries = 3;
-        private const int RealTimeLimitMs = 10000;
+        public const int RealTimeLimitMs = 10000;
         private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromMilliseconds(RealTimeLimitMs) };
 
         private class Request

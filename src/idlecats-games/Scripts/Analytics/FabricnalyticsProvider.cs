@@ -145,11 +145,6 @@ namespace zaltanix.idlecats.Analytics
             var eventName = designEvent.Name;
             var dic = (designEvent.Parameters ?? new Dictionary<string, string>()).ToDictionary(p => p.Key, p => (object)p.Value);
 
-            if (dic == null)
-            {
-                return false;
-            }
-
             if (!dic.ContainsKey("value"))
             {
                 dic.Add("value", designEvent.Value);
