@@ -55,9 +55,9 @@ namespace zaltanix.idlecats
                     gameCropModel.allFarmerSpotTransforms = new List<Transform>(mapCropModel.farmerSpotTransforms.Length);
                     for (int farmerSpotIndex = 0; farmerSpotIndex < mapCropModel.farmerSpotTransforms.Length; farmerSpotIndex++)
                     {
-                        Transform inst = mapCropModel.farmerSpotTransforms[farmerSpotIndex];
-                        gameCropModel.freeFarmerSpotTransforms.Add(inst);
-                        gameCropModel.allFarmerSpotTransforms.Add(inst);
+                        Transform farmerSpotTransform = mapCropModel.farmerSpotTransforms[farmerSpotIndex];
+                        gameCropModel.freeFarmerSpotTransforms.Add(farmerSpotTransform);
+                        gameCropModel.allFarmerSpotTransforms.Add(farmerSpotTransform);
                     }
 
                     gameCropModel.managerSpotTransforms = mapCropModel.managerSpotTransforms;
@@ -84,8 +84,7 @@ namespace zaltanix.idlecats
                 gameCropModel.freeFarmerSpotTransforms.Clear();
                 for (int i = 0; i < gameCropModel.allFarmerSpotTransforms.Count; i++)
                 {
-                    Transform inst = gameCropModel.allFarmerSpotTransforms[i];
-                    gameCropModel.freeFarmerSpotTransforms.Add(inst);
+                    gameCropModel.freeFarmerSpotTransforms.Add(gameCropModel.allFarmerSpotTransforms[i]);
                 }
             }
         }
@@ -160,8 +159,8 @@ namespace zaltanix.idlecats
                 CreateManager(farmModel, cropIndex);
             }
 
-            int floorFarms = farmModel.GetNumFarmers();
-            for (int i = 0; i < floorFarms; i++)
+            int numFarmers = farmModel.GetNumFarmers();
+            for (int i = 0; i < numFarmers; i++)
             {
                 CreateFarmer(farmModel, cropIndex, i);
             }
@@ -486,7 +485,6 @@ namespace zaltanix.idlecats
 
         private void RefreshMayorAction(CharacterController characterController, float deltaTime)
         {
-            FarmModel farmModel = characterController.farmModel;
             characterController.timeLeft = Mathf.Max(characterController.timeLeft - (deltaTime * characterController.animator.speed), 0);
             switch (characterController.currentAction)
             {
@@ -583,18 +581,18 @@ namespace zaltanix.idlecats
 
         private Transform GetNextMayorSpot(CharacterController characterController)
         {
-            GameFarmModel inst = characterController.currentFarm;
+            GameFarmModel gameFarmModel = characterController.currentFarm;
             Transform destination;
-            int index = inst.GetMayorSpotIndex(characterController.targetSpot);
+            int index = gameFarmModel.GetMayorSpotIndex(characterController.targetSpot);
             if (characterController.isNormalDirection)
             {
                 int validIndex = index + 1;
-                if (validIndex >= inst.mayorSpotTransforms.Length)
+                if (validIndex >= gameFarmModel.mayorSpotTransforms.Length)
                 {
-                    validIndex = inst.mayorSpotTransforms.Length - 2;
+                    validIndex = gameFarmModel.mayorSpotTransforms.Length - 2;
                     characterController.isNormalDirection = false;
                 }
-                destination = inst.mayorSpotTransforms[validIndex];
+                destination = gameFarmModel.mayorSpotTransforms[validIndex];
             }
             else
             {
@@ -604,7 +602,7 @@ namespace zaltanix.idlecats
                     validIndex = 1;
                     characterController.isNormalDirection = true;
                 }
-                destination = inst.mayorSpotTransforms[validIndex];
+                destination = gameFarmModel.mayorSpotTransforms[validIndex];
             }
             return destination;
         }

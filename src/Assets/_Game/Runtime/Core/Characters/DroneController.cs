@@ -25,7 +25,7 @@ namespace zaltanix.idlecats
         public Transform cachedTransform;
 
         [Inject]
-        private DroneSystem _dronesystem;
+        private DroneSystem _droneSystem;
         [Inject]
         private GameStaticModel _gameStaticModel;
         [Inject]
@@ -80,8 +80,7 @@ namespace zaltanix.idlecats
         public void PlayAction(eAction action)
         {
             currentAction = action;
-            string name = action.ToString();
-            TriggerAnim(name);
+            TriggerAnim(action.ToString());
         }
 
         private void TriggerAnim(string name)
@@ -99,7 +98,7 @@ namespace zaltanix.idlecats
             _processed = true;
 
             PlayAction(eAction.Die);
-            _musicSystem.PlayDroneTap(this.type);
+            _musicSystem.PlayDroneTap(type);
             lifeTimeLeft = 2.0f;
             Vector3 pos = animator.gameObject.transform.position;
             pos.y = 0;
@@ -129,7 +128,7 @@ namespace zaltanix.idlecats
                         if (value <= droneModel.cash_probability)
                         {
                             _prizeAmount = CalculateCashPrize(droneModel);
-                            StartCoroutine(WaitAndShowPrize(ShowChashVideoPopup));
+                            StartCoroutine(WaitAndShowPrize(ShowCashVideoPopup));
                         }
                         else
                         {
@@ -171,7 +170,7 @@ namespace zaltanix.idlecats
             float max = droneStaticModel.max_amount[index];
             float randomMultiplier = UnityEngine.Random.Range(min, max);
             float researchMultiplier = 1.0f + _gameController.model.crowRewardBonusMultiplier;
-            return minAmount * (double)randomMultiplier * researchMultiplier;
+            return minAmount * randomMultiplier * researchMultiplier;
         }
 
         private void ShowGiftWidget()
@@ -185,7 +184,7 @@ namespace zaltanix.idlecats
             isProcessing = false;
         }
 
-        private void ShowChashVideoPopup()
+        private void ShowCashVideoPopup()
         {
             BirdVideoPopup popup = _menuProvider.GetMenuNow<BirdVideoPopup>("BirdVideoPopup");
             popup.SetGift(BirdVideoPopup.eGiftType.GOLD, _prizeAmount);
