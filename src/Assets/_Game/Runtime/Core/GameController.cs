@@ -21,7 +21,7 @@ namespace zaltanix.idlecats
 {
     public class GameController : MonoBehaviour
     {
-        private const int TUTORIAL_DONE = 100000;
+        public const int TUTORIAL_DONE = 100000;
         private const string USER_KEY = "id_user";
         private const float EVOLUTION_LOADING_DURATION = 3;
         private const string CHALLENGES = "CHALLENGES";

@@ -83,7 +83,7 @@ namespace zaltanix.idlecats
 			if ( tutorialProgress.ContainsKey( tutorialId ) )
 			{
 				int currentProgress = tutorialProgress[ tutorialId ];
-				if ( currentProgress != 100000 )
+				if ( currentProgress != GameController.TUTORIAL_DONE )
                 {
 					if ( progress > currentProgress )
                     {
@@ -101,9 +101,9 @@ namespace zaltanix.idlecats
         {
             for (int i = 0; i < premiumResearches.Count; i++)
             {
-                var _research = premiumResearches[i];
-                if (_research.templateId == templateId)
-                    return _research;
+                var research = premiumResearches[i];
+                if (research.templateId == templateId)
+                    return research;
             }
             return null;
         }
