@@ -60,8 +60,7 @@ namespace zaltanix.idlecats
             {
                 if (_statisticsWarehouse.Find(item.Key) == null)
                 {
-                    var _stastistic = new Zaltanix.Frameworks.Statistics.Statistic(item.Value);
-                    _statisticsWarehouse.Register(item.Key, _stastistic);
+                    _statisticsWarehouse.Register(item.Key, new Zaltanix.Frameworks.Statistics.Statistic(item.Value));
                 }
 
             }
@@ -71,8 +70,8 @@ namespace zaltanix.idlecats
         {
             foreach(var entry in items)
             {
-                var _item = entry.Value;
-                if (_item.templateId == templateId)
+                var item = entry.Value;
+                if (item.templateId == templateId)
                     return entry.Value;
             }
             return null;

@@ -115,16 +115,16 @@ public class GameStaticModel : GameStaticModel<InAppStaticModel, InGameStaticMod
 
         public SaleStaticModel GetSale(string templateId)
         {
-            SaleStaticModel saleeModel;
-            sales.TryGetValue(templateId, out saleeModel);
-            return saleeModel;
+            SaleStaticModel saleModel;
+            sales.TryGetValue(templateId, out saleModel);
+            return saleModel;
         }
 
         public SaleTierStaticModel GetSaleTier(string templateId)
         {
-            SaleTierStaticModel saleeModel;
-            saleTiers.TryGetValue(templateId, out saleeModel);
-            return saleeModel;
+            SaleTierStaticModel saleTierModel;
+            saleTiers.TryGetValue(templateId, out saleTierModel);
+            return saleTierModel;
         }
     }
 }

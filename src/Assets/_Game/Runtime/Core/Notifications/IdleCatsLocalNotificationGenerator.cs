@@ -91,7 +91,6 @@ namespace zaltanix.idlecats
                     }
 
                     double plantsMultiplier = farmModel.GetTotalFruitsMultiplier();
-                    double farmPlantArea = farmPlants * plantsMultiplier;
 
                     double vehiclePlantCapacity = farmModel.vehicleCapacity / plantsMultiplier;
 

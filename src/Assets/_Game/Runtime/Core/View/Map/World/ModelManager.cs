@@ -24,8 +24,7 @@ namespace zaltanix.idlecats
         {
             if (modelFromId.ContainsKey(id))
             {
-                ModelType model = modelFromId[id];
-                return model;
+                return modelFromId[id];
             }
             return default(ModelType);
         }
