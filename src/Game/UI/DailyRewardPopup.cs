@@ -62,10 +62,10 @@ namespace zaltanix.idlecats
 
 		private void Refresh()
 		{
-			var str = this._gameStaticModel.GetQuestGroup(dailyRewardsID);
-			for (var index = 0; index < str.quests.Length; index++)
+			var questGroupStaticModel = this._gameStaticModel.GetQuestGroup(dailyRewardsID);
+			for (var index = 0; index < questGroupStaticModel.quests.Length; index++)
 			{
-				var step = str.quests[index];
+				var step = questGroupStaticModel.quests[index];
 				var staticModel = this._gameStaticModel.GetQuest(step);
 				Quest dailyRewardGroupData = null;
 				for (var j = 0; j < this._dailyRewardsGroup.Data.quests.Length; j++)
@@ -211,8 +211,8 @@ namespace zaltanix.idlecats
 
 			for (int j = 0; j < this._farmSystem.modelManager.models.Count; j++)
 			{
-				FarmModel cm_farm = this._farmSystem.modelManager.models[j];
-				_farmSystem.RefreshResearch(cm_farm, type);
+				FarmModel farmModel = this._farmSystem.modelManager.models[j];
+				_farmSystem.RefreshResearch(farmModel, type);
 			}
 		}
 	}

@@ -654,8 +654,8 @@ namespace zaltanix.idlecats {
 				_authenticateSystem.Authenticate(info => {
 					RefreshSocialStatus();
 					ShowBadges(info);
-				}, x => {
-					Debug.LogError("OnGooglePlayButtonClick Authenticate fail: " + x);
+				}, error => {
+					Debug.LogError("OnGooglePlayButtonClick Authenticate fail: " + error);
 					});
 			} else {
 				ShowBadges(string.Empty);
@@ -666,7 +666,7 @@ namespace zaltanix.idlecats {
 
 		private void ShowBadges(string info) {
 			Debug.Log("antes de mostrar achievements. User autenticado? "+_authenticateSystem.IsAuthenticated());
-			PlayGamesPlatform.Instance.ShowAchievementsUI(delegate(UIStatus UIStatus) {
+			PlayGamesPlatform.Instance.ShowAchievementsUI(delegate(UIStatus status) {
 				if (_authenticateSystem.IsAuthenticated()) {
 					PlayerPrefsX.SetBool("HasBeenAuthenticated", true);
 				} else {

@@ -160,8 +160,8 @@ namespace zaltanix.idlecats
                 farmDynamicModel.vehicleLevels.Add(-1);
             }
 
-            int newLevel = vehicleCellView.vehicleLevel;
-            farmDynamicModel.vehicleLevels[vehicleCellView.dataIndex] = newLevel + 1;
+            int currentLevel = vehicleCellView.vehicleLevel;
+            farmDynamicModel.vehicleLevels[vehicleCellView.dataIndex] = currentLevel + 1;
 
             gameModel.currentMoney -= vehicleCellView.price;
 
@@ -171,7 +171,7 @@ namespace zaltanix.idlecats
 
             vehicleCellView.Refresh();
             vehicleCellView.ShowUpgradeFx();
-            vehiclesScroller.RefreshPrices(newLevel, vehicleCellView.dataIndex);
+            vehiclesScroller.RefreshPrices(currentLevel, vehicleCellView.dataIndex);
 
             RefreshMaxCapacity();
             _gameController.SetQuestProgress(LocalQuestModel.eType.TRANSPORT_CAPACITY, farmModel.vehicleCapacity);

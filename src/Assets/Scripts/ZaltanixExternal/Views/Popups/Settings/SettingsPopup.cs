@@ -136,11 +136,11 @@ namespace zaltanix.idlecats
 
                         CheckLink();
                     },
-                    id =>
+                    error =>
                     {
                         RefreshSocialStatus();
 
-                        Debug.LogError("OnSocialConnectButtonClick Authenticate error: " + id);
+                        Debug.LogError("OnSocialConnectButtonClick Authenticate error: " + error);
                     }
                 );
             }
@@ -212,12 +212,12 @@ namespace zaltanix.idlecats
 
         public void OnMusicCheckboxClick()
         {
-            bool wasChanged = ToggleCheckbox(musicCheckbox, AudioSystem.ECategory.MUSIC);
+            ToggleCheckbox(musicCheckbox, AudioSystem.ECategory.MUSIC);
         }
 
         public void OnSfxCheckboxClick()
         {
-            bool wasChanged = ToggleCheckbox(sfxCheckbox, AudioSystem.ECategory.EFFECT);
+            ToggleCheckbox(sfxCheckbox, AudioSystem.ECategory.EFFECT);
         }
 
         public void OnInfoButtoClick()
