@@ -104,7 +104,7 @@ namespace zaltanix.idlecats.Analytics
             var resourceId = GenerateValidResourceId(resourceEvent.ResourceType);
             var itemType = resourceEvent.ItemType;
             var itemId = resourceEvent.ItemId;
-            GameAnalytics.NewResourceEvent(operationType, resourceId, (float) resourceEvent.ResourceAmount, itemType, itemId);
+            GameAnalytics.NewResourceEvent(operationType, resourceId, resourceEvent.ResourceAmount, itemType, itemId);
             return true;
         }
 

@@ -22,10 +22,10 @@ namespace Zaltanix.Core.ImageEffects
 
             for(int i = 0; i < iterations; i++)
             {
-                RenderTexture renderTexture2 = RenderTexture.GetTemporary(width, height);
-                Graphics.Blit(renderTexture, renderTexture2, blurMaterial);
+                RenderTexture blurredTexture = RenderTexture.GetTemporary(width, height);
+                Graphics.Blit(renderTexture, blurredTexture, blurMaterial);
                 RenderTexture.ReleaseTemporary(renderTexture);
-                renderTexture = renderTexture2;
+                renderTexture = blurredTexture;
             }
 
             Graphics.Blit(renderTexture, dst);

@@ -74,7 +74,7 @@ namespace zaltanix.idlecats.Analytics
             }
             if (tutorialCompletionEvent != null)
             {
-                return SendTutorialCompletionEventEvent(tutorialCompletionEvent);
+                return SendTutorialCompletionEvent(tutorialCompletionEvent);
             }
             if (checkoutInitiatedEvent != null)
             {
@@ -175,7 +175,7 @@ namespace zaltanix.idlecats.Analytics
             //Logging the event
             Answers.LogLevelEnd(
                 levelName: "level_" + levelAchievedEvent.level,
-                levelScore: (double) levelAchievedEvent.score,
+                levelScore: levelAchievedEvent.score,
                 success: true,
                 customAttributes: null);
 
@@ -193,7 +193,7 @@ namespace zaltanix.idlecats.Analytics
             return true;
         }
 
-        private bool SendTutorialCompletionEventEvent(TutorialCompletionEvent tutorialCompletionEvent)
+        private bool SendTutorialCompletionEvent(TutorialCompletionEvent tutorialCompletionEvent)
         {
             //Logging the event
             Answers.LogLevelEnd(

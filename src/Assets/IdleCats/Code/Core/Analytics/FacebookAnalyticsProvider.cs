@@ -64,7 +64,7 @@ namespace zaltanix.idlecats.Analytics
                     return SendCompleteRegistrationEvent(completeRegistrationEvent);
 
                 case TutorialCompletionEvent tutorialCompletionEvent:
-                    return SendTutorialCompletionEventEvent(tutorialCompletionEvent);
+                    return SendTutorialCompletionEvent(tutorialCompletionEvent);
 
                 case CheckoutInitiatedEvent checkoutInitiatedEvent:
                     SendCheckoutInitiatedEvent(checkoutInitiatedEvent);
@@ -140,7 +140,7 @@ namespace zaltanix.idlecats.Analytics
             return true;
         }
 
-        private bool SendTutorialCompletionEventEvent(TutorialCompletionEvent tutorialCompletionEvent)
+        private bool SendTutorialCompletionEvent(TutorialCompletionEvent tutorialCompletionEvent)
         {
             var eventToken = AppEventName.CompletedTutorial;
             var parameters = new Dictionary<string, object>
