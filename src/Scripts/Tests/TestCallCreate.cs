@@ -95,7 +95,7 @@ public class TestCallCreate : MonoBehaviour
             var callResult = (CallFinishLevelUp)callObject;
             if (callResult != null)
             {
-                DolevelUpInstantlyTest(callResult.buildingId);
+                DoLevelUpInstantlyTest(callResult.buildingId);
             }
             else
             {
@@ -107,7 +107,7 @@ public class TestCallCreate : MonoBehaviour
         });
     }
 
-    void DolevelUpInstantlyTest(string id)
+    void DoLevelUpInstantlyTest(string id)
     {
         var context = FindObjectOfType<SceneContext>();
         var container = context.Container;

@@ -160,26 +160,26 @@ public class TestInventory : MonoBehaviour
         var CallRemove = _container.Resolve<CallRemove>();
         var data = CallRemove.dynamicData as GameDynamicModel;
 
-        InventoryDynamicModel playeBase = null;
+        InventoryDynamicModel playerBase = null;
 
         foreach (InventoryDynamicModel invenV in data.inventories.Values) {
             if (invenV.templateId.Equals("PLAYERBASE")) {
-                playeBase = invenV;
+                playerBase = invenV;
             }
         }
 
-        Slot slot = playeBase.GetSlotByPosition(1);
+        Slot slot = playerBase.GetSlotByPosition(1);
 
-        CallRemove.SourceInventoryId = playeBase.id;
+        CallRemove.SourceInventoryId = playerBase.id;
         CallRemove.ItemId = slot.itemId;
         CallRemove.Quantity = 1;
         CallRemove.Time = timeController.GetServerTimestamp();
          
-        int count = playeBase.Count();
+        int count = playerBase.Count();
 
         CallRemove.Call(callObject => {
-            Slot removedSlot = playeBase.GetSlotByItemId(slot.itemId);
-            int count2 = playeBase.Count();
+            Slot removedSlot = playerBase.GetSlotByItemId(slot.itemId);
+            int count2 = playerBase.Count();
 
 
             if (removedSlot == Slot.NullSlot && count - 1 == count2) {
