@@ -20,7 +20,6 @@ namespace UnityEngine
 
         internal virtual bool IsAsset { get { return false; } }
 
-
         public override string ToString() { return (name ?? "") + " (" + GetType().Name + ")"; }
 
         public static bool operator ==(Object a, Object b)
@@ -53,7 +52,6 @@ namespace UnityEngine
 
         internal virtual bool IsFindable { get { return !_destroyed; } }
 
-
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
         {
@@ -76,7 +74,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays); }
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false); }
     }
-
 
     //---------------------------------------
     // GameObject
@@ -248,7 +245,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new ArgumentNullException(nameof(routine));
@@ -263,7 +259,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Host.StopCoroutine(routine); }
         public void StopAllCoroutines() { Host.StopCoroutinesOf(this); }
-
     }
 
     //---------------------------------------

@@ -93,7 +93,6 @@ namespace Zenject
             return b;
         }
 
-
         //---------------------------------------
         // Resolving
 
@@ -231,11 +230,6 @@ namespace Zenject
             var value = ResolveMember(p.ParameterType, attr, extras);
             return value == null && p.HasDefaultValue ? p.DefaultValue : value;
         }
-
-        //---------------------------------------
-        // Scene lifecycle
-
-
     }
 
     //---------------------------------------
